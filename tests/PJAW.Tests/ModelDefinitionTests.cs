@@ -38,3 +38,28 @@ namespace PJAW.Tests
         }
     }
 }
+
+namespace PJAW.Tests
+{
+    public class DefinitionManagerTests
+    {
+        [Fact]
+        public void LoadsDefinitionFileAndRejectsMalformedOne()
+        {
+            var dm = PJAW.Definition.DefinitionManager.Instance;
+            Assert.True(dm.Load("Data/models.def"));
+            var model = dm.GetModelInfo("PT-X2");
+            Assert.Equal("PowerQuery", model.Commands.GetDefinition(CommandId.POWR).CommandClass);
+            Assert.Equal("E1", model.ResponseCodes.GetCode(CommandId.ERST, "200000"));
+            var device = new DeviceInfoBase();
+            device.InternalDataList.Add(new ProjectorInternalData { Id = InternalDataId.ModelName, Value = "PT-X1" });
+            double v;
+            Assert.True(model.GetConditions("MaxBrightness").IsMatch(device, out v));
+            Assert.Equal(9, v);
+
+            Assert.False(dm.Load("Data/bad.def"));
+            Assert.NotNull(dm.GetModelInfo("PT-X1"));
+            Assert.Null(dm.GetModelInfo("PT-Y"));
+        }
+    }
+}
