@@ -29,7 +29,6 @@ namespace PJAW.Definition
 
         private DefinitionManager() { }
 
-        public List<ModelInfo> Models { get { lock (_lock) return _models.ToList(); } }
 
         /// <summary>
         /// Reads a definition file and replaces the loaded definitions. A malformed record
