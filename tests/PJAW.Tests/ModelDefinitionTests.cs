@@ -41,6 +41,7 @@ namespace PJAW.Tests
 
 namespace PJAW.Tests
 {
+    [Collection("DefinitionManager")]
     public class DefinitionManagerTests
     {
         [Fact]
