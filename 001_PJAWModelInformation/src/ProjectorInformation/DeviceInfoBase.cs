@@ -16,7 +16,7 @@ namespace PJAW.ProjectorInformation
     }
 
     [Serializable]
-    public class DeviceInfoBase
+    public class DeviceInfoBase : TreeNodeBase
     {
         public List<ProjectorInternalData> InternalDataList { get; set; } = new List<ProjectorInternalData>();
 

@@ -1,0 +1,22 @@
+/*
+ * Result of a main-server operation, returned by the controller and the interface that forwards it.
+ */
+namespace PJAW
+{
+    public enum ErrorId
+    {
+        Success = 0,
+        ErrInternal, ErrUnknown,
+        ErrorNotFoundProjector, ErrorNotFoundDevice, ErrorNotFoundGroup, ErrorNotFoundNetworkCamera, ErrorNotFoundDigitalLinkSwitcher,
+        ErrorAlreadyExistsIpAddress, ErrorAlreadyExistsGroup, ErrorAlreadyExistsNetworkCamera, ErrorAlreadyExistsDigitalLinkSwitcher,
+        ErrorAlreadyExistsSameRegistrationName, ErrorEwsModelAndSerialDuplicately, ErrorDifferentDevice,
+        ErrorCanNotChange, ErrorCanNotChangePjlinkDevice, ErrorCanNotDelete, ErrorCanNotMove, ErrorMaxDepth, ErrorTreeType,
+        ErrorProjectorMaxRegistered, ErrorChangeProjectorMaxRegiseted, ErrorGroupMaxRegistered, ErrorMaxDeviceIOConnector,
+        ErrorIpAddressString, ErrorLoadProjectorTreeData, ErrorSaveProjectorTreeData, ErrorUnRegisterGwScManager,
+        ErrorFailedGetUsedTimeHistoryData, ErrorTemperatureHistoryAnomaly, ErrorACCurrentHistoryAnomaly,
+        ErrorFanInfoHistoryAnomaly, ErrorMenuSettingsHistoryAnomaly,
+        AW_EWS4_ERROR_SUCCESS, AW_EWS4_ERROR_CONFIG_SAVE_FAILED,
+        AW_WEB_ERROR_INTERNAL_SERVER_ERROR, AW_WEB_ERROR_NOT_FOUND, AW_WEB_ERROR_HISTORY_NOT_FOUND,
+        AW_WEB_ERROR_CREATE_BACKUP_DATA_FILE, AW_WEB_ERROR_CREATE_BACKUP_DATA_FILE_POST_PROCESS,
+    }
+}
