@@ -3,6 +3,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Xml.Serialization;
 using PJAW.ModelInformation;
 
 namespace PJAW.ProjectorInformation
@@ -18,6 +19,19 @@ namespace PJAW.ProjectorInformation
     [Serializable]
     public class DeviceInfoBase : TreeNodeBase
     {
+        public string IpAddress { get; set; } = string.Empty;
+        public string UserName { get; set; } = string.Empty;
+        public string Password { get; set; } = string.Empty;
+        public string PJLinkPassword { get; set; } = string.Empty;
+        public string ModelName { get; set; } = string.Empty;
+        public ModelDefinitionType ModelType { get; set; }
+        public ClientSoftwareType ClientType { get; set; }
+        public string Memo2 { get; set; } = string.Empty;
+
+        /// <summary>The definition of ModelName; set from DefinitionManager, not stored with the tree.</summary>
+        [XmlIgnore]
+        public ModelInfo ModelInformation { get; set; }
+
         public List<ProjectorInternalData> InternalDataList { get; set; } = new List<ProjectorInternalData>();
 
         public ProjectorInternalData GetData(InternalDataId id) => InternalDataList.Find(x => x.Id == id);
