@@ -15,7 +15,9 @@ namespace PJAW.Tests
             var root = new RootGroup();
             var group = new GroupInfo { Name = "Hall" };
             root.Add(group);
-            group.Add(new DeviceInfoBase { Name = "PJ1", IpAddress = "127.0.0.1", Password = "pw" });
+            var pj = new DeviceInfoBase { Name = "PJ1", IpAddress = "127.0.0.1", Password = "pw" };
+            pj.AroundDeviceInfos.AddDevice(new NetworkCameraInfo("127.0.0.2", "user", "cam", null));
+            group.Add(pj);
             Assert.True(new XmlFileAccess<RootGroup>(path, true, true).SetData(root));
             Assert.DoesNotContain("PJ1", File.ReadAllText(path));
 
@@ -27,6 +29,7 @@ namespace PJAW.Tests
             Assert.Equal("pw", device.Password);
             Assert.Equal(group.Id, device.ParentId);
             Assert.Single(loaded.GetAllProjectorList());
+            Assert.Equal("cam", device.AroundDeviceInfos.GetDeviceList(AroundDeviceType.NetworkCamera)[0].Password);
             Assert.False(Privatra.Crypt.Crypt.IsFilledZeroFile(path));
         }
     }

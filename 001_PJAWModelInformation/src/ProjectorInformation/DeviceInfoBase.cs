@@ -27,6 +27,7 @@ namespace PJAW.ProjectorInformation
         public ModelDefinitionType ModelType { get; set; }
         public ClientSoftwareType ClientType { get; set; }
         public string Memo2 { get; set; } = string.Empty;
+        public AroundDeviceInfoList AroundDeviceInfos { get; set; } = new AroundDeviceInfoList();
 
         /// <summary>The definition of ModelName; set from DefinitionManager, not stored with the tree.</summary>
         [XmlIgnore]

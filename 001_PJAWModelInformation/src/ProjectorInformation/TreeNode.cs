@@ -44,6 +44,7 @@ namespace PJAW.ProjectorInformation
     public class GroupInfo : TreeNodeBase
     {
         public bool IsCamera { get; set; }
+        public NetworkCameraInfo networkCameraInfo { get; set; }
 
         public List<DeviceInfoBase> GetAllProjectorList() => GetAllNodeList().OfType<DeviceInfoBase>().ToList();
         public List<GroupInfo> GetAllGroupList() => GetAllNodeList().OfType<GroupInfo>().ToList();
