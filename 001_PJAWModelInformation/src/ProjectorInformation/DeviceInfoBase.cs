@@ -9,11 +9,20 @@ using PJAW.ModelInformation;
 namespace PJAW.ProjectorInformation
 {
     [Serializable]
+    [XmlInclude(typeof(PreWarningPartsData)), XmlInclude(typeof(ContinuousOperationPartsData)), XmlInclude(typeof(TemperaturePartsData))]
+    [XmlInclude(typeof(FanPartsData)), XmlInclude(typeof(SimpleFanPartsData)), XmlInclude(typeof(SelfBitFanPartsData))]
     public class ProjectorInternalData
     {
+        public enum ErrorStatus { OK, Warning, Error }
+
         public InternalDataId Id { get; set; }
+        public string PartsId { get; set; }
         public object Value { get; set; }
+        public bool IsValueValid { get; set; }
         public string ToValueString() => Value?.ToString() ?? string.Empty;
+        public double DoubleValue => ToDoubleValue();
+        public string DoubleValueStr => IsValueValid ? DoubleValue.ToString(System.Globalization.CultureInfo.InvariantCulture) : "---";
+        public double ToDoubleValue() => Value == null ? 0 : Convert.ToDouble(Value, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     [Serializable]

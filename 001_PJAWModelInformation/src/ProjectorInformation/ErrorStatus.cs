@@ -1,0 +1,103 @@
+/*
+ * An error or warning that a device reports, with the messages that describe it and what to do.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace PJAW.ProjectorInformation
+{
+    [Flags]
+    public enum ErrorType
+    {
+        None = 0, Error = 1, Warning = 2, ModelNotMatched = 4, UnknownFirmware = 8, KnownFirmware = 16,
+        PartialDifferentProjector = 32, SosError = 64,
+    }
+
+    public enum SignalControlMode { Disable, PowerOff, Standby, Shutter }
+
+    [Serializable]
+    public class ErrorStatus
+    {
+        public ErrorStatus(ErrorType type, string detailMessageId) : this(type, detailMessageId, new List<string>()) { }
+        public ErrorStatus(ErrorType type, string detailMessageId, List<string> procedureMessageId)
+        {
+            Type = type;
+            DetailMessageId = detailMessageId;
+            ProcedureMessageId = procedureMessageId ?? new List<string>();
+        }
+
+        public ErrorType Type { get; set; }
+        public string DetailMessageId { get; set; }
+        public List<string> ProcedureMessageId { get; set; }
+
+        public override bool Equals(object obj) => obj is ErrorStatus o && o.Type == Type && o.DetailMessageId == DetailMessageId && o.ProcedureMessageId.SequenceEqual(ProcedureMessageId);
+        public override int GetHashCode() => (DetailMessageId ?? string.Empty).GetHashCode() ^ (int)Type;
+
+        /// <summary>The messages of a no-signal control; false for a mode that logs nothing.</summary>
+        public static bool GetNoSignalControlMessageId(SignalControlMode mode, bool isFp, out string detailMessageId, out string procedureMessageId)
+        {
+            detailMessageId = procedureMessageId = null;
+            if (mode == SignalControlMode.Disable)
+                return false;
+            detailMessageId = "NOSIGNAL_" + mode.ToString().ToUpperInvariant();
+            procedureMessageId = detailMessageId + "_PROC";
+            return true;
+        }
+    }
+
+    /// <summary>The errors found for one device at one time.</summary>
+    [Serializable]
+    public class DeviceErrorStatus
+    {
+        public DeviceInfoBase Projector { get; set; }
+        public DateTime OccurredDateTime { get; set; }
+        public List<ErrorStatus> ErrorStatusList { get; set; } = new List<ErrorStatus>();
+    }
+
+    /// <summary>The state a device is in: its current errors and when they came.</summary>
+    [Serializable]
+    public class DeviceStatus
+    {
+        public List<ErrorStatus> List { get; set; } = new List<ErrorStatus>();
+        public DateTime LastErrorDate { get; set; }
+        public DateTime SosErrorDate { get; set; }
+    }
+}
+
+namespace PJAW.ProjectorInformation
+{
+    /// <summary>What the main server does with a device of this tree node.</summary>
+    [Serializable]
+    public class DeviceSetting
+    {
+        public SignalControlMode NoSignalControl { get; set; }
+    }
+
+    /// <summary>An incident of a calibration report: the device it names and its error codes.</summary>
+    [Serializable]
+    public class IncidentInfo
+    {
+        public int EquipmentType { get; set; }
+        public string Equipment { get; set; }
+        public List<string> ErrorCode { get; set; } = new List<string>();
+    }
+
+    /// <summary>The maintenance limit of one part of a device.</summary>
+    [Serializable]
+    public class PartsMaintenanceSetting
+    {
+        public int PartsId { get; set; }
+        public double Threshold { get; set; }
+    }
+
+    /// <summary>A schedule of commands that the gateway sends to devices.</summary>
+    [Serializable]
+    public class MmcsScheduleInfo
+    {
+        public string Id { get; set; }
+        public string Command { get; set; }
+        public DateTime Time { get; set; }
+        public List<string> Devices { get; set; } = new List<string>();
+    }
+}

@@ -1,0 +1,61 @@
+/*
+ * Internal data of a device that stands for a part: its used time, temperature or fan figures.
+ */
+using System;
+
+namespace PJAW.ProjectorInformation
+{
+    [Serializable]
+    public class Temperature
+    {
+        public double DegC { get; set; }
+        public double DegF => DegC * 9 / 5 + 32;
+    }
+
+    /// <summary>A part whose used time is compared with its maintenance limit.</summary>
+    [Serializable]
+    public class PreWarningPartsData : ProjectorInternalData
+    {
+        /// <summary>The part whose history holds the time the device runs.</summary>
+        public const string SetRunTimePartsDefId = "SetRunTime";
+        public string PartsDefId { get; set; }
+    }
+
+    [Serializable]
+    public class ContinuousOperationPartsData : ProjectorInternalData
+    {
+    }
+
+    [Serializable]
+    public class TemperaturePartsData : ProjectorInternalData
+    {
+        public Temperature CurrentTemperature { get; set; } = new Temperature();
+        public Temperature WarningTemperature { get; set; } = new Temperature();
+        public Temperature ShutdownTemperature { get; set; } = new Temperature();
+    }
+
+    [Serializable]
+    public class FanPartsData : ProjectorInternalData
+    {
+        public double Threshold { get; set; }
+        public ErrorStatus Status { get; set; }
+        public double Rpm { get; set; }
+        public double TargetRpm { get; set; }
+    }
+
+    [Serializable]
+    public class SimpleFanPartsData : ProjectorInternalData
+    {
+        public double WarningRpm { get; set; }
+        public double RatedRpm { get; set; }
+        public ErrorStatus Status { get; set; }
+    }
+
+    [Serializable]
+    public class SelfBitFanPartsData : ProjectorInternalData
+    {
+        public double Rpm { get; set; }
+        public double RatedRpm { get; set; }
+        public ErrorStatus Status { get; set; }
+    }
+}

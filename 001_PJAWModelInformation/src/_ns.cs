@@ -1,0 +1,11 @@
+namespace PJAW.Activation { internal class _Placeholder { } }
+namespace PJAW.MonitorInformation { internal class _Placeholder { } }
+namespace PJAW.RemainingCapacityInfo { internal class _Placeholder { } }
+namespace PJAW.RemoteInterface { internal class _Placeholder { } }
+namespace PJAW.RemoteInterface.Data { internal class _Placeholder { } }
+namespace PJAW.TemperatureLog { internal class _Placeholder { } }
+namespace PJAW.ACVoltageLog { internal class _Placeholder { } }
+namespace PJAW.ACCurrentLog { internal class _Placeholder { } }
+namespace PJAW.FanInfoLog { internal class _Placeholder { } }
+namespace PJAW.BrightnessLog { internal class _Placeholder { } }
+namespace PJAW.MenuSettingsLog { internal class _Placeholder { } }
