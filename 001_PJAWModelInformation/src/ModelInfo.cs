@@ -12,6 +12,15 @@ namespace PJAW.ModelInformation
         public int Number { get; set; }
     }
 
+    /// <summary>Category numbers: projectors from 1, flat panels from 1001.</summary>
+    public static class Category
+    {
+        public enum CategoryType { Projector = 1, FlatPanel = 1001 }
+
+        public static bool IsProjectorNumber(int number) => number >= (int)CategoryType.Projector && number < 1000;
+        public static bool IsFlatPanelNumber(int number) => number >= (int)CategoryType.FlatPanel && number < 2000;
+    }
+
     [Serializable]
     public class ModelInfo
     {

@@ -1,11 +1,31 @@
-namespace PJAW.Activation { internal class _Placeholder { } }
 namespace PJAW.MonitorInformation { internal class _Placeholder { } }
-namespace PJAW.RemainingCapacityInfo { internal class _Placeholder { } }
 namespace PJAW.RemoteInterface { internal class _Placeholder { } }
 namespace PJAW.RemoteInterface.Data { internal class _Placeholder { } }
-namespace PJAW.TemperatureLog { internal class _Placeholder { } }
-namespace PJAW.ACVoltageLog { internal class _Placeholder { } }
-namespace PJAW.ACCurrentLog { internal class _Placeholder { } }
-namespace PJAW.FanInfoLog { internal class _Placeholder { } }
-namespace PJAW.BrightnessLog { internal class _Placeholder { } }
-namespace PJAW.MenuSettingsLog { internal class _Placeholder { } }
+
+namespace PJAW
+{
+    /// <summary>The titles of the issues that fill the members still throwing NotImplementedException.</summary>
+    public static class Pending
+    {
+        public const string DeviceCommunication = "Device communication: polling worker, status update, test connection, cameras, DIGITAL LINK switchers, device control, geometry calibration";
+        public const string Histories = "Histories, error logs, maintenance, DIO, reports and download files";
+        public const string Settings = "Settings, notifications by mail and SNMP, gateway, MMCS schedules, remote-maintenance state";
+    }
+}
+
+namespace PJAW.Activation
+{
+    public enum LicenseType { NONE, NORMAL, PRIMITIVE }
+}
+
+namespace PJAW.GatewayConfig
+{
+    /// <summary>The gateway server that the main server sends its data to.</summary>
+    [System.Serializable]
+    public class GwSettingConfig
+    {
+        public string ServerAddress { get; set; }
+        /// <summary>"1" for a server, else a terminal.</summary>
+        public string DestinationType { get; set; }
+    }
+}

@@ -15,6 +15,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using PJAW.ModelInformation;
+using PJAW.ProjectorInformation;
 
 namespace PJAW.Definition
 {
@@ -26,6 +27,8 @@ namespace PJAW.Definition
         private readonly object _lock = new object();
         private List<ModelInfo> _models = new List<ModelInfo>();
         private Dictionary<string, string> _texts = new Dictionary<string, string>();
+
+        private string _path;
 
         private DefinitionManager() { }
 
@@ -124,6 +127,7 @@ namespace PJAW.Definition
             {
                 _models = models;
                 _texts = texts;
+                _path = path;
             }
             return true;
         }
@@ -135,8 +139,62 @@ namespace PJAW.Definition
         /// <summary>The definition of a model name, or null when none names it.</summary>
         public ModelInfo GetModelInfo(string modelName)
         {
+            ModelInfo model;
             lock (_lock)
-                return _models.Find(m => m.ModelNames.Contains(modelName ?? string.Empty));
+                model = _models.Find(m => m.ModelNames.Contains(modelName ?? string.Empty));
+            // A definition dropped by RemoveUnusedDefinitions is read again from the file.
+            if (model == null && _path != null && Load(_path))
+                lock (_lock)
+                    model = _models.Find(m => m.ModelNames.Contains(modelName ?? string.Empty));
+            return model;
+        }
+
+        /// <summary>Drops the definitions of the models that no device uses; the PJLink common one stays.</summary>
+        public void RemoveUnusedDefinitions(HashSet<string> usedModelNames)
+        {
+            lock (_lock)
+                _models.RemoveAll(m => !m.IsPjLinkModel && !m.ModelNames.Exists(usedModelNames.Contains));
+        }
+
+        /// <summary>The kind of definition of a model name; modelMigrate tells whether a device of it needs a new object (every model is built as ProjectorInfo, so never).</summary>
+        public ModelDefinitionType GetModelType(string modelName, out bool modelMigrate)
+        {
+            modelMigrate = false;
+            return GetModelInfo(modelName)?.Type ?? ModelDefinitionType.Unknown;
+        }
+
+        /// <summary>Gives the device the definition of its model name; an unknown model gets the PJLink common one.</summary>
+        public void SetModelInfo(DeviceInfoBase device)
+        {
+            var model = GetModelInfo(device.ModelName);
+            device.ModelType = model?.Type ?? ModelDefinitionType.Unknown;
+            device.ModelInformation = model ?? GetModelInfo(PjLinkModel.ModelName) ?? new ModelInfo();
+        }
+
+        public void RefreshModelInfo(DeviceInfoBase device) => SetModelInfo(device);
+
+        public DeviceInfoBase CreateDeviceInfo(string ipAddress, string userName, string password, string pjlinkPassword, string modelName)
+        {
+            var device = new ProjectorInfo(ipAddress, userName, password, pjlinkPassword) { ModelName = modelName };
+            SetModelInfo(device);
+            return device;
+        }
+
+        /// <summary>A copy of the device with its model's current definition; isNewModel drops the data read under the old one.</summary>
+        public DeviceInfoBase CreateDeviceInfo(DeviceInfoBase source, bool isNewModel)
+        {
+            var device = (DeviceInfoBase)source.Clone();
+            if (isNewModel)
+                device.InternalDataList.Clear();
+            SetModelInfo(device);
+            return device;
+        }
+
+        /// <summary>The flat-panel variant ("FP_" + id) of a message when the definitions hold one.</summary>
+        public string GetMessageId(string messageId, bool isFp)
+        {
+            string fp = "FP_" + messageId;
+            return isFp && (GetDetailMessage(fp) != string.Empty || GetProcedureMessage(fp) != string.Empty) ? fp : messageId;
         }
 
         // A text in the current UI culture, else in its language, else the neutral one; "" when none.

@@ -3,6 +3,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Serialization;
 
 namespace PJAW.ProjectorInformation
@@ -104,6 +105,9 @@ namespace PJAW.ProjectorInformation
         public void AddDevice(AroundDeviceInfoBase device) => AroundDeviceInfos.Add(device);
 
         public bool RemoveDevice(AroundDeviceInfoBase device) => AroundDeviceInfos.RemoveAll(d => d.Id == device.Id) > 0;
+
+        /// <summary>The first error that a device's CheckInput finds; Success when none does.</summary>
+        public ErrorId CheckInput() => AroundDeviceInfos.Select(d => d.CheckInput()).FirstOrDefault(r => r != ErrorId.Success);
     }
 
     /// <summary>The digital I/O setting of a network camera; the DIO issue gives it its members.</summary>

@@ -3,6 +3,9 @@
  */
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
 using PJAW.ModelInformation;
 
@@ -13,6 +16,7 @@ namespace PJAW.ProjectorInformation
     [XmlInclude(typeof(FanPartsData)), XmlInclude(typeof(SimpleFanPartsData)), XmlInclude(typeof(SelfBitFanPartsData))]
     public class ProjectorInternalData
     {
+        [XmlType("PartsErrorStatus")]
         public enum ErrorStatus { OK, Warning, Error }
 
         public InternalDataId Id { get; set; }
@@ -45,5 +49,138 @@ namespace PJAW.ProjectorInformation
         public List<ProjectorInternalData> InternalDataList { get; set; } = new List<ProjectorInternalData>();
 
         public ProjectorInternalData GetData(InternalDataId id) => InternalDataList.Find(x => x.Id == id);
+
+        public DeviceStatus Status { get; set; } = new DeviceStatus();
+        public DeviceSetting Setting { get; set; } = new DeviceSetting();
+        public string SerialNumber { get; set; } = string.Empty;
+        public int? MaximumBrightness { get; set; }
+        public ProjectorConnectStatus ConnectStatus => Status.ConnectStatus;
+        public ProjectorPowerStatus PowerStatus => Status.PowerStatus;
+        public ProjectorAvMuteStatus AvMuteStatus { get; set; }
+        /// <summary>The resource key of the lamp mode the device reports.</summary>
+        public string LampMode { get; set; } = string.Empty;
+        [XmlIgnore] public bool IsAbortedUpdate { get; set; }
+        [XmlIgnore] public DateTime RemotePreviewLastUpdateDate { get; set; }
+
+        public bool IsExistLamp1 => GetData(InternalDataId._200_LampTotalTime1) != null;
+        public bool IsExistLamp2 => GetData(InternalDataId._201_LampTotalTime2) != null;
+        public bool IsExistLamp3 => GetData(InternalDataId._202_LampTotalTime3) != null;
+        public bool IsExistLamp4 => GetData(InternalDataId._202_LampTotalTime4) != null;
+        public bool IsLamp1On { get; set; }
+        public bool IsLamp2On { get; set; }
+        public bool IsLamp3On { get; set; }
+        public bool IsLamp4On { get; set; }
+        public double? Lamp1WarnTime { get; set; }
+        public double? Lamp2WarnTime { get; set; }
+        public double? Lamp3WarnTime { get; set; }
+        public double? Lamp4WarnTime { get; set; }
+        public double? Lamp1ShutTime { get; set; }
+        public double? Lamp2ShutTime { get; set; }
+        public double? Lamp3ShutTime { get; set; }
+        public double? Lamp4ShutTime { get; set; }
+
+        private bool isExist(ErrorType type) => Status.List.Exists(e => (e.Type & type) == type);
+        public bool IsExistError => isExist(ErrorType.Error);
+        public bool IsExistWarning => isExist(ErrorType.Warning);
+        public bool IsExistSosError => isExist(ErrorType.SosError);
+        /// <summary>Pre-warning information that the parts calculation sets.</summary>
+        [XmlIgnore] public bool IsExistReplaceInformation { get; set; }
+        [XmlIgnore] public bool IsExistCleaningInformation { get; set; }
+        [XmlIgnore] public bool IsExistOverhaulInformation { get; set; }
+        [XmlIgnore] public bool IsExistAddedContinuousOperationInfo { get; set; }
+        [XmlIgnore] public bool IsExistUnconditionallyNotifyInfo { get; set; }
+        public bool IsExistInformation => IsExistReplaceInformation || IsExistCleaningInformation || IsExistOverhaulInformation;
+        public bool IsExistAnyInformation => IsExistInformation || IsExistAddedContinuousOperationInfo || IsExistUnconditionallyNotifyInfo;
+
+        public List<PreWarningPartsData> PreWarningPartsDataList => InternalDataList.OfType<PreWarningPartsData>().ToList();
+        public List<TemperaturePartsData> TemperaturePartsList => InternalDataList.OfType<TemperaturePartsData>().ToList();
+        public List<ProjectorInternalData> GetFanPartsData() => InternalDataList.FindAll(x => x is FanPartsData || x is SimpleFanPartsData || x is SelfBitFanPartsData);
+        /// <summary>The data when the model defines it, whether or not the device has sent a value.</summary>
+        public ProjectorInternalData GetDefinedPartsData(InternalDataId id) => GetData(id);
+        /// <summary>The data when the device has sent a valid value for it.</summary>
+        public ProjectorInternalData GetAvailablePartsData(InternalDataId id) => InternalDataList.Find(x => x.Id == id && x.IsValueValid);
+
+        [field: NonSerialized] public event EventHandler<ErrorStatusEventArgs> ErrorAdded;
+        [field: NonSerialized] public event EventHandler<ErrorStatusEventArgs> ErrorRecovered;
+        [field: NonSerialized] public event EventHandler<ProjectorEventArgs> SystemLogSet;
+        [field: NonSerialized] public event EventHandler<ProjectorEventArgs> UpdateFinished;
+        [field: NonSerialized] public event EventHandler<ReplaceTreeRequestEventArgs> ReplaceTreeRequest;
+        [field: NonSerialized] public event EventHandler<SignalControledEventArgs> SignalControled;
+        [field: NonSerialized] public event EventHandler<ProjectorEventArgs> NoSignalRecovered;
+        [field: NonSerialized] public event EventHandler<ProjectorEventArgs> SosRecovered;
+        [field: NonSerialized] public event EventHandler ModelInfoChanged;
+
+        public void RaiseModelInfoChangedEvent(object sender) => ModelInfoChanged?.Invoke(sender, EventArgs.Empty);
+
+        /// <summary>Empties the error list and raises ErrorRecovered with what it held.</summary>
+        public void ClearErrorWithRecoverEvent()
+        {
+            var recovered = Status.List;
+            Status.List = new List<ErrorStatus>();
+            if (recovered.Count > 0)
+                ErrorRecovered?.Invoke(this, new ErrorStatusEventArgs(this, recovered));
+        }
+
+        public void ClearAroundDeviceInfoList() => AroundDeviceInfos = new AroundDeviceInfoList();
+
+        /// <summary>A deep copy without the event subscribers.</summary>
+        public object Clone()
+        {
+            using (var stream = new MemoryStream())
+            {
+                var formatter = new BinaryFormatter();
+                formatter.Serialize(stream, this);
+                stream.Position = 0;
+                return formatter.Deserialize(stream);
+            }
+        }
+
+        /// <summary>Success when the other object is the same model and, where both know it, the same serial number.</summary>
+        public ErrorId EqualsModel(DeviceInfoBase other)
+        {
+            if (other.ModelName != ModelName)
+                return ErrorId.ErrorDifferentDevice;
+            if (!string.IsNullOrEmpty(SerialNumber) && !string.IsNullOrEmpty(other.SerialNumber) && other.SerialNumber != SerialNumber)
+                return ErrorId.ErrorDifferentDevice;
+            return ErrorId.Success;
+        }
+
+        public static ErrorId CheckParam(string userName, string password, string pjlinkPassword, string memo) =>
+            userName == null || password == null || pjlinkPassword == null || memo == null ? ErrorId.ErrInternal : ErrorId.Success;
+
+        public override bool CanChange => true;
+        public override bool CanDelete => true;
+        public override bool CanMove => true;
+
+        public override void ChangeInfo(TreeNodeBase info)
+        {
+            base.ChangeInfo(info);
+            var device = (DeviceInfoBase)info;
+            IpAddress = device.IpAddress;
+            UserName = device.UserName;
+            Password = device.Password;
+            PJLinkPassword = device.PJLinkPassword;
+            Memo2 = device.Memo2;
+            ClientType = device.ClientType;
+        }
+
+        public void ResetConnectWarning() => throw new NotImplementedException(Pending.DeviceCommunication);
+        public void SetMaintenanceSetting(List<PartsMaintenanceSetting> setting) => throw new NotImplementedException(Pending.Histories);
+        public void UpdateUsedTimeValue(UsedTimeHistoryList history) => throw new NotImplementedException(Pending.Histories);
+    }
+
+    /// <summary>A device registered by address and account before its model is known.</summary>
+    [Serializable]
+    public class ProjectorInfo : DeviceInfoBase
+    {
+        public ProjectorInfo() { }
+
+        public ProjectorInfo(string ipAddress, string userName, string password, string pjlinkPassword)
+        {
+            IpAddress = ipAddress;
+            UserName = userName;
+            Password = password;
+            PJLinkPassword = pjlinkPassword;
+        }
     }
 }

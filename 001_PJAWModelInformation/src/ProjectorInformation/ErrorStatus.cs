@@ -19,6 +19,7 @@ namespace PJAW.ProjectorInformation
     [Serializable]
     public class ErrorStatus
     {
+        public ErrorStatus() : this(ErrorType.None, null) { }
         public ErrorStatus(ErrorType type, string detailMessageId) : this(type, detailMessageId, new List<string>()) { }
         public ErrorStatus(ErrorType type, string detailMessageId, List<string> procedureMessageId)
         {
@@ -62,6 +63,8 @@ namespace PJAW.ProjectorInformation
         public List<ErrorStatus> List { get; set; } = new List<ErrorStatus>();
         public DateTime LastErrorDate { get; set; }
         public DateTime SosErrorDate { get; set; }
+        public ProjectorPowerStatus PowerStatus { get; set; }
+        public ProjectorConnectStatus ConnectStatus { get; set; }
     }
 }
 
@@ -73,6 +76,9 @@ namespace PJAW.ProjectorInformation
     {
         public SignalControlMode NoSignalControl { get; set; }
     }
+
+    /// <summary>The kind of equipment that an incident of a calibration report names.</summary>
+    public enum EquipmentTypes { FORMAT_ASSET }
 
     /// <summary>An incident of a calibration report: the device it names and its error codes.</summary>
     [Serializable]

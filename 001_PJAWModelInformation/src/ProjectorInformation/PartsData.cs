@@ -19,6 +19,7 @@ namespace PJAW.ProjectorInformation
         /// <summary>The part whose history holds the time the device runs.</summary>
         public const string SetRunTimePartsDefId = "SetRunTime";
         public string PartsDefId { get; set; }
+        public double TotalUseHour { get; set; }
     }
 
     [Serializable]
@@ -55,6 +56,7 @@ namespace PJAW.ProjectorInformation
     public class SelfBitFanPartsData : ProjectorInternalData
     {
         public double Rpm { get; set; }
+        public double TargetRpm { get; set; }
         public double RatedRpm { get; set; }
         public ErrorStatus Status { get; set; }
     }

@@ -11,6 +11,9 @@ namespace PJAW.ProjectorInformation
 
     public enum ProjectorAvMuteStatus { Unknown, Off, On }
 
+    /// <summary>Whether the last exchange with the device worked and found the registered device.</summary>
+    public enum ProjectorConnectStatus { Unknown, OK, NG, DifferentProjector }
+
     [Serializable]
     public class ErrorStatusValue
     {

@@ -38,6 +38,17 @@ namespace PJAW.ProjectorInformation
 
         /// <summary>Every node below this one, depth first.</summary>
         public List<TreeNodeBase> GetAllNodeList() => SubNodes.SelectMany(n => new[] { n }.Concat(n.GetAllNodeList())).ToList();
+
+        public virtual bool CanChange => true;
+        public virtual bool CanDelete => true;
+        public virtual bool CanMove => true;
+
+        /// <summary>Takes the editable values of another node of the same kind.</summary>
+        public virtual void ChangeInfo(TreeNodeBase info)
+        {
+            Name = info.Name;
+            Memo = info.Memo;
+        }
     }
 
     [Serializable]
@@ -45,6 +56,26 @@ namespace PJAW.ProjectorInformation
     {
         public bool IsCamera { get; set; }
         public NetworkCameraInfo networkCameraInfo { get; set; }
+        /// <summary>The address and category of the DIGITAL LINK switcher that the group stands for.</summary>
+        public string IpAddress { get; set; }
+        public int Category { get; set; }
+
+        public GroupInfo() { }
+        public GroupInfo(string name, string memo, bool isCamera) { Name = name; Memo = memo; IsCamera = isCamera; }
+        public GroupInfo(string name, string memo, string ipAddress, int category) { Name = name; Memo = memo; IpAddress = ipAddress; Category = category; }
+
+        public static ErrorId CheckParam(string name, string memo) =>
+            string.IsNullOrEmpty(name) || memo == null ? ErrorId.ErrInternal : ErrorId.Success;
+
+        /// <summary>Whether the node is a child of this group, or with recursive, anywhere below it.</summary>
+        public bool Contains(TreeNodeBase node, bool recursive) =>
+            (recursive ? GetAllNodeList() : SubNodes).Exists(n => n.Id == node.Id);
+
+        public override void ChangeInfo(TreeNodeBase info)
+        {
+            base.ChangeInfo(info);
+            IsCamera = ((GroupInfo)info).IsCamera;
+        }
 
         public List<DeviceInfoBase> GetAllProjectorList() => GetAllNodeList().OfType<DeviceInfoBase>().ToList();
         public List<GroupInfo> GetAllGroupList() => GetAllNodeList().OfType<GroupInfo>().ToList();
@@ -53,5 +84,8 @@ namespace PJAW.ProjectorInformation
     [Serializable]
     public class RootGroup : GroupInfo
     {
+        public override bool CanDelete => false;
+        public override bool CanMove => false;
+        public List<DeviceInfoBase> AllProjectorList => GetAllProjectorList();
     }
 }

@@ -18,7 +18,7 @@ namespace PJAW.RemoteInterface.Data
     [Serializable]
     public class TemperatureParts
     {
-        public int PartsId { get; set; }
+        public string PartsId { get; set; }
         public string Name { get; set; }
         public string TemperatureC { get; set; }
         public string TemperatureF { get; set; }
@@ -29,8 +29,8 @@ namespace PJAW.RemoteInterface.Data
     public class FanParts
     {
         public enum FanStatus { OK, Warning, Error }
-        public enum FanPartsDataType { Standard, Simple, SelfBit }
-        public int PartsId { get; set; }
+        public enum FanPartsDataType { Standard, Simple, FANV2 }
+        public string PartsId { get; set; }
         public string Name { get; set; }
         public string Voltage { get; set; }
         public Threshold Threshold { get; set; } = new Threshold();
@@ -46,14 +46,15 @@ namespace PJAW.RemoteInterface.Data
         public bool IsExist { get; set; }
         public bool IsOn { get; set; }
         public double Time { get; set; }
-        public Threshold Threshold { get; set; }
+        public Threshold Threshold { get; set; } = new Threshold();
     }
 
     [Serializable]
     public class DayUsedTime
     {
-        public DateTime Date { get; set; }
-        public double Time { get; set; }
+        /// <summary>yyyy/MM/dd</summary>
+        public string Day { get; set; }
+        public double UsedTime { get; set; }
     }
 
     [Serializable]

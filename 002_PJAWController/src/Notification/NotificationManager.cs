@@ -18,5 +18,41 @@ namespace PJAW.Controller.Notification
 
     public class NotificationManager
     {
+        private readonly List<NotificationItem> _pending = new List<NotificationItem>();
+
+        public event EventHandler AlarmRequired;
+
+        /// <summary>Keeps an item until the next Execute.</summary>
+        public void Add(NotificationItem item)
+        {
+            lock (_pending)
+                _pending.Add(item);
+        }
+
+        /// <summary>Sends the items kept since the last call.</summary>
+        public void Execute() => execute(item => true);
+
+        /// <summary>Sends the kept items of one device.</summary>
+        public void Execute(Guid deviceId) => execute(item => item.Device?.Id == deviceId);
+
+        private void execute(Predicate<NotificationItem> match)
+        {
+            List<NotificationItem> items;
+            lock (_pending)
+            {
+                items = _pending.FindAll(match);
+                _pending.RemoveAll(match);
+            }
+            if (items.Count > 0)
+                send(items);
+        }
+
+        /// <summary>Sends one item at once.</summary>
+        public void Execute(NotificationItem item) => send(new List<NotificationItem> { item });
+
+        /// <summary>Sends the low-disk notice of the kept capacity items.</summary>
+        public void ExecuteRemainigNotify() => throw new NotImplementedException(Pending.Settings);
+
+        private void send(List<NotificationItem> items) => throw new NotImplementedException(Pending.Settings);
     }
 }

@@ -1,7 +1,10 @@
 /*
- * Base of the processes that talk to a device on a worker thread and report when they finish.
+ * Base of the processes that talk to a device on a worker thread and report when they finish,
+ * and the queues that run them, at most ThreadMax at a time.
  */
 using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 
 namespace PJAW.Controller.Process
 {
@@ -13,6 +16,88 @@ namespace PJAW.Controller.Process
 
         public ErrorId Result { get; protected set; }
 
+        /// <summary>The device the process talks to; Guid.Empty when it is not a registered device.</summary>
+        public virtual Guid DeviceId => Guid.Empty;
+
         protected void OnFinished() => Finished?.Invoke(this, EventArgs.Empty);
+
+        protected abstract ErrorId Execute();
+
+        /// <summary>Runs the process on the calling thread and raises Finished.</summary>
+        public void StartProcessSync()
+        {
+            try
+            {
+                Result = Execute();
+            }
+            catch (Exception e)
+            {
+                Logger.Instance.WriteTrace(GetType().Name, e);
+                Result = ErrorId.ErrUnknown;
+            }
+            OnFinished();
+        }
+    }
+
+    public abstract class CommunicateManagerBase<T> where T : CommunicateManagerBase<T>, new()
+    {
+        private readonly List<CommunicateProcessBase> _waiting = new List<CommunicateProcessBase>();
+        private readonly List<CommunicateProcessBase> _running = new List<CommunicateProcessBase>();
+
+        public static T Instance { get; } = new T();
+
+        public int ThreadMax { get; set; } = 16;
+
+        public bool IsCommunicate
+        {
+            get { lock (_waiting) return _waiting.Count + _running.Count > 0; }
+        }
+
+        public bool IsCommunicateDevice(Guid deviceId)
+        {
+            lock (_waiting)
+                return _waiting.Exists(p => p.DeviceId == deviceId) || _running.Exists(p => p.DeviceId == deviceId);
+        }
+
+        public bool EnQueue(CommunicateProcessBase process)
+        {
+            if (process == null)
+                return false;
+            lock (_waiting)
+                _waiting.Add(process);
+            startWaiting();
+            return true;
+        }
+
+        private void startWaiting()
+        {
+            lock (_waiting)
+            {
+                while (_waiting.Count > 0 && _running.Count < ThreadMax)
+                {
+                    var process = _waiting[0];
+                    _waiting.RemoveAt(0);
+                    _running.Add(process);
+                    Task.Run(() =>
+                    {
+                        process.StartProcessSync();
+                        lock (_waiting)
+                            _running.Remove(process);
+                        startWaiting();
+                    });
+                }
+            }
+        }
+    }
+
+    public class RemotePreviewCommunicateManager : CommunicateManagerBase<RemotePreviewCommunicateManager> { }
+
+    /// <summary>Turns a device's output off or on while it has no signal.</summary>
+    public class SignalControlProcess : CommunicateProcessBase
+    {
+        public SignalControlProcess(PJAW.ProjectorInformation.DeviceInfoBase projector) { Projector = projector; }
+        public PJAW.ProjectorInformation.DeviceInfoBase Projector { get; }
+        public override Guid DeviceId => Projector.Id;
+        protected override ErrorId Execute() => throw new NotImplementedException(Pending.DeviceCommunication);
     }
 }

@@ -1,0 +1,43 @@
+/*
+ * The settings of the main server from the appSettings of its .config; a setting that is not
+ * there keeps its default.
+ */
+using System;
+using System.Configuration;
+using System.Globalization;
+
+namespace PJAW.Controller
+{
+    public class AppConfig
+    {
+        public int MaxRegisterableProjectors { get; set; } = ProjectorManager.DEFAULT_MAX_REGISTERABLE_PROJECTORS;
+        public int PastHistoryMaxCount { get; set; } = 30;
+        public int MailLogLoadMaxCount { get; set; } = 1000;
+        public int PjLinkCategoryNumber { get; set; } = (int)PJAW.ModelInformation.Category.CategoryType.Projector;
+        public bool InitialLoadHistory { get; set; } = ProjectorManager.DEFAULT_INITIAL_LOAD_HISTORY;
+        public bool InitialLoadTemperatureHistory { get; set; } = ProjectorManager.DEFAULT_INITIAL_LOAD_HISTORY;
+        public bool InitailLoadACVoltageHistory { get; set; } = ProjectorManager.DEFAULT_INITIAL_LOAD_HISTORY;
+        public bool InitailLoadACCurrentHistory { get; set; } = ProjectorManager.DEFAULT_INITIAL_LOAD_HISTORY;
+        public bool InitailLoadFanInfoHistory { get; set; } = ProjectorManager.DEFAULT_INITIAL_LOAD_HISTORY;
+        public bool InitailLoadBrightnessHistory { get; set; } = ProjectorManager.DEFAULT_INITIAL_LOAD_HISTORY;
+        public bool InitailLoadBrightnessSensorLightDriveHistory { get; set; } = ProjectorManager.DEFAULT_INITIAL_LOAD_HISTORY;
+        public bool InitailLoadMenuSettingsHistory { get; set; } = ProjectorManager.DEFAULT_INITIAL_LOAD_HISTORY;
+    }
+
+    public class AppConfigManager
+    {
+        public static AppConfigManager Instance { get; } = new AppConfigManager();
+
+        public AppConfig Config { get; } = new AppConfig();
+
+        private AppConfigManager()
+        {
+            foreach (var property in typeof(AppConfig).GetProperties())
+            {
+                string value = ConfigurationManager.AppSettings[property.Name];
+                if (value != null)
+                    property.SetValue(Config, Convert.ChangeType(value, property.PropertyType, CultureInfo.InvariantCulture));
+            }
+        }
+    }
+}

@@ -1,0 +1,156 @@
+/*
+ * The stores the controller keeps beside the projector tree: error log, maintenance settings,
+ * recorded internal data, histories, DIO, calibration results, gateway settings, camera images
+ * and the tree log.
+ */
+using System;
+using System.Collections.Generic;
+using System.IO;
+using PJAW.DataAccesser;
+using PJAW.GatewayConfig;
+using PJAW.ModelInformation;
+using PJAW.ProjectorInformation;
+using PJAW.ACCurrentLog;
+using PJAW.ACVoltageLog;
+using PJAW.BrightnessLog;
+using PJAW.FanInfoLog;
+using PJAW.MenuSettingsLog;
+using PJAW.TemperatureLog;
+
+namespace PJAW.Controller
+{
+    public class ErrorLogManager
+    {
+        public static ErrorLogManager Instance { get; } = new ErrorLogManager();
+
+        public void Add(Notification.NotificationItem item) => throw new NotImplementedException(Pending.Histories);
+        public void AddRange(DateTime occurredDateTime, DeviceInfoBase device, TreeNodeBase parent, List<ErrorStatus> list) => throw new NotImplementedException(Pending.Histories);
+        /// <summary>Logs as recovered the stored errors that no device holds any more.</summary>
+        public void Execute(RootGroup rootGroup) => throw new NotImplementedException(Pending.Histories);
+    }
+
+    public class MaintenanceSettingManager
+    {
+        public static MaintenanceSettingManager Instance { get; } = new MaintenanceSettingManager();
+
+        /// <summary>Nothing is stored until the maintenance settings are kept, so there is nothing to delete.</summary>
+        public ErrorId Delete(Guid deviceId) => ErrorId.Success;
+        public List<PartsMaintenanceSetting> GetSetting(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
+        public ErrorId SetSetting(Guid deviceId, List<PartsMaintenanceSetting> list) => throw new NotImplementedException(Pending.Histories);
+        public ErrorId UpdateSetting(Guid deviceId, ModelInfo modelInfo) => throw new NotImplementedException(Pending.Histories);
+    }
+
+    /// <summary>The internal data of every device, recorded in Record mode and played back in Demo mode.</summary>
+    [Serializable]
+    public class InternalDataList
+    {
+        public KeyValueDataList<Guid, List<ProjectorInternalData>> List { get; set; } = new KeyValueDataList<Guid, List<ProjectorInternalData>>();
+        public KeyValueDataList<Guid, List<AroundDeviceInfoBase>> AroundDeviceList { get; set; } = new KeyValueDataList<Guid, List<AroundDeviceInfoBase>>();
+    }
+
+    public class InternalDataListManager
+    {
+        public static InternalDataListManager Instance { get; } = new InternalDataListManager();
+
+        private IDataAccess<InternalDataList> access => new XmlFileAccess<InternalDataList>(Path.Combine(ApplicationInfo.DataFolderPath, "internal_data_list.xml"), false, false);
+
+        public InternalDataList DataList { get; private set; } = new InternalDataList();
+
+        public void Load()
+        {
+            InternalDataList list;
+            DataList = access.GetData(out list) ? list : new InternalDataList();
+        }
+
+        public void Save(InternalDataList list)
+        {
+            DataList = list;
+            access.SetData(list);
+        }
+    }
+
+    /// <summary>A history store of each device; nothing is kept until the history issue fills it, so Clear has nothing to remove.</summary>
+    public abstract class HistoryManagerBase<TManager, TList> where TManager : HistoryManagerBase<TManager, TList>, new()
+    {
+        public static TManager Instance { get; } = new TManager();
+
+        public ErrorId Clear(Guid deviceId) => ErrorId.Success;
+        public TList GetFirstHistory(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
+    }
+
+    public class UsedTimeHistoryManager : HistoryManagerBase<UsedTimeHistoryManager, UsedTimeHistoryList>
+    {
+        public UsedTimeHistoryList GetHistory(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
+        public UsedTimeHistoryList GetHistoryForLog(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
+        public ErrorId Reset(Guid deviceId, string partsDefId, double totalUseHour, bool save) => throw new NotImplementedException(Pending.Histories);
+    }
+
+    public class TemperatureHistoryManager : HistoryManagerBase<TemperatureHistoryManager, TemperatureHistoryList> { }
+    public class ACVoltageHistoryManager : HistoryManagerBase<ACVoltageHistoryManager, ACVoltageHistoryList> { }
+    public class ACCurrentHistoryManager : HistoryManagerBase<ACCurrentHistoryManager, ACCurrentHistoryList> { }
+    public class FanInfoHistoryManager : HistoryManagerBase<FanInfoHistoryManager, FanInfoHistoryList> { }
+    public class BrightnessHistoryManager : HistoryManagerBase<BrightnessHistoryManager, BrightnessHistoryList> { }
+    public class BrightnessSensorLightDriveHistoryManager : HistoryManagerBase<BrightnessSensorLightDriveHistoryManager, BrightnessSensorLightDriveHistoryList> { }
+    public class MenuSettingsHistoryManager : HistoryManagerBase<MenuSettingsHistoryManager, MenuSettingsHistoryList> { }
+    public class SystemLogManager : HistoryManagerBase<SystemLogManager, object> { }
+    public class NotificationMailHistoryManager : HistoryManagerBase<NotificationMailHistoryManager, object> { }
+    public class BrightDeteriorationLogManager : HistoryManagerBase<BrightDeteriorationLogManager, object> { }
+
+    public class DioManager
+    {
+        public static DioManager Instance { get; } = new DioManager();
+
+        public ErrorId Delete(Guid deviceId, Guid networkCameraId) => throw new NotImplementedException(Pending.Histories);
+        public ErrorId Reset(Guid deviceId, Guid networkCameraId) => throw new NotImplementedException(Pending.Histories);
+        public bool IsMaxSupport(Guid networkCameraId) => throw new NotImplementedException(Pending.Histories);
+    }
+
+    public class GwSettingManager
+    {
+        public static GwSettingManager Instance { get; } = new GwSettingManager();
+
+        private static string path => Path.Combine(ApplicationInfo.DataFolderPath, "gw_server_info.xml");
+
+        /// <summary>The gateway server that is set, or an empty one.</summary>
+        public GwSettingConfig GetServerInfo(bool reload)
+        {
+            GwSettingConfig config;
+            return new XmlFileAccess<GwSettingConfig>(path, false, true).GetData(out config) ? config : new GwSettingConfig();
+        }
+
+        public bool IsServerSet => !string.IsNullOrEmpty(GetServerInfo(false).ServerAddress);
+    }
+
+    public static class ProjectorLogger
+    {
+        public static void WriteProjectorTreeLog(string message, RootGroup root) =>
+            Logger.Instance.WriteInfoTrace(string.Format("{0} ({1} nodes)", message, root?.GetAllNodeList().Count ?? 0));
+
+        public static void WriteTreeNodeLog(TreeNodeBase node, string message) =>
+            Logger.Instance.WriteInfoTrace(string.Format("{0} [{1}] {2}", message, node?.Id, node?.Name));
+    }
+
+    /// <summary>Where the images of a network camera are saved.</summary>
+    public static class NetworkCameraImageDefinition
+    {
+        public static string GetFolderPath(Guid networkCameraId) => Path.Combine(ApplicationInfo.DataFolderPath, "NetworkCamera", networkCameraId.ToString());
+        public static string GetFolderPath(NetworkCameraInfo networkCamera) => GetFolderPath(networkCamera.Id);
+        public static string GetNowImageFilePath(Guid networkCameraId) => Path.Combine(GetFolderPath(networkCameraId), "now.jpg");
+    }
+
+    /// <summary>Where the remote preview images of a device are saved.</summary>
+    public static class RemotePreviewImageDefinition
+    {
+        public static string GetFolderPath(Guid deviceId) => Path.Combine(ApplicationInfo.DataFolderPath, "RemotePreview", deviceId.ToString());
+        public static string GetFolderPath(DeviceInfoBase device) => GetFolderPath(device.Id);
+        public static string GetNowImageFilePath(Guid deviceId) => Path.Combine(GetFolderPath(deviceId), "now.jpg");
+    }
+
+    public class CukAdjustmentResultManager
+    {
+        public static CukAdjustmentResultManager Instance { get; } = new CukAdjustmentResultManager();
+
+        public ErrorId GetErrorWarningInfoFromCukErrorID(int errorId, ref ErrorType type, ref string messageId, ref List<string> procedureMessageIds) =>
+            throw new NotImplementedException(Pending.DeviceCommunication);
+    }
+}
