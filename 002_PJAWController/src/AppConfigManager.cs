@@ -13,6 +13,8 @@ namespace PJAW.Controller
         public int MaxRegisterableProjectors { get; set; } = ProjectorManager.DEFAULT_MAX_REGISTERABLE_PROJECTORS;
         public int PastHistoryMaxCount { get; set; } = 30;
         public int MailLogLoadMaxCount { get; set; } = 1000;
+        public int PollingIntervalMinutes { get; set; } = 5;
+        public string LicenseServerUrl { get; set; } = "http://127.0.0.1:8790/license";
         public int PjLinkCategoryNumber { get; set; } = (int)PJAW.ModelInformation.Category.CategoryType.Projector;
         public bool InitialLoadHistory { get; set; } = ProjectorManager.DEFAULT_INITIAL_LOAD_HISTORY;
         public bool InitialLoadTemperatureHistory { get; set; } = ProjectorManager.DEFAULT_INITIAL_LOAD_HISTORY;

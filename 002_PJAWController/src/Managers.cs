@@ -23,6 +23,14 @@ namespace PJAW.Controller
     {
         public static ErrorLogManager Instance { get; } = new ErrorLogManager();
 
+        public event ErrorLogLoadCompletedEventHandler LoadCompleted;
+
+        public ErrorId Load(int start, int count) => throw new NotImplementedException(Pending.Histories);
+        public ErrorId ClearAllLog() => throw new NotImplementedException(Pending.Histories);
+        public ErrorId SetReadStatus(Guid errorId, ErrorReadInfo.Status status) => throw new NotImplementedException(Pending.Histories);
+        public Dictionary<Guid, double> GetErrorOccurDeviceList() => throw new NotImplementedException(Pending.Histories);
+        public Dictionary<Guid, double> GetWarningOccurDeviceList() => throw new NotImplementedException(Pending.Histories);
+
         public void Add(Notification.NotificationItem item) => throw new NotImplementedException(Pending.Histories);
         public void AddRange(DateTime occurredDateTime, DeviceInfoBase device, TreeNodeBase parent, List<ErrorStatus> list) => throw new NotImplementedException(Pending.Histories);
         /// <summary>Logs as recovered the stored errors that no device holds any more.</summary>
@@ -93,7 +101,11 @@ namespace PJAW.Controller
     public class BrightnessSensorLightDriveHistoryManager : HistoryManagerBase<BrightnessSensorLightDriveHistoryManager, BrightnessSensorLightDriveHistoryList> { }
     public class MenuSettingsHistoryManager : HistoryManagerBase<MenuSettingsHistoryManager, MenuSettingsHistoryList> { }
     public class SystemLogManager : HistoryManagerBase<SystemLogManager, object> { }
-    public class NotificationMailHistoryManager : HistoryManagerBase<NotificationMailHistoryManager, object> { }
+    public class NotificationMailHistoryManager : HistoryManagerBase<NotificationMailHistoryManager, object>
+    {
+        public ErrorId GetTargetNotificationMailList(DeviceInfoBase device, int start, int count, out List<NotificationMailContent> list) =>
+            throw new NotImplementedException(Pending.Settings);
+    }
     public class BrightDeteriorationLogManager : HistoryManagerBase<BrightDeteriorationLogManager, object> { }
 
     public class DioManager
@@ -119,6 +131,13 @@ namespace PJAW.Controller
         }
 
         public bool IsServerSet => !string.IsNullOrEmpty(GetServerInfo(false).ServerAddress);
+
+        public GwSettingConfig GetSetting(bool reload) => throw new NotImplementedException(Pending.Settings);
+        public ErrorId SetSetting(GwSettingConfig config) => throw new NotImplementedException(Pending.Settings);
+        public ErrorId SetServerInfo(GwSettingConfig config) => throw new NotImplementedException(Pending.Settings);
+        public ErrorId SetServerInfoWithFile(string info) => throw new NotImplementedException(Pending.Settings);
+        public ErrorId SetLocationInfo(GwSettingConfig config) => throw new NotImplementedException(Pending.Settings);
+        public void GetGwConnectStatus(out bool isConnect, out string message) => throw new NotImplementedException(Pending.Settings);
     }
 
     public static class ProjectorLogger

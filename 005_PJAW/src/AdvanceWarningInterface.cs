@@ -36,7 +36,7 @@ namespace PJAW
     /// Holds no monitoring data of its own beyond references to the manager singletons. Because the
     /// constructor is private, callers can obtain it only through Instance.
     /// </summary>
-    public class AdvanceWarningInterface
+    public class AdvanceWarningInterface : MarshalByRefObject
     {
         /// <summary>
         /// The CLR runs this static field initializer once per AppDomain, and this is the only

@@ -91,3 +91,8 @@ namespace PJAW.BrightnessLog
 
     [Serializable] public class BrightnessSensorLightDriveHistoryList { }
 }
+
+namespace PJAW.BrightnessLog
+{
+    [Serializable] public class BrightnessSensorLightDriveHistory { }
+}

@@ -10,7 +10,7 @@ using System.Xml.Serialization;
 namespace PJAW.ProjectorInformation
 {
     [Serializable]
-    [XmlInclude(typeof(GroupInfo)), XmlInclude(typeof(RootGroup)), XmlInclude(typeof(DeviceInfoBase))]
+    [XmlInclude(typeof(GroupInfo)), XmlInclude(typeof(RootGroup)), XmlInclude(typeof(DeviceInfoBase)), XmlInclude(typeof(ProjectorInfo))]
     public abstract class TreeNodeBase
     {
         public Guid Id { get; set; } = Guid.NewGuid();

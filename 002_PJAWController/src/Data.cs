@@ -1,0 +1,132 @@
+/*
+ * Data that the main server hands to its clients: licence, settings, users, device control,
+ * error-log state, maintenance, DIO and calibration results.
+ */
+using System;
+using System.Collections.Generic;
+using PJAW.ProjectorInformation;
+
+namespace PJAW.Activation
+{
+    /// <summary>The licence that the licence server granted.</summary>
+    [Serializable]
+    public class LicenseInfo
+    {
+        public LicenseType Type { get; set; }
+        public string TypeName { get; set; }
+        public DateTime StartDate { get; set; }
+        public DateTime EndDate { get; set; }
+        public bool IsRms { get; set; }
+    }
+
+    /// <summary>The activation of this installation: the licence in force, if any.</summary>
+    [Serializable]
+    public class ActivationInfo
+    {
+        public LicenseInfo License { get; set; }
+        public DateTime ActivatedDate { get; set; }
+    }
+}
+
+namespace PJAW.Configuration
+{
+    public enum LanguageKind { English, Japanese }
+
+    [Serializable]
+    public class GeneralConfig
+    {
+        public uint HistoryRetentionCount { get; set; } = 10000;
+        public LanguageKind Language { get; set; }
+    }
+
+    [Serializable]
+    public class AdvanceWarningConfig
+    {
+        public GeneralConfig General { get; set; } = new GeneralConfig();
+    }
+
+    [Serializable] public class MailConfig { }
+    [Serializable] public class SnmpConfig { }
+    public enum SnmpTrapType { Error, Warning }
+}
+
+namespace PJAW.UserList
+{
+    public enum UserAuth { Admin, General }
+
+    /// <summary>A user as the user list shows it, without the password.</summary>
+    [Serializable]
+    public class RegistUserInfo
+    {
+        public string UserName { get; set; }
+        public UserAuth Auth { get; set; }
+        public Guid DeviceId { get; set; }
+    }
+}
+
+namespace PJAW.Control
+{
+    [Serializable] public class ControlRequestData { }
+
+    public class ControlCompletedEventArgs : EventArgs
+    {
+        public List<object> ControlResultDataList { get; set; }
+    }
+
+    public delegate void ControlCompletedEventHandler(object sender, ControlCompletedEventArgs e);
+
+    public class DeviceControlManager
+    {
+        public static DeviceControlManager Instance { get; } = new DeviceControlManager();
+
+        public event ControlCompletedEventHandler ControlCompleted;
+    }
+}
+
+namespace PJAW.Controller
+{
+    [Serializable]
+    public class ErrorReadInfo
+    {
+        public enum Status { Unread, Read }
+    }
+
+    [Serializable] public class NotificationMailContent { }
+    [Serializable] public class MaintenanceSetting { }
+    [Serializable] public class DioResult { }
+
+    public class ErrorLogLoadCompletedEventArgs : EventArgs
+    {
+        public ErrorId Result { get; set; }
+        public List<DeviceErrorStatus> LogList { get; set; }
+    }
+
+    public delegate void ErrorLogLoadCompletedEventHandler(object sender, ErrorLogLoadCompletedEventArgs e);
+
+    public class ActivationEventArgs : EventArgs
+    {
+        public ActivationEventArgs(Activation.ActivationInfo info) { Info = info; }
+        public Activation.ActivationInfo Info { get; }
+    }
+
+    public delegate void ActivationExpiredEventHandler(object sender, ActivationEventArgs e);
+}
+
+namespace PJAW.CukAdjustmentResultLog
+{
+    [Serializable] public class CukAdjustmentResultHistory { }
+    [Serializable] public class CukAdjustmentResultMailInfo { }
+
+    /// <summary>A calibration result with the errors found for each device.</summary>
+    public class CukAdjustmentResultInfo
+    {
+        public CukAdjustmentResultInfo(CukAdjustmentResultMailInfo mailInfo, List<DeviceErrorStatus> deviceErrorStatus)
+        {
+            MailInfo = mailInfo;
+            DeviceErrorStatus = deviceErrorStatus;
+        }
+
+        public CukAdjustmentResultMailInfo MailInfo { get; }
+        public List<DeviceErrorStatus> DeviceErrorStatus { get; }
+    }
+}

@@ -1,0 +1,128 @@
+using System;
+using System.IO;
+using System.Linq;
+using PJAW.Activation;
+using PJAW.ModelInformation;
+using PJAW.ProjectorInformation;
+using PJAW.UserList;
+using Xunit;
+
+// The main server's managers are process-wide singletons.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace PJAW.Tests
+{
+    public class MainServerTests
+    {
+        private static readonly AdvanceWarningInterface awi = start();
+
+        private static AdvanceWarningInterface start()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "pjaw-main-" + Guid.NewGuid());
+            ApplicationInfo.DataFolderPath = Path.Combine(dir, "Data");
+            ApplicationInfo.DefinitionsFileFolder = Path.Combine(dir, "Definitions");
+            Directory.CreateDirectory(ApplicationInfo.DataFolderPath);
+            Directory.CreateDirectory(ApplicationInfo.DefinitionsFileFolder);
+            File.WriteAllText(Path.Combine(ApplicationInfo.DefinitionsFileFolder, "models.def"), "MODEL\t[" + PjLinkModel.ModelName + "]\tPjLink\t1.0\t1\t\n");
+            return Program.Start();
+        }
+
+        private static GroupInfo addGroup(Guid parentId, string name)
+        {
+            GroupInfo group;
+            Assert.Equal(ErrorId.Success, awi.CreateGroupInfo(name, "", false, out group));
+            Assert.Equal(ErrorId.Success, awi.AddGroup(parentId, group));
+            return group;
+        }
+
+        [Fact]
+        public void TreeEditsAreSavedEncryptedAndReloaded()
+        {
+            var root = awi.GetProjectorTree();
+            var hall = addGroup(root.Id, "Hall");
+            var lobby = addGroup(root.Id, "Lobby");
+            var spare = addGroup(root.Id, "Spare");
+            Assert.Equal(ErrorId.Success, awi.ImportDevice(hall.Id, "127.0.0.10", "admin", "secret", "", PjLinkModel.ModelName, "PJ1", ClientSoftwareType.None));
+            var pj = (DeviceInfoBase)awi.GetProjectorTree().Find(hall.Id).SubNodes.Single();
+            Assert.Equal(ModelDefinitionType.PjLink, pj.ModelType);
+            Assert.Equal(ErrorId.ErrorAlreadyExistsIpAddress, awi.ImportDevice(hall.Id, "127.0.0.10", "admin", "secret", "", PjLinkModel.ModelName, "PJ2", ClientSoftwareType.None));
+
+            Assert.Equal(ErrorId.Success, awi.ChangeGroup(lobby.Id, new GroupInfo("Foyer", "north", false)));
+            Assert.Equal(ErrorId.Success, awi.MoveInfo(lobby.Id, pj.Id));
+            Assert.Equal(ErrorId.ErrorCanNotMove, awi.MoveInfo(hall.Id, root.Id));
+            Assert.Equal(ErrorId.Success, awi.DeleteInfo(spare.Id));
+            Assert.Equal(ErrorId.ErrorCanNotDelete, awi.DeleteInfo(root.Id));
+            Assert.DoesNotContain("secret", File.ReadAllText(ApplicationInfo.ProjectorTreeFile));
+
+            Assert.Equal(ErrorId.Success, awi.LoadProjectorTree());
+            var tree = awi.GetProjectorTree();
+            Assert.Null(tree.Find(spare.Id));
+            Assert.Empty(tree.Find(hall.Id).SubNodes);
+            var foyer = tree.Find(lobby.Id);
+            Assert.Equal("Foyer", foyer.Name);
+            var moved = (DeviceInfoBase)foyer.SubNodes.Single();
+            Assert.Equal(pj.Id, moved.Id);
+            Assert.Equal("secret", moved.Password);
+        }
+
+        [Fact]
+        public void UsersArePersistedAndCheckedByPassword()
+        {
+            Assert.Equal(ErrorId.Success, awi.AddUser("operator", "pass1", UserAuth.General));
+            Assert.Equal(ErrorId.ErrorAlreadyExistsUser, awi.AddUser("operator", "other", UserAuth.Admin));
+            Assert.Equal(ErrorId.Success, awi.AddUser("chief", "pass2", UserAuth.Admin));
+            Assert.Equal(ErrorId.Success, awi.LoadUserList());
+
+            Assert.Equal(ErrorId.Success, awi.CheckUserPassword("operator", "pass1"));
+            Assert.Equal(ErrorId.ErrorUserPassword, awi.CheckUserPassword("operator", "wrong"));
+            Assert.Equal(ErrorId.ErrorUserPassword, awi.ChangeUserPassword("operator", "wrong", "pass3"));
+            System.Collections.Generic.List<RegistUserInfo> list;
+            awi.GetUserList("operator", UserAuth.General, out list);
+            Assert.Equal(new[] { "operator" }, list.Select(u => u.UserName));
+            awi.GetUserList("chief", UserAuth.Admin, out list);
+            Assert.Equal(2, list.Count);
+
+            Assert.Equal(ErrorId.Success, awi.DeleteUser("operator"));
+            Assert.Equal(ErrorId.ErrorNotFoundUser, awi.CheckUserPassword("operator", "pass1"));
+            Assert.Equal(ErrorId.ErrorNotFoundUser, awi.DeleteUser("operator"));
+        }
+
+        [Fact]
+        public void LicenceSetupIsRefusedWithoutTheServersConsent()
+        {
+            int setupErrorId;
+            Assert.Equal(ErrorId.ErrorLicenseRefused, awi.SetupLicenseWithCode("ABCD-EFGH", "NORMAL", "20260101", "20361231", out setupErrorId));
+            Assert.Equal(ErrorId.ErrorLicenseRefused, awi.SetupLicenseWithFile("licence file", out setupErrorId));
+            Assert.Equal(LicenseType.NONE, awi.GetLicenseStatus());
+            Assert.Null(awi.GetLicenseInfo());
+        }
+    }
+}
+
+namespace PJAW.Tests
+{
+    public class ProgramTests
+    {
+        [Fact]
+        public void StartedServerAnswersRemotingCallsFromAnotherProcess()
+        {
+            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../005_PJAW/bin/Debug/net48/PJAW.exe"));
+            var info = new System.Diagnostics.ProcessStartInfo("mono", "\"" + exe + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
+            using (var server = System.Diagnostics.Process.Start(info))
+            {
+                try
+                {
+                    Assert.StartsWith("PJAW started", server.StandardOutput.ReadLine());
+                    System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(new System.Runtime.Remoting.Channels.Tcp.TcpClientChannel(), false);
+                    var remote = (AdvanceWarningInterface)Activator.GetObject(typeof(AdvanceWarningInterface), "tcp://127.0.0.1:8787/" + Program.ObjectUri);
+                    Assert.IsType<RootGroup>(remote.GetProjectorTree());
+                    Assert.Equal(LicenseType.NONE, remote.GetLicenseStatus());
+                }
+                finally
+                {
+                    server.Kill();
+                }
+            }
+        }
+    }
+}
