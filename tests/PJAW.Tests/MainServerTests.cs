@@ -48,6 +48,9 @@ namespace PJAW.Tests
             Assert.Equal(ErrorId.ErrorAlreadyExistsIpAddress, awi.ImportDevice(hall.Id, "127.0.0.10", "admin", "secret", "", PjLinkModel.ModelName, "PJ2", ClientSoftwareType.None));
 
             Assert.Equal(ErrorId.Success, awi.ChangeGroup(lobby.Id, new GroupInfo("Foyer", "north", false)));
+            var renamed = (DeviceInfoBase)pj.Clone();
+            renamed.Name = "Stage left";
+            Assert.Equal(ErrorId.Success, awi.ChangeProjector(pj.Id, renamed));
             Assert.Equal(ErrorId.Success, awi.MoveInfo(lobby.Id, pj.Id));
             Assert.Equal(ErrorId.ErrorCanNotMove, awi.MoveInfo(hall.Id, root.Id));
             Assert.Equal(ErrorId.Success, awi.DeleteInfo(spare.Id));
@@ -62,6 +65,7 @@ namespace PJAW.Tests
             Assert.Equal("Foyer", foyer.Name);
             var moved = (DeviceInfoBase)foyer.SubNodes.Single();
             Assert.Equal(pj.Id, moved.Id);
+            Assert.Equal("Stage left", moved.Name);
             Assert.Equal("secret", moved.Password);
         }
 
