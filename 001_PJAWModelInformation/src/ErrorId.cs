@@ -19,5 +19,10 @@ namespace PJAW
         AW_EWS4_ERROR_SUCCESS, AW_EWS4_ERROR_CONFIG_SAVE_FAILED,
         AW_WEB_ERROR_INTERNAL_SERVER_ERROR, AW_WEB_ERROR_NOT_FOUND, AW_WEB_ERROR_HISTORY_NOT_FOUND,
         AW_WEB_ERROR_CREATE_BACKUP_DATA_FILE, AW_WEB_ERROR_CREATE_BACKUP_DATA_FILE_POST_PROCESS,
+
+        // The codes of the web service. Its success is the main server's, so a result passes through unchanged.
+        ID_000_Success = Success,
+        ID_901_Success_WithError = 901, ID_902_ReceiveValueError = 902,
+        ID_6001_SessionNotFound = 6001, ID_6002_NotActivated = 6002, ID_6003_ActivationExpireSoon = 6003, ID_6006 = 6006, ID_6008 = 6008,
     }
 }

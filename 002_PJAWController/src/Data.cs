@@ -52,7 +52,8 @@ namespace PJAW.Configuration
 
 namespace PJAW.UserList
 {
-    public enum UserAuth { Admin, General }
+    /// <summary>An administrator, or a general user (General and User name the same right).</summary>
+    public enum UserAuth { Admin, User, General = User }
 
     /// <summary>A user as the user list shows it, without the password.</summary>
     [Serializable]

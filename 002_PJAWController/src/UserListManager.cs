@@ -1,6 +1,7 @@
 /*
- * The users that may sign in to the main server's clients, kept in the encrypted user_list.xml
- * of the data folder with a hash of each password.
+ * The users that may sign in to the main server's clients, kept in user_list.xml of the data
+ * folder with a hash of each password. Without that file the list starts from
+ * Default_user_list.xml of the init-setting folder, as the projector tree does.
  */
 using System;
 using System.Collections.Generic;
@@ -25,7 +26,9 @@ namespace PJAW.UserList
         private readonly object _lock = new object();
         private List<RegistUser> _users = new List<RegistUser>();
 
-        private static IDataAccess<List<RegistUser>> access => new XmlFileAccess<List<RegistUser>>(Path.Combine(ApplicationInfo.DataFolderPath, "user_list.xml"), true, true);
+        private static string path => Path.Combine(ApplicationInfo.DataFolderPath, "user_list.xml");
+
+        private static IDataAccess<List<RegistUser>> access => new XmlFileAccess<List<RegistUser>>(path, true, false);
 
         private static string hash(string password) => Privatra.Crypt.MD5.Encrypt(password ?? string.Empty);
 
@@ -35,7 +38,10 @@ namespace PJAW.UserList
             List<RegistUser> users;
             lock (_lock)
             {
-                if (!File.Exists(Path.Combine(ApplicationInfo.DataFolderPath, "user_list.xml")))
+                string initial = Path.Combine(ApplicationInfo.InitSettingFileFolder, "Default_user_list.xml");
+                if (!File.Exists(path) && File.Exists(initial))
+                    File.Copy(initial, path);
+                if (!File.Exists(path))
                     _users = new List<RegistUser>();
                 else if (access.GetData(out users))
                     _users = users;

@@ -21,6 +21,7 @@ namespace PJAW.Tests
             string dir = Path.Combine(Path.GetTempPath(), "pjaw-main-" + Guid.NewGuid());
             ApplicationInfo.DataFolderPath = Path.Combine(dir, "Data");
             ApplicationInfo.DefinitionsFileFolder = Path.Combine(dir, "Definitions");
+            ApplicationInfo.InitSettingFileFolder = Path.Combine(dir, "InitSetting");
             Directory.CreateDirectory(ApplicationInfo.DataFolderPath);
             Directory.CreateDirectory(ApplicationInfo.DefinitionsFileFolder);
             File.WriteAllText(Path.Combine(ApplicationInfo.DefinitionsFileFolder, "models.def"), "MODEL\t[" + PjLinkModel.ModelName + "]\tPjLink\t1.0\t1\t\n");
@@ -105,28 +106,43 @@ namespace PJAW.Tests
 
 namespace PJAW.Tests
 {
+    /// <summary>PJAW.exe started from its build folder with an empty Data folder, as README starts it.</summary>
+    public sealed class MainServerProcess : IDisposable
+    {
+        private readonly System.Diagnostics.Process _server;
+
+        public MainServerProcess()
+        {
+            string dir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../005_PJAW/bin/Debug/net48"));
+            if (Directory.Exists(Path.Combine(dir, "Data")))
+                Directory.Delete(Path.Combine(dir, "Data"), true);
+            var info = new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(dir, "PJAW.exe") + "\"") { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = dir };
+            _server = System.Diagnostics.Process.Start(info);
+            FirstLine = _server.StandardOutput.ReadLine();
+        }
+
+        public string FirstLine { get; }
+
+        public void Dispose() => _server.Kill();
+    }
+
+    [CollectionDefinition("PJAW.exe")]
+    public class MainServerCollection : ICollectionFixture<MainServerProcess> { }
+
+    [Collection("PJAW.exe")]
     public class ProgramTests
     {
+        private readonly MainServerProcess _server;
+
+        public ProgramTests(MainServerProcess server) { _server = server; }
+
         [Fact]
         public void StartedServerAnswersRemotingCallsFromAnotherProcess()
         {
-            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../005_PJAW/bin/Debug/net48/PJAW.exe"));
-            var info = new System.Diagnostics.ProcessStartInfo("mono", "\"" + exe + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
-            using (var server = System.Diagnostics.Process.Start(info))
-            {
-                try
-                {
-                    Assert.StartsWith("PJAW started", server.StandardOutput.ReadLine());
-                    System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(new System.Runtime.Remoting.Channels.Tcp.TcpClientChannel(), false);
-                    var remote = (AdvanceWarningInterface)Activator.GetObject(typeof(AdvanceWarningInterface), "tcp://127.0.0.1:8787/" + Program.ObjectUri);
-                    Assert.IsType<RootGroup>(remote.GetProjectorTree());
-                    Assert.Equal(LicenseType.NONE, remote.GetLicenseStatus());
-                }
-                finally
-                {
-                    server.Kill();
-                }
-            }
+            Assert.StartsWith("PJAW started", _server.FirstLine);
+            var remote = (AdvanceWarningInterface)Activator.GetObject(typeof(AdvanceWarningInterface), "tcp://127.0.0.1:8787/" + Program.ObjectUri);
+            Assert.IsType<RootGroup>(remote.GetProjectorTree());
+            Assert.Equal(LicenseType.NONE, remote.GetLicenseStatus());
         }
     }
 }

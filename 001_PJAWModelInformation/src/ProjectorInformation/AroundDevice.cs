@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Xml.Serialization;
 
 namespace PJAW.ProjectorInformation
@@ -12,6 +13,7 @@ namespace PJAW.ProjectorInformation
 
     [Serializable]
     [XmlInclude(typeof(NetworkCameraInfo)), XmlInclude(typeof(DigitalLinkSwitcherInfo))]
+    [KnownType(typeof(NetworkCameraInfo)), KnownType(typeof(DigitalLinkSwitcherInfo))]
     public abstract class AroundDeviceInfoBase
     {
         protected AroundDeviceInfoBase() { }

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using PJAW.ModelInformation;
 
@@ -14,6 +15,8 @@ namespace PJAW.ProjectorInformation
     [Serializable]
     [XmlInclude(typeof(PreWarningPartsData)), XmlInclude(typeof(ContinuousOperationPartsData)), XmlInclude(typeof(TemperaturePartsData))]
     [XmlInclude(typeof(FanPartsData)), XmlInclude(typeof(SimpleFanPartsData)), XmlInclude(typeof(SelfBitFanPartsData))]
+    [KnownType(typeof(PreWarningPartsData)), KnownType(typeof(ContinuousOperationPartsData)), KnownType(typeof(TemperaturePartsData))]
+    [KnownType(typeof(FanPartsData)), KnownType(typeof(SimpleFanPartsData)), KnownType(typeof(SelfBitFanPartsData))]
     public class ProjectorInternalData
     {
         [XmlType("PartsErrorStatus")]

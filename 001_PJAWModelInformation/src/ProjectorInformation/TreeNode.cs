@@ -5,12 +5,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Xml.Serialization;
 
 namespace PJAW.ProjectorInformation
 {
     [Serializable]
     [XmlInclude(typeof(GroupInfo)), XmlInclude(typeof(RootGroup)), XmlInclude(typeof(DeviceInfoBase)), XmlInclude(typeof(ProjectorInfo))]
+    [KnownType(typeof(GroupInfo)), KnownType(typeof(RootGroup)), KnownType(typeof(DeviceInfoBase)), KnownType(typeof(ProjectorInfo))]
     public abstract class TreeNodeBase
     {
         public Guid Id { get; set; } = Guid.NewGuid();

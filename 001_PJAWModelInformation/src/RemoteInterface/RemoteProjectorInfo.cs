@@ -12,6 +12,7 @@ namespace PJAW.RemoteInterface.Data
     {
         public RemoteProjectorInfo(DeviceInfoBase device) { Device = device; }
         public DeviceInfoBase Device { get; set; }
+        public Guid Id => Device?.Id ?? Guid.Empty;
         public string IconId { get; set; }
         public List<FanParts> FanParts { get; set; } = new List<FanParts>();
         public List<TemperatureParts> Temperature { get; set; } = new List<TemperatureParts>();

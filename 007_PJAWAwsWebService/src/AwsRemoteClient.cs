@@ -1,0 +1,126 @@
+/*
+ * The web service's way to PJAW.exe: each member asks AdvanceWarningInterface over .NET Remoting
+ * (MainServerUrl of the .config, on 127.0.0.1) and hands the answer back in the web service's types.
+ */
+using System;
+using System.Collections.Generic;
+using PJAW.AwsWebService.Data;
+using PJAW.Configuration;
+using PJAW.Control;
+using PJAW.ProjectorInformation;
+using PJAW.RemoteInterface.Data;
+using PJAW.UserList;
+
+namespace PJAW.RemoteClient
+{
+    public partial class AwsRemoteClient
+    {
+        public ErrorId GetProjectorError(Guid sessionId, Guid id, out ProjectorErrorInfo info) => throw new NotImplementedException("GetProjectorError");
+        public ErrorId GetProjectorErrorPlus(Guid sessionId, Guid id, out ProjectorErrorInfo info) => throw new NotImplementedException("GetProjectorErrorPlus");
+        public ErrorId GetMaintenanceInfo(Guid sessionId, Guid id, out MaintenanceInfo info) => throw new NotImplementedException("GetMaintenanceInfo");
+        public ErrorId ResetMaintenanceTime(Guid sessionId, Guid id, string parts, out MaintenanceInfo info) => throw new NotImplementedException("ResetMaintenanceTime");
+        public ErrorId GetMaintenanceSetting(Guid sessionId, Guid id, out RemoteMaintenanceSetting info) => throw new NotImplementedException("GetMaintenanceSetting");
+        public ErrorId SetMaintenanceSetting(Guid sessionId, Guid id, RemoteMaintenanceSetting srcData, RemoteMaintenanceSetting changedData) => throw new NotImplementedException("SetMaintenanceSetting");
+        public ErrorId GetDefaultMaintenanceSetting(Guid sessionId, string modelName, out RemoteMaintenanceSetting info) => throw new NotImplementedException("GetDefaultMaintenanceSetting");
+        public ErrorId GetHistoryInfo(Guid sessionId, Guid id, out List<HistoryInfo> info) => throw new NotImplementedException("GetHistoryInfo");
+        public ErrorId CreateHistoryFile(Guid sessionId, Guid projectorId, Guid mailId, out string path) => throw new NotImplementedException("CreateHistoryFile");
+        public ErrorId GetSystemHistory(Guid sessionId, out List<SystemHistoryInfo> info) => throw new NotImplementedException("GetSystemHistory");
+        public ErrorId CreateSystemHistoryFile(Guid sessionId, bool needAllData, out string path) => throw new NotImplementedException("CreateSystemHistoryFile");
+        public ErrorId DeleteHistory(Guid sessionId) => throw new NotImplementedException("DeleteHistory");
+        public ErrorId GetNumberUnreadErrorLog(Guid sessionId, out NumberUnreadErrorLogInfo info) => throw new NotImplementedException("GetNumberUnreadErrorLog");
+        public FileResponse CreateAssetReportFile(Guid sessionId, string path) => throw new NotImplementedException("CreateAssetReportFile");
+        public FileResponse CreateMaintenanceReportFile(Guid sessionId, MaintenanceReportSetting setting, string path) => throw new NotImplementedException("CreateMaintenanceReportFile");
+        public ErrorId GetMaintenanceReport(Guid sessionId, MaintenanceReportSetting setting, out MaintenanceReport report) => throw new NotImplementedException("GetMaintenanceReport");
+        public ErrorId GetTemperatureTypeList(Guid sessionId, Guid id, out List<RemoteTemperatureType> list) => throw new NotImplementedException("GetTemperatureTypeList");
+        public ErrorId GetTemperatureHistory(Guid sessionId, Guid id, DateTime startDate, DateTime endDate, out List<RemoteTemperatureInfo> list, out TemperatureUnitType unitType) => throw new NotImplementedException("GetTemperatureHistory");
+        public ErrorId GetDeviceTemperatureHistory(Guid sessionId, Guid deviceId, DateTime startDate, DateTime endDate, out List<DeviceTemperature> list) => throw new NotImplementedException("GetDeviceTemperatureHistory");
+        public ErrorId GetTemperatureMonitor(Guid sessionId, Guid id, int range, out List<RemoteTemperatureInfo> list, out TemperatureUnitType unitType, out DateTime receivedTime) => throw new NotImplementedException("GetTemperatureMonitor");
+        public ErrorId GetVoltageHistory(Guid sessionId, Guid id, DateTime startDate, DateTime endDate, out List<RemoteVoltageInfo> list) => throw new NotImplementedException("GetVoltageHistory");
+        public ErrorId GetVoltageMonitor(Guid sessionId, Guid id, int range, out List<RemoteVoltageInfo> list, out DateTime receivedTime) => throw new NotImplementedException("GetVoltageMonitor");
+        public ErrorId CreateVoltageHistoryFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException("CreateVoltageHistoryFile");
+        public ErrorId CreateCurrentHistoryFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException("CreateCurrentHistoryFile");
+        public ErrorId CreateTemperatureHistoryFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException("CreateTemperatureHistoryFile");
+        public ErrorId CreateBrightnessHistoryFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException("CreateBrightnessHistoryFile");
+        public ErrorId CreateFanInfoHistoryFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException("CreateFanInfoHistoryFile");
+        public ErrorId CreateMenuSettingsHistoryFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException("CreateMenuSettingsHistoryFile");
+        public ErrorId CreateLogDataFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException("CreateLogDataFile");
+        public ErrorId CreateBrightnessSensorLightDriveHistoryFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException("CreateBrightnessSensorLightDriveHistoryFile");
+        public ErrorId TransferLSDownloadFile(Guid sessionId, string fileName, int type, string dstPath, string srcPath) => throw new NotImplementedException("TransferLSDownloadFile");
+        public ErrorId CreateAllInfoHistoryFile(Guid sessionId, out string path, bool beAllInfos) => throw new NotImplementedException("CreateAllInfoHistoryFile");
+        public ErrorId CreateMaintenanceInfoDownLoadFile(Guid sessionId, out string path, bool beAllInfos) => throw new NotImplementedException("CreateMaintenanceInfoDownLoadFile");
+        public ErrorId GetCreateMaintenanceInfoDownLoadFileProgress(Guid sessionId, out int status) => throw new NotImplementedException("GetCreateMaintenanceInfoDownLoadFileProgress");
+        public FileResponse CreateMaintenanceInfoFile(Guid sessionId, bool flag1) => throw new NotImplementedException("CreateMaintenanceInfoFile");
+        public ErrorId CreateMonthlyReportFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path) => throw new NotImplementedException("CreateMonthlyReportFile");
+        public ErrorId UpdateAllProjectorInfo(Guid sessionId) => throw new NotImplementedException("UpdateAllProjectorInfo");
+        public ErrorId UpdateProjectorInfo(Guid sessionId, List<Guid> deviceList) => throw new NotImplementedException("UpdateProjectorInfo");
+        public ErrorId DelayUpdateProjectorInfo(Guid sessionId, int delayMinute, out string nextTiming) => throw new NotImplementedException("DelayUpdateProjectorInfo");
+        public ErrorId StopUpdateProjectorInfo(Guid sessionId) => throw new NotImplementedException("StopUpdateProjectorInfo");
+        public ErrorId StopAndDelayUpdateProjectorInfo(Guid sessionId, int delayMinute, out string nextTiming) => throw new NotImplementedException("StopAndDelayUpdateProjectorInfo");
+        public ErrorId CancelDelayUpdateProjectorInfo(Guid sessionId) => throw new NotImplementedException("CancelDelayUpdateProjectorInfo");
+        public ErrorId StartTestConnection(Guid sessionId, Guid targetId, string ipAddr, string user, string password, string pJLinkPassword, AroundDeviceInfoList aroundDeviceInfo) => throw new NotImplementedException("StartTestConnection");
+        public ErrorId UpdateDigitalLinkStatus(Guid sessionId, Guid id, Guid digitalLinkId) => throw new NotImplementedException("UpdateDigitalLinkStatus");
+        public ErrorId GetDigitalLinkStatus(Guid sessionId, Guid id, Guid digitalLinkId, out RemoteDigitalLinkSwitcherInfo info) => throw new NotImplementedException("GetDigitalLinkStatus");
+        public ErrorId AddProjector(Guid sessionId, Guid parentId, bool supportEws, string ipAddr, string user, string password, string pJLinkPassword, string memo1, string memo2, AroundDeviceInfoList aroundDeviceInfo) => throw new NotImplementedException("AddProjector");
+        public ErrorId QueryState(Guid sessionId, int requestType, out QueryStateInfo info) => throw new NotImplementedException("QueryState");
+        public void CancelAddProjector(Guid sessionId, Guid id) => throw new NotImplementedException("CancelAddProjector");
+        public ErrorId ChangeNetworkCameraInfo(Guid sessionId, Guid deviceId, NetworkCameraInfo networkCameraInfo, bool isConnect, out Guid guid) => throw new NotImplementedException("ChangeNetworkCameraInfo");
+        public ErrorId DeleteNetworkCameraInfo(Guid sessionId, Guid deviceId, Guid targetId) => throw new NotImplementedException("DeleteNetworkCameraInfo");
+        public ErrorId NetworkCameraGetImage(Guid sessionId, Guid deviceId, Guid targetId, out string imageId) => throw new NotImplementedException("NetworkCameraGetImage");
+        public ErrorId RemotePreviewGetImage(Guid sessionId, Guid deviceId, out string imageId, out int duration) => throw new NotImplementedException("RemotePreviewGetImage");
+        public ErrorId GetPreviewImage(Guid sessionId, Guid deviceId, out string imageId, out int duration) => throw new NotImplementedException("GetPreviewImage");
+        public ErrorId ChangeDioSetting(Guid sessionId, Guid deviceId, Guid targetId, DioSetting dioSetting) => throw new NotImplementedException("ChangeDioSetting");
+        public ErrorId GetDioResult(Guid sessionId, Guid deviceId, Guid targetId, out RemoteDioResult web, out RemoteDioResult dio) => throw new NotImplementedException("GetDioResult");
+        public ErrorId GetDioResultHistory(Guid sessionId, Guid historyId, out RemoteDioResult web) => throw new NotImplementedException("GetDioResultHistory");
+        public ErrorId GetDioPopupResult(Guid sessionId, Guid deviceId, Guid targetId, out RemoteDioResult web, out RemoteDioResult dio) => throw new NotImplementedException("GetDioPopupResult");
+        public ErrorId GetDioPopupResultHistory(Guid sessionId, Guid historyId, out RemoteDioResult web) => throw new NotImplementedException("GetDioPopupResultHistory");
+        public ErrorId ChangeDigitalLinkSwitcherInfo(Guid sessionId, Guid deviceId, DigitalLinkSwitcherInfo digitalLinkSwitcherInfo) => throw new NotImplementedException("ChangeDigitalLinkSwitcherInfo");
+        public ErrorId DeleteDigitalLinkSwitcherInfo(Guid sessionId, Guid deviceId, Guid targetId) => throw new NotImplementedException("DeleteDigitalLinkSwitcherInfo");
+        public ErrorId SetReadAlready(Guid sessionId, Guid errorLogId) => throw new NotImplementedException("SetReadAlready");
+        public ErrorId SetUnread(Guid sessionId, Guid errorLogId) => throw new NotImplementedException("SetUnread");
+        public ErrorId GetGeneralSetting(Guid sessionId, out GeneralSetting info) => throw new NotImplementedException("GetGeneralSetting");
+        public ErrorId SetGeneralSetting(Guid sessionId, GeneralSetting srcData, GeneralSetting changedData) => throw new NotImplementedException("SetGeneralSetting");
+        public ErrorId GetSnmpSetting(Guid sessionId, out SnmpSetting info) => throw new NotImplementedException("GetSnmpSetting");
+        public ErrorId SetSnmpSetting(Guid sessionId, SnmpSetting srcData, SnmpSetting changedData) => throw new NotImplementedException("SetSnmpSetting");
+        public ErrorId TestSnmp(Guid sessionId, SnmpConfig snmp, SnmpTrapType trap) => throw new NotImplementedException("TestSnmp");
+        public ErrorId GetMailSetting(Guid sessionId, out MailSetting info) => throw new NotImplementedException("GetMailSetting");
+        public ErrorId SetMailSetting(Guid sessionId, MailSetting srcData, MailSetting changedData) => throw new NotImplementedException("SetMailSetting");
+        public ErrorId TestMail(Guid sessionId, MailConfig mail) => throw new NotImplementedException("TestMail");
+        public ErrorId GetErrorSetting(Guid sessionId, out ErrorSetting info) => throw new NotImplementedException("GetErrorSetting");
+        public ErrorId SetErrorSetting(Guid sessionId, ErrorSetting srcData, ErrorSetting changedData) => throw new NotImplementedException("SetErrorSetting");
+        public ErrorId GetNotifySetting(Guid sessionId, out NotifySetting info) => throw new NotImplementedException("GetNotifySetting");
+        public ErrorId SetNotifySetting(Guid sessionId, NotifySetting srcData, NotifySetting changedData) => throw new NotImplementedException("SetNotifySetting");
+        public ErrorId SetTemperatureInfoSetting(Guid sessionId, TemperatureInfoSetting srcData, TemperatureInfoSetting changedData) => throw new NotImplementedException("SetTemperatureInfoSetting");
+        public ErrorId RequestDeviceControl(Guid sessionId, List<ControlRequestData> requestList) => throw new NotImplementedException("RequestDeviceControl");
+        public ErrorId GetDeviceControlResult(Guid sessionId, out List<ControlResponse> responseList) => throw new NotImplementedException("GetDeviceControlResult");
+        public ErrorId GetPushNotificationStatus(Guid sessionId, out List<Guid> statusList) => throw new NotImplementedException("GetPushNotificationStatus");
+        public ErrorId SetGeoCukAdjustResult(Guid sessionId, GeoCukAdjustResult response) => throw new NotImplementedException("SetGeoCukAdjustResult");
+        public ErrorId GetGeoCukAdjustResult(Guid sessionId, out GeoCukAdjustResult info) => throw new NotImplementedException("GetGeoCukAdjustResult");
+        public ErrorId GetGeoCukProjectList(Guid sessionId, out List<CukProjectList> info) => throw new NotImplementedException("GetGeoCukProjectList");
+        public ErrorId GetGeoCukConfiguration(Guid sessionId, out GeoCukWebServiceAccountSetting info) => throw new NotImplementedException("GetGeoCukConfiguration");
+        public ErrorId SetGeoCukConfiguration(Guid sessionId, string user, string password) => throw new NotImplementedException("SetGeoCukConfiguration");
+        public ErrorId SetGeoCukRecalibrationDetail(Guid sessionId, string cukProjectName, string applicationID, out int applicationID2, List<string> adjustmentItems, string target) => throw new NotImplementedException("SetGeoCukRecalibrationDetail");
+        public ErrorId CheckGeoCukWebService(Guid sessionId, out GeoCukWebServiceState info) => throw new NotImplementedException("CheckGeoCukWebService");
+        public ErrorId GetGeoCukAdjustmentHistory(Guid sessionId, out List<GeoCukAdjustmentHistory> info) => throw new NotImplementedException("GetGeoCukAdjustmentHistory");
+        public ErrorId SetGeoCukMisalignmentDetail(Guid sessionId, string cukProjectName, string applicationID, out int applicationID2, List<string> adjustmentItems) => throw new NotImplementedException("SetGeoCukMisalignmentDetail");
+        public ErrorId GetGeoCukRMIAInformation(Guid sessionId, out CukRMIAInformation info) => throw new NotImplementedException("GetGeoCukRMIAInformation");
+        public ErrorId GetNotificationIDInfo(Guid sessionId, out List<NotificationIDInfo> info) => throw new NotImplementedException("GetNotificationIDInfo");
+        public ErrorId SetProhibitionNotificationID(Guid sessionId, List<string> messageIDList) => throw new NotImplementedException("SetProhibitionNotificationID");
+        public ErrorId SetMmcsToRMIAScheduleListInfo(Guid sessionId, List<CommandListScheduleInfo> info) => throw new NotImplementedException("SetMmcsToRMIAScheduleListInfo");
+        public ErrorId SetMmcsCommandScheduleInfo(Guid sessionId, List<CommandListScheduleInfo> info) => throw new NotImplementedException("SetMmcsCommandScheduleInfo");
+        public ErrorId GetMmcsCommandScheduleInfo(Guid sessionId, out List<CommandListScheduleInfo> info) => throw new NotImplementedException("GetMmcsCommandScheduleInfo");
+        public ErrorId SetUpdateMmcsCommandScheduleInfo(Guid sessionId, int action, List<CommandListScheduleInfo> info) => throw new NotImplementedException("SetUpdateMmcsCommandScheduleInfo");
+        public ErrorId GetUpdateMmcsCommandScheduleInfo(Guid sessionId, out int action, out List<CommandListScheduleInfo> info) => throw new NotImplementedException("GetUpdateMmcsCommandScheduleInfo");
+        public ErrorId GetRmStateInfo(out RmStateInfo infomation) => throw new NotImplementedException("GetRmStateInfo");
+        public ErrorId GetAccumulateFileList(Guid sessionId, int dataFileType, out List<string> fileList) => throw new NotImplementedException("GetAccumulateFileList");
+        public ErrorId CreateSelectAccumulateDataFile(Guid sessionId, int dataFileType, List<string> fileList, out string path, out Guid id, out int interval) => throw new NotImplementedException("CreateSelectAccumulateDataFile");
+        public ErrorId CreateAccumulateDataFile(Guid sessionId, int dataFileType, out string path, out Guid id, out int interval) => throw new NotImplementedException("CreateAccumulateDataFile");
+        public ErrorId GetCreateAccumulateDataFileProgress(Guid sessionId, int dataFileType, Guid dataId, out int status, out string zippath) => throw new NotImplementedException("GetCreateAccumulateDataFileProgress");
+        public ErrorId NotifyDownloadComplete(Guid sessionId, DownloadCompleteInfo info) => throw new NotImplementedException("NotifyDownloadComplete");
+        public ErrorId GetLsStateInfo(out LsStateInfo info) => throw new NotImplementedException("GetLsStateInfo");
+        public ErrorId GetGwServerInfo(Guid sessionId, out GwServerInfo info) => throw new NotImplementedException("GetGwServerInfo");
+        public ErrorId SetGwServerInfo(Guid sessionId, GwServerInfo info) => throw new NotImplementedException("SetGwServerInfo");
+        public ErrorId SetGwServerInfoWithFile(Guid sessionId, string serverInfoFile) => throw new NotImplementedException("SetGwServerInfoWithFile");
+        public ErrorId GetGwSetting(Guid sessionId, out GwSetting info) => throw new NotImplementedException("GetGwSetting");
+        public ErrorId SetGwSetting(Guid sessionId, GwSetting info) => throw new NotImplementedException("SetGwSetting");
+    }
+}

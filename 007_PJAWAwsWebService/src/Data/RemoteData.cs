@@ -1,0 +1,322 @@
+/*
+ * The data that the web service's responses carry about devices, settings, histories, licences
+ * and the geometry calibration.
+ */
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using PJAW.Activation;
+using PJAW.AwsWebService.Data;
+using PJAW.Configuration;
+using PJAW.ProjectorInformation;
+using PJAW.UserList;
+
+namespace PJAW.RemoteInterface.Data
+{
+    [DataContract]
+    public class RemoteApplicationInfo
+    {
+        [DataMember] public string Name { get; set; }
+        [DataMember] public string Version { get; set; }
+        [DataMember] public string Culture { get; set; }
+    }
+
+    [DataContract]
+    public class CheckLicenseFileResult
+    {
+        [DataMember] public ErrorId Result { get; set; }
+        [DataMember] public int SetupErrorId { get; set; }
+        [DataMember] public string TypeName { get; set; }
+        [DataMember] public string StartDate { get; set; }
+        [DataMember] public string EndDate { get; set; }
+        [DataMember] public int RemainingAttempts { get; set; }
+        [DataMember] public string UnavailableUntil { get; set; }
+    }
+
+    [DataContract]
+    public class CommandListScheduleInfo
+    {
+    }
+
+    [DataContract]
+    public class ControlResponse
+    {
+    }
+
+    [DataContract]
+    public class CukProjectList
+    {
+    }
+
+    [DataContract]
+    public class CukRMIAInformation
+    {
+    }
+
+    [DataContract]
+    public class DeviceIdInfo
+    {
+        [DataMember] public Guid DeviceId { get; set; }
+    }
+
+    public enum DeviceNodeType { Projector, Group }
+
+    [DataContract]
+    public class DeviceSummaryListInfo
+    {
+        [DataMember] public Guid DeviceId { get; set; }
+        [DataMember] public string Name { get; set; }
+        [DataMember] public string IpAddress { get; set; }
+        [DataMember] public string ModelName { get; set; }
+        [DataMember] public ProjectorConnectStatus ConnectStatus { get; set; }
+    }
+
+    [DataContract]
+    public class DeviceTemperature
+    {
+    }
+
+    [DataContract]
+    public class DownloadCompleteInfo
+    {
+        [DataMember] public Guid DataId { get; set; }
+    }
+
+    [DataContract]
+    public class ErrorSetting
+    {
+    }
+
+    [DataContract]
+    public class GeneralSetting
+    {
+    }
+
+    [DataContract]
+    public class GeoCukAdjustResult
+    {
+    }
+
+    [DataContract]
+    public class GeoCukAdjustmentHistory
+    {
+    }
+
+    [DataContract]
+    public class GeoCukWebServiceAccountSetting
+    {
+    }
+
+    [DataContract]
+    public class GeoCukWebServiceState
+    {
+    }
+
+    [DataContract]
+    public class GroupTreeInfo
+    {
+        [DataMember] public Guid Id { get; set; }
+        [DataMember] public string Name { get; set; }
+        [DataMember] public List<GroupTreeInfo> SubGroups { get; set; }
+    }
+
+    [DataContract]
+    public class GwServerInfo
+    {
+    }
+
+    [DataContract]
+    public class GwSetting
+    {
+    }
+
+    [DataContract]
+    public class HistoryInfo
+    {
+    }
+
+    [DataContract]
+    public class LMLicense
+    {
+        [DataMember] public LicenseInfo License { get; set; }
+    }
+
+    [DataContract]
+    public class LanguageInfo
+    {
+        [DataMember] public LanguageKind Language { get; set; }
+    }
+
+    [DataContract]
+    public class LastUpdateDate
+    {
+        [DataMember] public DateTime Date { get; set; }
+    }
+
+
+    [DataContract]
+    public class LsStateInfo
+    {
+    }
+
+    [DataContract]
+    public class MailSetting
+    {
+    }
+
+    [DataContract]
+    public class MaintenanceInfo
+    {
+    }
+
+    [DataContract]
+    public class MaintenanceReport
+    {
+    }
+
+    [DataContract]
+    public class MaintenanceReportSetting
+    {
+    }
+
+    [DataContract]
+    public class NotificationIDInfo
+    {
+    }
+
+    [DataContract]
+    public class NotifySetting
+    {
+    }
+
+    [DataContract]
+    public class NumberUnreadErrorLogInfo
+    {
+    }
+
+    [DataContract]
+    public class ProjectorErrorInfo
+    {
+    }
+
+    [DataContract]
+    public class ProjectorListInfo
+    {
+        [DataMember] public Guid DeviceId { get; set; }
+        [DataMember] public string Name { get; set; }
+        [DataMember] public string IpAddress { get; set; }
+        [DataMember] public string ModelName { get; set; }
+        [DataMember] public Guid ParentId { get; set; }
+    }
+
+    [DataContract]
+    public class QueryStateInfo
+    {
+    }
+
+    [DataContract]
+    public class RemoteActivationInfo
+    {
+        [DataMember] public LicenseType Status { get; set; }
+        [DataMember] public LicenseInfo License { get; set; }
+        [DataMember] public DateTime ActivatedDate { get; set; }
+    }
+
+    [DataContract]
+    public class RemoteAroundDeviceInfo
+    {
+        [DataMember] public Guid DeviceId { get; set; }
+        [DataMember] public AroundDeviceInfoList AroundDeviceInfos { get; set; }
+    }
+
+    [DataContract]
+    public class RemoteDigitalLinkSwitcherInfo
+    {
+    }
+
+    [DataContract]
+    public class RemoteDioResult
+    {
+    }
+
+    [DataContract]
+    public class RemoteGroupInfo
+    {
+        [DataMember] public Guid Id { get; set; }
+        [DataMember] public string Name { get; set; }
+        [DataMember] public string Memo { get; set; }
+        [DataMember] public bool IsCamera { get; set; }
+        [DataMember] public Guid ParentId { get; set; }
+    }
+
+    [DataContract]
+    public class RemoteLicenseInfo
+    {
+        [DataMember] public LicenseType Type { get; set; }
+        [DataMember] public string TypeName { get; set; }
+        [DataMember] public DateTime StartDate { get; set; }
+        [DataMember] public DateTime EndDate { get; set; }
+
+        /// <summary>The licence as the clients see it; null for none.</summary>
+        public static RemoteLicenseInfo From(LicenseInfo license) => license == null ? null : new RemoteLicenseInfo
+        {
+            Type = license.Type, TypeName = license.TypeName, StartDate = license.StartDate, EndDate = license.EndDate,
+        };
+        [DataMember] public int ErrorID { get; set; }
+    }
+
+    [DataContract]
+    public class RemoteMaintenanceSetting
+    {
+    }
+
+    [DataContract]
+    public class RemoteTemperatureInfo
+    {
+    }
+
+    [DataContract]
+    public class RemoteTemperatureType
+    {
+    }
+
+    [DataContract]
+    public class RemoteVoltageInfo
+    {
+    }
+
+    [DataContract]
+    public class RmStateInfo
+    {
+    }
+
+    [DataContract]
+    public class SnmpSetting
+    {
+    }
+
+    [DataContract]
+    public class SystemHistoryInfo
+    {
+    }
+
+    [DataContract]
+    public class TemperatureInfoSetting
+    {
+    }
+
+    public enum TemperatureUnitType { CELSIUS, FAHRENHEIT }
+
+    [DataContract]
+    public class UserInfo
+    {
+        [DataMember] public string User { get; set; }
+        [DataMember] public UserAuth Auth { get; set; }
+        [DataMember] public Guid DeviceId { get; set; }
+    }
+}
+
+namespace PJAW.RemoteInterface.Data.Data_API { internal class _Placeholder { } }
+namespace PJAW.Data { internal class _Placeholder { } }
+namespace PJAW.UserManager { internal class _Placeholder { } }
+namespace PJAW.UserManager.Data { internal class _Placeholder { } }

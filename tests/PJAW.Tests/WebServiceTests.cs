@@ -1,0 +1,67 @@
+using System;
+using System.Linq;
+using PJAW.AwsWebService.Data;
+using PJAW.ProjectorInformation;
+using PJAW.UserList;
+using Xunit;
+
+namespace PJAW.Tests
+{
+    // The operations as the web service's host runs them, reaching the started PJAW.exe through
+    // AwsRemoteClient (MainServerUrl of the test's .config).
+    [Collection("PJAW.exe")]
+    public class WebServiceTests
+    {
+        private readonly AwsWebService.AwsWebService service = new AwsWebService.AwsWebService();
+
+        public WebServiceTests(MainServerProcess server) { }
+
+        private Guid start(string user, string password)
+        {
+            var res = service.Start(new StartRequest { user = user, password = password });
+            Assert.Equal(ErrorId.ID_000_Success, res.Result);
+            return res.Info.SessionId;
+        }
+
+        [Fact]
+        public void OperationsNeedASessionThatStartOpensAndEndCloses()
+        {
+            Assert.Equal(ErrorId.ID_6001_SessionNotFound, service.GetUserList(new SessionRequest { SessionId = Guid.NewGuid() }).Result);
+            Assert.Equal(ErrorId.ErrorUserPassword, service.Start(new StartRequest { user = "admin", password = "wrong" }).Result);
+            Guid session = start("admin", "admin");
+            Assert.Equal(ErrorId.ID_000_Success, service.GetUserList(new SessionRequest { SessionId = session }).Result);
+            service.End(new EndRequest { SessionId = session });
+            Assert.Equal(ErrorId.ID_6001_SessionNotFound, service.GetUserList(new SessionRequest { SessionId = session }).Result);
+        }
+
+        [Fact]
+        public void LoginKeepsItsActivationCheck()
+        {
+            Assert.Equal(ErrorId.ID_6002_NotActivated, service.Login(new LoginRequest { user = "admin", password = "admin" }).Result);
+        }
+
+        [Fact]
+        public void UsersAreAddedListedAndDeleted()
+        {
+            Guid session = start("admin", "admin");
+            Assert.Equal(ErrorId.ID_000_Success, service.AddUser(new AddUserRequest { SessionId = session, user = "viewer", password = "v1", Auth = UserAuth.User }).Result);
+            Assert.Contains("viewer", service.GetUserList(new SessionRequest { SessionId = session }).Info.Select(u => u.User));
+            Assert.Equal(ErrorId.ID_000_Success, service.CheckUserPassword(new LoginRequest { user = "viewer", password = "v1" }).Result);
+            Assert.Equal(ErrorId.ID_000_Success, service.DeleteUser(new DeleteUserInfo { SessionId = session, user = "viewer" }).Result);
+            Assert.DoesNotContain("viewer", service.GetUserList(new SessionRequest { SessionId = session }).Info.Select(u => u.User));
+        }
+
+        [Fact]
+        public void AddedGroupIsReadBackFromTheTree()
+        {
+            Guid session = start("admin", "admin");
+            var root = service.GetProjectorTree(new SessionRequest { SessionId = session }).Info;
+            var added = service.AddGroup(new AddGroupRequest { SessionId = session, ParentId = root.Node.Id, Name = "West wing", Memo1 = "" });
+            Assert.Equal(ErrorId.ID_000_Success, added.Result);
+            var tree = service.GetProjectorTree(new SessionRequest { SessionId = session }).Info;
+            var group = tree.Sub_node.Single(n => n.Node.Id == added.guid);
+            Assert.Equal("West wing", group.Node.Name);
+            Assert.IsType<GroupInfo>(group.Node);
+        }
+    }
+}
