@@ -1,0 +1,63 @@
+/*
+ * The members of AwsRemoteClient that hand a request to the AdvanceWarningInterface member of the
+ * same job as it stands: status updates, errors, attached devices, DIO, settings tests, device
+ * control and push notifications.
+ */
+using System;
+using System.Collections.Generic;
+using PJAW.Configuration;
+using PJAW.Control;
+using PJAW.Controller;
+using PJAW.ProjectorInformation;
+
+namespace PJAW.RemoteClient
+{
+    public partial class AwsRemoteClient
+    {
+        public ErrorId UpdateAllProjectorInfo(Guid sessionId) => awi.UpdateStatusAll();
+
+        /// <summary>Queues the update of each device; the first failure is the result.</summary>
+        public ErrorId UpdateProjectorInfo(Guid sessionId, List<Guid> deviceList)
+        {
+            ErrorId ret = ErrorId.ID_000_Success;
+            foreach (var id in deviceList ?? new List<Guid>())
+            {
+                ErrorId one = awi.UpdateStatus(id);
+                if (ret == ErrorId.ID_000_Success)
+                    ret = one;
+            }
+            return ret;
+        }
+
+        public ErrorId DelayUpdateProjectorInfo(Guid sessionId, int delayMinute, out string nextTiming) => awi.DelayUpdateStatus(delayMinute, out nextTiming);
+        public ErrorId StopUpdateProjectorInfo(Guid sessionId) => awi.StopUpdateStatus();
+        public ErrorId StopAndDelayUpdateProjectorInfo(Guid sessionId, int delayMinute, out string nextTiming) => awi.StopAndDelayUpdateStatus(delayMinute, out nextTiming);
+        public ErrorId CancelDelayUpdateProjectorInfo(Guid sessionId) => awi.CancelDelayUpdateStatus();
+        public ErrorId UpdateDigitalLinkStatus(Guid sessionId, Guid id, Guid digitalLinkId) => awi.UpdateDigitalLinkStatus(id, digitalLinkId);
+
+        public ErrorId SetReadAlready(Guid sessionId, Guid errorLogId) => awi.SetReadStatus(errorLogId, ErrorReadInfo.Status.Read);
+        public ErrorId SetUnread(Guid sessionId, Guid errorLogId) => awi.SetReadStatus(errorLogId, ErrorReadInfo.Status.Unread);
+
+        public ErrorId ChangeNetworkCameraInfo(Guid sessionId, Guid deviceId, NetworkCameraInfo networkCameraInfo, bool isConnect, out Guid guid)
+        {
+            guid = networkCameraInfo.Id;
+            return awi.ChangeNetworkCameraInfo(deviceId, networkCameraInfo);
+        }
+
+        public ErrorId DeleteNetworkCameraInfo(Guid sessionId, Guid deviceId, Guid targetId) => awi.DeleteNetworkCamera(deviceId, targetId);
+        public ErrorId ChangeDioSetting(Guid sessionId, Guid deviceId, Guid targetId, DioSetting dioSetting) => awi.ChangeDioSetting(deviceId, targetId, dioSetting);
+        public ErrorId ChangeDigitalLinkSwitcherInfo(Guid sessionId, Guid deviceId, DigitalLinkSwitcherInfo digitalLinkSwitcherInfo) => awi.ChangeDigitalLinkSwitcherInfo(deviceId, digitalLinkSwitcherInfo);
+        public ErrorId DeleteDigitalLinkSwitcherInfo(Guid sessionId, Guid deviceId, Guid targetId) => awi.DeleteDigitalLinkSwitcher(deviceId, targetId);
+
+        public ErrorId TestSnmp(Guid sessionId, SnmpConfig snmp, SnmpTrapType trap) => awi.TestSnmp(trap, snmp);
+        public ErrorId TestMail(Guid sessionId, MailConfig mail) => awi.TestMail(mail);
+
+        public ErrorId RequestDeviceControl(Guid sessionId, List<ControlRequestData> requestList)
+        {
+            Guid requestId;
+            return awi.RequestDeviceControl(requestList, out requestId);
+        }
+
+        public ErrorId GetPushNotificationStatus(Guid sessionId, out List<Guid> statusList) => awi.GetPushNotificationStatus(out statusList);
+    }
+}
