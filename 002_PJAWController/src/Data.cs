@@ -65,25 +65,6 @@ namespace PJAW.UserList
     }
 }
 
-namespace PJAW.Control
-{
-    [Serializable] public class ControlRequestData { }
-
-    public class ControlCompletedEventArgs : EventArgs
-    {
-        public List<object> ControlResultDataList { get; set; }
-    }
-
-    public delegate void ControlCompletedEventHandler(object sender, ControlCompletedEventArgs e);
-
-    public class DeviceControlManager
-    {
-        public static DeviceControlManager Instance { get; } = new DeviceControlManager();
-
-        public event ControlCompletedEventHandler ControlCompleted;
-    }
-}
-
 namespace PJAW.Controller
 {
     [Serializable]

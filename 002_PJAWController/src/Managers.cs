@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using PJAW.DataAccesser;
 using PJAW.GatewayConfig;
 using PJAW.ModelInformation;
@@ -19,22 +20,68 @@ using PJAW.TemperatureLog;
 
 namespace PJAW.Controller
 {
+    /// <summary>One error of a device as it came or went.</summary>
+    [Serializable]
+    public class ErrorLogEntry
+    {
+        public Guid Id { get; set; } = Guid.NewGuid();
+        public DateTime Date { get; set; }
+        public Guid DeviceId { get; set; }
+        public string DeviceName { get; set; }
+        public ErrorStatus Status { get; set; }
+        public bool Recovered { get; set; }
+    }
+
+    /// <summary>The log of the errors that devices reported and recovered from.</summary>
     public class ErrorLogManager
     {
         public static ErrorLogManager Instance { get; } = new ErrorLogManager();
 
+        private readonly List<ErrorLogEntry> _entries = new List<ErrorLogEntry>();
+
         public event ErrorLogLoadCompletedEventHandler LoadCompleted;
+
+        public List<ErrorLogEntry> Entries
+        {
+            get { lock (_entries) return new List<ErrorLogEntry>(_entries); }
+        }
+
+        private void add(DateTime date, DeviceInfoBase device, IEnumerable<ErrorStatus> list, bool recovered)
+        {
+            lock (_entries)
+                foreach (var status in list ?? new List<ErrorStatus>())
+                    _entries.Add(new ErrorLogEntry { Date = date, DeviceId = device.Id, DeviceName = device.Name, Status = status, Recovered = recovered });
+        }
+
+        public void Add(Notification.NotificationItem item)
+        {
+            add(item.OccurredDateTime, item.Device, item.AddList, false);
+            add(item.OccurredDateTime, item.Device, item.RecoverList, true);
+        }
+
+        public void AddRange(DateTime occurredDateTime, DeviceInfoBase device, TreeNodeBase parent, List<ErrorStatus> list) => add(occurredDateTime, device, list, false);
+
+        /// <summary>Logs as recovered the logged errors that their device no longer holds.</summary>
+        public void Execute(RootGroup rootGroup)
+        {
+            var devices = rootGroup.GetAllProjectorList();
+            lock (_entries)
+            {
+                var open = _entries.GroupBy(e => new { e.DeviceId, e.Status }).Select(g => g.Last()).Where(e => !e.Recovered).ToList();
+                foreach (var entry in open)
+                {
+                    var device = devices.Find(d => d.Id == entry.DeviceId);
+                    if (device == null || !device.Status.List.Contains(entry.Status))
+                        _entries.Add(new ErrorLogEntry { Date = DateTime.Now, DeviceId = entry.DeviceId, DeviceName = entry.DeviceName, Status = entry.Status, Recovered = true });
+                }
+            }
+        }
 
         public ErrorId Load(int start, int count) => throw new NotImplementedException(Pending.Histories);
         public ErrorId ClearAllLog() => throw new NotImplementedException(Pending.Histories);
         public ErrorId SetReadStatus(Guid errorId, ErrorReadInfo.Status status) => throw new NotImplementedException(Pending.Histories);
         public Dictionary<Guid, double> GetErrorOccurDeviceList() => throw new NotImplementedException(Pending.Histories);
         public Dictionary<Guid, double> GetWarningOccurDeviceList() => throw new NotImplementedException(Pending.Histories);
-
-        public void Add(Notification.NotificationItem item) => throw new NotImplementedException(Pending.Histories);
-        public void AddRange(DateTime occurredDateTime, DeviceInfoBase device, TreeNodeBase parent, List<ErrorStatus> list) => throw new NotImplementedException(Pending.Histories);
-        /// <summary>Logs as recovered the stored errors that no device holds any more.</summary>
-        public void Execute(RootGroup rootGroup) => throw new NotImplementedException(Pending.Histories);
     }
 
     public class MaintenanceSettingManager

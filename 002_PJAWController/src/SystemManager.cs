@@ -94,6 +94,9 @@ namespace PJAW.Controller
             return ErrorId.Success;
         }
 
+        public ErrorId RequestDeviceControl(List<PJAW.Control.ControlRequestData> reqList, out Guid requestId) =>
+            PJAW.Control.DeviceControlManager.Instance.RequestDeviceControl(reqList, out requestId);
+
         /// <summary>The category, and so the icon, that PJLink devices are shown with.</summary>
         public int GetPjLinkCategoryNumber() => AppConfigManager.Instance.Config.PjLinkCategoryNumber;
 

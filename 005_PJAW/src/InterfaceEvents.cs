@@ -56,8 +56,8 @@ namespace PJAW
     [Serializable]
     public class DeviceControlCompletedEventArgs : EventArgs
     {
-        public DeviceControlCompletedEventArgs(List<object> controlResultDataList) { ControlResultDataList = controlResultDataList; }
-        public List<object> ControlResultDataList { get; }
+        public DeviceControlCompletedEventArgs(List<Control.ControlResultData> controlResultDataList) { ControlResultDataList = controlResultDataList; }
+        public List<Control.ControlResultData> ControlResultDataList { get; }
     }
 
     public delegate void TreeNodeAddedEventHandler(object sender, TreeNodeEventArgs e);

@@ -70,6 +70,70 @@ namespace PJAW.Tests
             Assert.Equal("secret", moved.Password);
         }
 
+        private static void waitWhileCommunicating(Guid deviceId)
+        {
+            bool busy = true;
+            for (int i = 0; i < 100 && busy; i++)
+            {
+                System.Threading.Thread.Sleep(100);
+                awi.IsCommunicateDevice(deviceId, out busy);
+            }
+        }
+
+        [Fact]
+        public void UpdateReadsTheProjectorsStateAndErrorsAndPowerOnChangesIt()
+        {
+            var info = new System.Diagnostics.ProcessStartInfo("python3", "\"" + Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/projector.py")) + "\" 14352 \"\" PJ-STANDIN") { UseShellExecute = false, RedirectStandardOutput = true };
+            info.EnvironmentVariables["PJ_ERST"] = "020000";
+            using (var projector = System.Diagnostics.Process.Start(info))
+            {
+                try
+                {
+                    System.Threading.Thread.Sleep(1000);
+                    var root = awi.GetProjectorTree();
+                    Assert.Equal(ErrorId.Success, awi.ImportDevice(root.Id, "127.0.0.1", "", "", "", PjLinkModel.ModelName, "PJ-L", ClientSoftwareType.None));
+                    var pj = (DeviceInfoBase)awi.GetProjectorTree().SubNodes.OfType<DeviceInfoBase>().Single(d => d.IpAddress == "127.0.0.1");
+
+                    Assert.Equal(ErrorId.Success, awi.UpdateStatus(pj.Id));
+                    waitWhileCommunicating(pj.Id);
+                    Assert.Equal(ProjectorConnectStatus.OK, pj.ConnectStatus);
+                    Assert.Equal(ProjectorPowerStatus.Standby, pj.PowerStatus);
+                    Assert.Equal(1200, pj.GetData(InternalDataId._200_LampTotalTime1).Value);
+                    var error = pj.Status.List.Single();
+                    Assert.Equal(ErrorType.Error, error.Type);
+                    Assert.Equal("ERST_LAMP", error.DetailMessageId);
+                    Assert.Contains(Controller.ErrorLogManager.Instance.Entries, entry => entry.DeviceId == pj.Id && !entry.Recovered);
+
+                    Guid requestId;
+                    Assert.Equal(ErrorId.Success, awi.RequestDeviceControl(new System.Collections.Generic.List<Control.ControlRequestData> { new Control.ControlRequestData { TargetId = pj.Id, Control = "PowerOn" } }, out requestId));
+                    for (int i = 0; i < 100 && Control.DeviceControlManager.Instance.GetResult(requestId) == null; i++)
+                        System.Threading.Thread.Sleep(100);
+                    Assert.Equal(ErrorId.Success, Control.DeviceControlManager.Instance.GetResult(requestId).Single().Result);
+                    awi.UpdateStatus(pj.Id);
+                    waitWhileCommunicating(pj.Id);
+                    Assert.Equal(ProjectorPowerStatus.PowerOn, pj.PowerStatus);
+                }
+                finally
+                {
+                    projector.Kill();
+                }
+            }
+        }
+
+        [Fact]
+        public void TestConnectionToAClosedPortFails()
+        {
+            var finished = new System.Threading.ManualResetEvent(false);
+            ErrorId result = ErrorId.Success;
+            TestConnectionFinishedEventHandler handler = (s, e) => { result = e.Result; finished.Set(); };
+            awi.TestConnectionFinished += handler;
+            DeviceInfoBase device;
+            Assert.Equal(ErrorId.Success, awi.TestConnection("127.0.0.3", "", "", "", out device));
+            Assert.True(finished.WaitOne(10000));
+            awi.TestConnectionFinished -= handler;
+            Assert.Equal(ErrorId.ErrorConnectDevice, result);
+        }
+
         [Fact]
         public void UsersArePersistedAndCheckedByPassword()
         {

@@ -115,6 +115,22 @@ namespace PJAW.ProjectorInformation
 
         public void RaiseModelInfoChangedEvent(object sender) => ModelInfoChanged?.Invoke(sender, EventArgs.Empty);
 
+        /// <summary>Takes the errors a device reports now: what is new raises ErrorAdded, what has gone ErrorRecovered.</summary>
+        public void SetReportedErrors(List<ErrorStatus> reported)
+        {
+            var added = reported.FindAll(e => !Status.List.Contains(e));
+            var recovered = Status.List.FindAll(e => !reported.Contains(e) && (e.Type & (ErrorType.Error | ErrorType.Warning)) != 0);
+            Status.List.RemoveAll(recovered.Contains);
+            Status.List.AddRange(added);
+            if (added.Count > 0)
+                ErrorAdded?.Invoke(this, new ErrorStatusEventArgs(this, added));
+            if (recovered.Count > 0)
+                ErrorRecovered?.Invoke(this, new ErrorStatusEventArgs(this, recovered));
+        }
+
+        /// <summary>Raises UpdateFinished with the process that updated the device as the sender.</summary>
+        public void RaiseUpdateFinished(object process) => UpdateFinished?.Invoke(process, new ProjectorEventArgs(this));
+
         /// <summary>Empties the error list and raises ErrorRecovered with what it held.</summary>
         public void ClearErrorWithRecoverEvent()
         {

@@ -53,6 +53,12 @@ namespace PJAW.Controller.Notification
         /// <summary>Sends the low-disk notice of the kept capacity items.</summary>
         public void ExecuteRemainigNotify() => throw new NotImplementedException(Pending.Settings);
 
-        private void send(List<NotificationItem> items) => throw new NotImplementedException(Pending.Settings);
+        /// <summary>Writes each item to the trace log; the mail and SNMP destinations are set with the settings issue, and none is set before it.</summary>
+        private void send(List<NotificationItem> items)
+        {
+            foreach (var item in items)
+                Logger.Instance.WriteInfoTrace(string.Format("Notification {0:yyyy/MM/dd HH:mm:ss} {1}: {2} added, {3} recovered",
+                    item.OccurredDateTime, item.Device?.Name, item.AddList.Count, item.RecoverList.Count));
+        }
     }
 }

@@ -4,7 +4,11 @@
  */
 using System;
 using System.Collections.Generic;
+using PJAW.Definition;
+using PJAW.ModelInformation;
 using PJAW.ProjectorInformation;
+using Privatra.Comm.Projector;
+using Privatra.Comm.Projector.PjLink;
 
 namespace PJAW.Controller.Process.PjCommunicate
 {
@@ -12,24 +16,130 @@ namespace PJAW.Controller.Process.PjCommunicate
 
     public class PjCommunicateManager : CommunicateManagerBase<PjCommunicateManager> { }
 
+    /// <summary>Reads a device's state over PJLink (port PjLinkPort of the .config) into the device.</summary>
     public class UpdateInfoProcess : CommunicateProcessBase
     {
+        private static readonly string[] ERST_PARTS = { "FAN", "LAMP", "TEMPERATURE", "COVER", "FILTER", "OTHER" };
+
         public UpdateInfoProcess(DeviceInfoBase projector, CommProcessType processType) { Projector = projector; ProcessType = processType; }
         public DeviceInfoBase Projector { get; }
         public CommProcessType ProcessType { get; }
         public override Guid DeviceId => Projector.Id;
-        protected override ErrorId Execute() => throw new NotImplementedException(Pending.DeviceCommunication);
+
+        protected PjLinkClient Client { get; private set; }
+
+        protected override ErrorId Execute()
+        {
+            using (Client = new PjLinkClient())
+            {
+                CommResult result = Client.Connect(Projector.IpAddress, AppConfigManager.Instance.Config.PjLinkPort, Projector.PJLinkPassword);
+                if (result == CommResult.Success)
+                    result = Communicate();
+                lock (Projector)
+                    Projector.Status.ConnectStatus = result == CommResult.Success ? ProjectorConnectStatus.OK : ProjectorConnectStatus.NG;
+                if (result != CommResult.Success)
+                    Logger.Instance.WriteWarningTrace(string.Format("{0} of {1} ({2}) failed.", GetType().Name, Projector.Name, Projector.IpAddress), result);
+                if (result != CommResult.Success)
+                    return result == CommResult.PasswordError ? ErrorId.ErrorDevicePassword : ErrorId.ErrorConnectDevice;
+            }
+            Projector.RaiseUpdateFinished(this);
+            return ErrorId.Success;
+        }
+
+        /// <summary>Asks a PJLink query; null when the device has no answer for it.</summary>
+        protected string Query(string command, ref CommResult result)
+        {
+            ResultCode code;
+            string value;
+            if (result == CommResult.Success)
+                result = Client.Send(command, "?", out code, out value);
+            else
+                return null;
+            return code == ResultCode.Ok ? value : null;
+        }
+
+        protected virtual CommResult Communicate()
+        {
+            CommResult result = CommResult.Success;
+            string power = Query("POWR", ref result), avMute = Query("AVMT", ref result), lamp = Query("LAMP", ref result), errors = Query("ERST", ref result);
+            if (result != CommResult.Success)
+                return result;
+            var reported = new List<ErrorStatus>();
+            lock (Projector)
+            {
+                if (power != null)
+                    Projector.Status.PowerStatus = power == "1" ? ProjectorPowerStatus.PowerOn : power == "2" ? ProjectorPowerStatus.Cooling : power == "3" ? ProjectorPowerStatus.WarmUp : ProjectorPowerStatus.Standby;
+                if (avMute != null)
+                    Projector.AvMuteStatus = avMute.EndsWith("1") ? ProjectorAvMuteStatus.On : ProjectorAvMuteStatus.Off;
+                setLamps(lamp);
+                for (int i = 0; errors != null && i < errors.Length && i < ERST_PARTS.Length; i++)
+                {
+                    if (errors[i] != '1' && errors[i] != '2')
+                        continue;
+                    // The model's RESPONSE records name the message of a single reported part, e.g. "200000".
+                    string pattern = new string('0', i) + errors[i] + new string('0', ERST_PARTS.Length - i - 1);
+                    string code = Projector.ModelInformation?.ResponseCodes.GetCode(CommandId.ERST, pattern) ?? "---";
+                    reported.Add(new ErrorStatus(errors[i] == '2' ? ErrorType.Error : ErrorType.Warning, code != "---" ? code : "ERST_" + ERST_PARTS[i]));
+                }
+                Projector.SetReportedErrors(reported);
+            }
+            return result;
+        }
+
+        // LAMP answers "hours on" for each lamp.
+        private void setLamps(string lamp)
+        {
+            string[] fields = (lamp ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 0; i + 1 < fields.Length && i / 2 < 4; i += 2)
+            {
+                var id = (InternalDataId)((int)InternalDataId._200_LampTotalTime1 + i / 2);
+                var data = Projector.GetData(id);
+                if (data == null)
+                    Projector.InternalDataList.Add(data = new ProjectorInternalData { Id = id });
+                data.Value = int.Parse(fields[i]);
+                data.IsValueValid = true;
+                bool on = fields[i + 1] == "1";
+                switch (i / 2)
+                {
+                    case 0: Projector.IsLamp1On = on; break;
+                    case 1: Projector.IsLamp2On = on; break;
+                    case 2: Projector.IsLamp3On = on; break;
+                    default: Projector.IsLamp4On = on; break;
+                }
+            }
+        }
     }
 
     /// <summary>The update of demo mode, from the recorded data instead of the network.</summary>
     public class UpdateInfoProcessForDemo : UpdateInfoProcess
     {
         public UpdateInfoProcessForDemo(DeviceInfoBase projector, CommProcessType processType) : base(projector, processType) { }
+        protected override ErrorId Execute() => throw new NotImplementedException(Pending.DeviceCommunication);
     }
 
+    /// <summary>Connects to a device and reads its name and model (INF2), which picks its model definition.</summary>
     public class TestConnectionProcess : UpdateInfoProcess
     {
         public TestConnectionProcess(DeviceInfoBase projector, CommProcessType processType) : base(projector, processType) { }
+
+        protected override CommResult Communicate()
+        {
+            CommResult result = CommResult.Success;
+            string name = Query("NAME", ref result), model = Query("INF2", ref result);
+            if (result != CommResult.Success)
+                return result;
+            lock (Projector)
+            {
+                if (string.IsNullOrEmpty(Projector.Name))
+                    Projector.Name = string.IsNullOrEmpty(name) ? Projector.IpAddress : name;
+                if (!string.IsNullOrEmpty(model) && Projector.ModelName != model)
+                {
+                    Projector.ModelName = model;
+                    DefinitionManager.Instance.SetModelInfo(Projector);
+                }
+            }
+            return base.Communicate();
+        }
     }
 
     public class RemotePreviewSaveImageProcess : UpdateInfoProcess
@@ -40,6 +150,7 @@ namespace PJAW.Controller.Process.PjCommunicate
         public RemotePreviewSaveImageProcess(DeviceInfoBase projector, string outputPath, bool overwrite, bool keep, CommProcessType processType)
             : base(projector, processType) { OutputPath = outputPath; }
         public string OutputPath { get; }
+        protected override ErrorId Execute() => throw new NotImplementedException(Pending.DeviceCommunication);
     }
 }
 

@@ -1,0 +1,66 @@
+#!/usr/bin/env python3
+# Stand-in for a projector on the PJLink port (class 1). It keeps a state of its own - power, AV
+# mute, input, the six error digits of ERST, lamp hours, name, maker and model - answers the
+# queries from that state and changes it on the settings it accepts. Power-on takes effect at once.
+#   stubs/projector.py [port] [password] [model]   e.g. stubs/projector.py 4352 "" PT-X1
+import hashlib
+import os
+import socketserver
+import sys
+
+PORT = int(sys.argv[1]) if len(sys.argv) > 1 else 4352
+PASSWORD = sys.argv[2] if len(sys.argv) > 2 else ""
+STATE = {
+    "POWR": "0", "AVMT": "30", "INPT": "11", "ERST": os.environ.get("PJ_ERST", "000000"),
+    "LAMP": "1200 0", "NAME": "Stand-in", "INF1": "Stand-in", "INF2": sys.argv[3] if len(sys.argv) > 3 else "PJ-STANDIN",
+    "INFO": "", "CLSS": "1", "INST": "11 31",
+}
+SETTABLE = {"POWR": ("0", "1"), "AVMT": ("10", "11", "20", "21", "30", "31"), "INPT": ("11", "31")}
+
+
+class Handler(socketserver.StreamRequestHandler):
+    def handle(self):
+        random = os.urandom(4).hex()
+        digest = hashlib.md5((random + PASSWORD).encode()).hexdigest() if PASSWORD else ""
+        self.wfile.write(("PJLINK 1 %s\r" % random if PASSWORD else "PJLINK 0\r").encode())
+        first = True
+        while True:
+            line = b""
+            while not line.endswith(b"\r"):
+                byte = self.rfile.read(1)
+                if not byte:
+                    return
+                line += byte
+            line = line.decode("ascii", "replace").strip("\r\n")
+            if first and PASSWORD:
+                if not line.startswith(digest):
+                    self.wfile.write(b"PJLINK ERRA\r")
+                    return
+                line = line[len(digest):]
+            first = False
+            self.wfile.write((answer(line) + "\r").encode())
+
+
+def answer(line):
+    if len(line) < 7 or not line.startswith("%1"):
+        return "%1" + line[2:6] + "=ERR1"
+    command, param = line[2:6], line[7:]
+    if command not in STATE:
+        return "%1" + command + "=ERR1"
+    if param == "?":
+        return "%1" + command + "=" + STATE[command]
+    if param not in SETTABLE.get(command, ()):
+        return "%1" + command + "=ERR2"
+    if command in ("AVMT", "INPT") and STATE["POWR"] != "1":
+        return "%1" + command + "=ERR3"
+    STATE[command] = param
+    print("%s %s" % (command, param), flush=True)
+    return "%1" + command + "=OK"
+
+
+class Server(socketserver.ThreadingTCPServer):
+    allow_reuse_address = True
+    daemon_threads = True
+
+
+Server(("127.0.0.1", PORT), Handler).serve_forever()
