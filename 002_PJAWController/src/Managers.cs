@@ -90,9 +90,11 @@ namespace PJAW.Controller
 
         /// <summary>Nothing is stored until the maintenance settings are kept, so there is nothing to delete.</summary>
         public ErrorId Delete(Guid deviceId) => ErrorId.Success;
-        public List<PartsMaintenanceSetting> GetSetting(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
+        /// <summary>The stored setting; empty while none is stored.</summary>
+        public List<PartsMaintenanceSetting> GetSetting(Guid deviceId) => new List<PartsMaintenanceSetting>();
         public ErrorId SetSetting(Guid deviceId, List<PartsMaintenanceSetting> list) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId UpdateSetting(Guid deviceId, ModelInfo modelInfo) => throw new NotImplementedException(Pending.Histories);
+        /// <summary>Fits the stored setting to the model's parts; with none stored there is nothing to fit.</summary>
+        public ErrorId UpdateSetting(Guid deviceId, ModelInfo modelInfo) => ErrorId.Success;
     }
 
     /// <summary>The internal data of every device, recorded in Record mode and played back in Demo mode.</summary>
@@ -124,19 +126,19 @@ namespace PJAW.Controller
         }
     }
 
-    /// <summary>A history store of each device; nothing is kept until the history issue fills it, so Clear has nothing to remove.</summary>
+    /// <summary>A history store of each device. Nothing is kept until the history issue fills it, so Clear has nothing to remove and there is no first history (null).</summary>
     public abstract class HistoryManagerBase<TManager, TList> where TManager : HistoryManagerBase<TManager, TList>, new()
     {
         public static TManager Instance { get; } = new TManager();
 
         public ErrorId Clear(Guid deviceId) => ErrorId.Success;
-        public TList GetFirstHistory(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
+        public TList GetFirstHistory(Guid deviceId) => default(TList);
     }
 
     public class UsedTimeHistoryManager : HistoryManagerBase<UsedTimeHistoryManager, UsedTimeHistoryList>
     {
-        public UsedTimeHistoryList GetHistory(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
-        public UsedTimeHistoryList GetHistoryForLog(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
+        public UsedTimeHistoryList GetHistory(Guid deviceId) => null;
+        public UsedTimeHistoryList GetHistoryForLog(Guid deviceId) => null;
         public ErrorId Reset(Guid deviceId, string partsDefId, double totalUseHour, bool save) => throw new NotImplementedException(Pending.Histories);
     }
 

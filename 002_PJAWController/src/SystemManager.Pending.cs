@@ -20,7 +20,6 @@ namespace PJAW.Controller
 {
     public partial class SystemManager
     {
-        public void PowerModesResume() => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId LoadRmiaAccountSettingFile() => throw new NotImplementedException(Pending.Settings);
         public ErrorId LoadConnectionConfig() => throw new NotImplementedException(Pending.Settings);
         public ErrorId LoadDeviceIdList() => throw new NotImplementedException(Pending.Settings);
@@ -30,10 +29,6 @@ namespace PJAW.Controller
         public ErrorId CreateBackupServiceFile() => throw new NotImplementedException(Pending.Histories);
         public ErrorId ValidateAndRestoreAllFiles() => throw new NotImplementedException(Pending.Histories);
         public ErrorId UpdateSelfNotificationSetting() => throw new NotImplementedException(Pending.Settings);
-        public ErrorId DelayUpdateStatus(int delayMinute, out string nextTiming) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public ErrorId StopUpdateStatus() => throw new NotImplementedException(Pending.DeviceCommunication);
-        public ErrorId StopAndDelayUpdateStatus(int delayMinute, out string nextTiming) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public ErrorId CancelDelayUpdateStatus() => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId TestMail(MailConfig config) => throw new NotImplementedException(Pending.Settings);
         public ErrorId TestSnmp(SnmpTrapType type, SnmpConfig config) => throw new NotImplementedException(Pending.Settings);
         public TemperatureHistoryList GetTemperatureHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);

@@ -73,7 +73,6 @@ namespace PJAW.Controller
         /// <summary>Updates every device now and then every PollingIntervalMinutes.</summary>
         public ErrorId StartWorker()
         {
-            var interval = TimeSpan.FromMinutes(AppConfigManager.Instance.Config.PollingIntervalMinutes);
             _worker = new Timer(_ => ManualUpdateStatusAll(), null, TimeSpan.Zero, interval);
             return ErrorId.Success;
         }
@@ -84,6 +83,43 @@ namespace PJAW.Controller
             _worker = null;
             return ErrorId.Success;
         }
+
+        private TimeSpan interval => TimeSpan.FromMinutes(AppConfigManager.Instance.Config.PollingIntervalMinutes);
+
+        /// <summary>Moves the next update of every device delayMinute minutes on; nextTiming is when it comes.</summary>
+        public ErrorId DelayUpdateStatus(int delayMinute, out string nextTiming)
+        {
+            DateTime next = DateTime.Now.AddMinutes(delayMinute);
+            nextTiming = next.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture);
+            if (_worker == null)
+                _worker = new Timer(_ => ManualUpdateStatusAll(), null, TimeSpan.FromMinutes(delayMinute), interval);
+            else
+                _worker.Change(TimeSpan.FromMinutes(delayMinute), interval);
+            return ErrorId.Success;
+        }
+
+        /// <summary>Stops the periodic update until it is started or delayed again.</summary>
+        public ErrorId StopUpdateStatus()
+        {
+            _worker?.Change(Timeout.Infinite, Timeout.Infinite);
+            return ErrorId.Success;
+        }
+
+        public ErrorId StopAndDelayUpdateStatus(int delayMinute, out string nextTiming)
+        {
+            StopUpdateStatus();
+            return DelayUpdateStatus(delayMinute, out nextTiming);
+        }
+
+        /// <summary>Drops a delay: the updates come every PollingIntervalMinutes from now.</summary>
+        public ErrorId CancelDelayUpdateStatus()
+        {
+            _worker?.Change(interval, interval);
+            return ErrorId.Success;
+        }
+
+        /// <summary>After the machine resumes, every device is updated at once and then on its interval.</summary>
+        public void PowerModesResume() => _worker?.Change(TimeSpan.Zero, interval);
 
         /// <summary>Queues the update of every registered device.</summary>
         public ErrorId ManualUpdateStatusAll()

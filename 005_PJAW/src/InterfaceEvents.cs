@@ -71,3 +71,22 @@ namespace PJAW
     public delegate void ActivationExpiredEventHandler(object sender, ActivationEventArgs e);
     public delegate void DeviceControlCompletedEventHandler(object sender, DeviceControlCompletedEventArgs e);
 }
+
+namespace PJAW
+{
+    /// <summary>
+    /// Created by a client of AdvanceWarningInterface in its own process and subscribed to the
+    /// interface's events; it passes each event on to the handlers of that process. A remote
+    /// subscriber must be of a type this assembly holds, so that PJAW.exe can call it back.
+    /// </summary>
+    public class RemoteEventRelay : MarshalByRefObject
+    {
+        public event TestConnectionFinishedEventHandler TestConnectionFinished;
+        public event DeviceControlCompletedEventHandler DeviceControlCompleted;
+
+        public override object InitializeLifetimeService() => null;
+
+        public void OnTestConnectionFinished(object sender, TestConnectionFinishedEventArgs e) => TestConnectionFinished?.Invoke(sender, e);
+        public void OnDeviceControlCompleted(object sender, DeviceControlCompletedEventArgs e) => DeviceControlCompleted?.Invoke(sender, e);
+    }
+}

@@ -22,6 +22,7 @@ namespace PJAW.RemoteClient
         /// <summary>Days before the licence ends from which Login warns.</summary>
         private const int EXPIRE_SOON_DAYS = 30;
 
+        private const string CHANNEL_NAME = "PJAW.RemoteClient";
         private static readonly object _channelLock = new object();
 
         /// <summary>PJAW.exe's AdvanceWarningInterface at MainServerUrl of the .config.</summary>
@@ -31,8 +32,10 @@ namespace PJAW.RemoteClient
             {
                 lock (_channelLock)
                 {
-                    if (ChannelServices.GetChannel("tcp") == null)
-                        ChannelServices.RegisterChannel(new TcpClientChannel(), false);
+                    // The channel also listens (on a free port of 127.0.0.1) for the events that PJAW.exe raises back.
+                    if (ChannelServices.GetChannel(CHANNEL_NAME) == null)
+                        ChannelServices.RegisterChannel(new TcpChannel(new System.Collections.Hashtable { ["name"] = CHANNEL_NAME, ["port"] = 0, ["bindTo"] = "127.0.0.1" },
+                            null, new BinaryServerFormatterSinkProvider { TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full }), false);
                 }
                 return (AdvanceWarningInterface)Activator.GetObject(typeof(AdvanceWarningInterface), ConfigurationManager.AppSettings["MainServerUrl"]);
             }

@@ -52,11 +52,6 @@ namespace PJAW.RemoteClient
         public ErrorId TestSnmp(Guid sessionId, SnmpConfig snmp, SnmpTrapType trap) => awi.TestSnmp(trap, snmp);
         public ErrorId TestMail(Guid sessionId, MailConfig mail) => awi.TestMail(mail);
 
-        public ErrorId RequestDeviceControl(Guid sessionId, List<ControlRequestData> requestList)
-        {
-            Guid requestId;
-            return awi.RequestDeviceControl(requestList, out requestId);
-        }
 
         public ErrorId GetPushNotificationStatus(Guid sessionId, out List<Guid> statusList) => awi.GetPushNotificationStatus(out statusList);
     }

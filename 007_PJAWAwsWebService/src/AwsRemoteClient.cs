@@ -55,9 +55,6 @@ namespace PJAW.RemoteClient
         public ErrorId CreateMonthlyReportFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path) => throw new NotImplementedException(Pending.Histories);
         public ErrorId StartTestConnection(Guid sessionId, Guid targetId, string ipAddr, string user, string password, string pJLinkPassword, AroundDeviceInfoList aroundDeviceInfo) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId GetDigitalLinkStatus(Guid sessionId, Guid id, Guid digitalLinkId, out RemoteDigitalLinkSwitcherInfo info) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public ErrorId AddProjector(Guid sessionId, Guid parentId, bool supportEws, string ipAddr, string user, string password, string pJLinkPassword, string memo1, string memo2, AroundDeviceInfoList aroundDeviceInfo) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public ErrorId QueryState(Guid sessionId, int requestType, out QueryStateInfo info) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public void CancelAddProjector(Guid sessionId, Guid id) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId NetworkCameraGetImage(Guid sessionId, Guid deviceId, Guid targetId, out string imageId) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId RemotePreviewGetImage(Guid sessionId, Guid deviceId, out string imageId, out int duration) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId GetPreviewImage(Guid sessionId, Guid deviceId, out string imageId, out int duration) => throw new NotImplementedException(Pending.DeviceCommunication);
@@ -76,7 +73,6 @@ namespace PJAW.RemoteClient
         public ErrorId GetNotifySetting(Guid sessionId, out NotifySetting info) => throw new NotImplementedException(Pending.Settings);
         public ErrorId SetNotifySetting(Guid sessionId, NotifySetting srcData, NotifySetting changedData) => throw new NotImplementedException(Pending.Settings);
         public ErrorId SetTemperatureInfoSetting(Guid sessionId, TemperatureInfoSetting srcData, TemperatureInfoSetting changedData) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetDeviceControlResult(Guid sessionId, out List<ControlResponse> responseList) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId SetGeoCukAdjustResult(Guid sessionId, GeoCukAdjustResult response) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId GetGeoCukAdjustResult(Guid sessionId, out GeoCukAdjustResult info) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId GetGeoCukProjectList(Guid sessionId, out List<CukProjectList> info) => throw new NotImplementedException(Pending.DeviceCommunication);

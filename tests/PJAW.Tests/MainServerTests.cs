@@ -121,6 +121,18 @@ namespace PJAW.Tests
         }
 
         [Fact]
+        public void PeriodicUpdateIsDelayedStoppedAndResumed()
+        {
+            string next;
+            Assert.Equal(ErrorId.Success, awi.DelayUpdateStatus(30, out next));
+            var when = DateTime.ParseExact(next, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+            Assert.InRange(when, DateTime.Now.AddMinutes(29), DateTime.Now.AddMinutes(31));
+            Assert.Equal(ErrorId.Success, awi.StopAndDelayUpdateStatus(5, out next));
+            Assert.Equal(ErrorId.Success, awi.CancelDelayUpdateStatus());
+            Assert.Equal(ErrorId.Success, awi.StopUpdateStatus());
+        }
+
+        [Fact]
         public void TestConnectionToAClosedPortFails()
         {
             var finished = new System.Threading.ManualResetEvent(false);

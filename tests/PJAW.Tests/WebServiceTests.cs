@@ -52,6 +52,41 @@ namespace PJAW.Tests
         }
 
         [Fact]
+        public void ProjectorIsRegisteredAfterItsTestConnectionAndPoweredOn()
+        {
+            var info = new System.Diagnostics.ProcessStartInfo("python3", "\"" + System.IO.Path.GetFullPath(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/projector.py")) + "\" 4352 \"\" PJ-STANDIN")
+                { UseShellExecute = false, RedirectStandardOutput = true };
+            using (var projector = System.Diagnostics.Process.Start(info))
+            {
+                try
+                {
+                    System.Threading.Thread.Sleep(1000);
+                    Guid session = start("admin", "admin");
+                    var root = service.GetProjectorTree(new SessionRequest { SessionId = session }).Info;
+                    Assert.Equal(ErrorId.ID_000_Success, service.AddProjector(new AddProjectorRequest { SessionId = session, ParentId = root.Node.Id, IpAddr = "127.0.0.1", User = "", Password = "", PJLinkPassword = "" }).Result);
+                    var state = service.QueryState(new QueryStateRequest { SessionId = session });
+                    for (int i = 0; i < 100 && state.Info.IsRunning; i++, state = service.QueryState(new QueryStateRequest { SessionId = session }))
+                        System.Threading.Thread.Sleep(100);
+                    Assert.Equal(ErrorId.ID_000_Success, state.Info.Result);
+                    var device = (DeviceInfoBase)service.GetProjectorTree(new SessionRequest { SessionId = session }).Info.Sub_node.Single(n => n.Node.Id == state.Info.DeviceId).Node;
+                    Assert.Equal("PJ-STANDIN", device.ModelName);
+
+                    var control = new Control.ControlRequestData { TargetId = device.Id, Control = "PowerOn" };
+                    Assert.Equal(ErrorId.ID_000_Success, service.RequestDeviceControl(new DeviceControlRequest { SessionId = session, RequestList = new System.Collections.Generic.List<Control.ControlRequestData> { control } }).Result);
+                    var results = service.GetDeviceControlResult(new SessionRequest { SessionId = session }).ResponseList;
+                    for (int i = 0; i < 100 && results.Count == 0; i++, results = service.GetDeviceControlResult(new SessionRequest { SessionId = session }).ResponseList)
+                        System.Threading.Thread.Sleep(100);
+                    Assert.Equal(ErrorId.ID_000_Success, results.Single().Result);
+                    Assert.Equal("POWR 1", projector.StandardOutput.ReadLine());
+                }
+                finally
+                {
+                    projector.Kill();
+                }
+            }
+        }
+
+        [Fact]
         public void AddedGroupIsReadBackFromTheTree()
         {
             Guid session = start("admin", "admin");

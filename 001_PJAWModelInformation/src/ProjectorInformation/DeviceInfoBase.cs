@@ -184,7 +184,9 @@ namespace PJAW.ProjectorInformation
         }
 
         public void ResetConnectWarning() => throw new NotImplementedException(Pending.DeviceCommunication);
-        public void SetMaintenanceSetting(List<PartsMaintenanceSetting> setting) => throw new NotImplementedException(Pending.Histories);
+        /// <summary>The maintenance limits of the device's parts, as MaintenanceSettingManager stores them.</summary>
+        [XmlIgnore] public List<PartsMaintenanceSetting> MaintenanceSetting { get; private set; } = new List<PartsMaintenanceSetting>();
+        public void SetMaintenanceSetting(List<PartsMaintenanceSetting> setting) => MaintenanceSetting = setting ?? new List<PartsMaintenanceSetting>();
         public void UpdateUsedTimeValue(UsedTimeHistoryList history) => throw new NotImplementedException(Pending.Histories);
     }
 

@@ -41,6 +41,9 @@ namespace PJAW.RemoteInterface.Data
     [DataContract]
     public class ControlResponse
     {
+        [DataMember] public Guid TargetId { get; set; }
+        [DataMember] public string Control { get; set; }
+        [DataMember] public ErrorId Result { get; set; }
     }
 
     [DataContract]
@@ -212,6 +215,10 @@ namespace PJAW.RemoteInterface.Data
     [DataContract]
     public class QueryStateInfo
     {
+        /// <summary>The device being registered; its test connection runs while IsRunning.</summary>
+        [DataMember] public Guid DeviceId { get; set; }
+        [DataMember] public bool IsRunning { get; set; }
+        [DataMember] public ErrorId Result { get; set; }
     }
 
     [DataContract]

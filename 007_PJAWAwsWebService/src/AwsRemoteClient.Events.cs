@@ -1,0 +1,139 @@
+/*
+ * The members of AwsRemoteClient that wait for PJAW.exe's events: a registration finishes when
+ * the test connection of its device does, and device controls report their results later.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using PJAW.Control;
+using PJAW.ProjectorInformation;
+using PJAW.RemoteInterface.Data;
+
+namespace PJAW.RemoteClient
+{
+    public partial class AwsRemoteClient
+    {
+
+        /// <summary>A registration waiting for the test connection of its device.</summary>
+        private class Registration
+        {
+            public QueryStateInfo State = new QueryStateInfo { IsRunning = true };
+            public Guid ParentId;
+            public ClientSoftwareType ClientType;
+            public string Memo1, Memo2;
+            public AroundDeviceInfoList AroundDevices;
+        }
+
+        /// <summary>Receives PJAW.exe's events in this process; it lives as long as the process.</summary>
+        private static RemoteEventRelay _relay;
+        private static readonly Dictionary<Guid, Registration> _registrations = new Dictionary<Guid, Registration>();
+        private static readonly Dictionary<Guid, ControlResultData> _controlResults = new Dictionary<Guid, ControlResultData>();
+        private static readonly Dictionary<Guid, List<Guid>> _controlTargets = new Dictionary<Guid, List<Guid>>();
+
+        private static void subscribe()
+        {
+            lock (_channelLock)
+            {
+                if (_relay != null)
+                    return;
+                _relay = new RemoteEventRelay();
+                _relay.TestConnectionFinished += (s, e) => Task.Run(() => registrationFinished(e.Projector, e.Result));
+                _relay.DeviceControlCompleted += (s, e) =>
+                {
+                    lock (_controlResults)
+                        foreach (var result in e.ControlResultDataList)
+                            _controlResults[result.TargetId] = result;
+                };
+                var server = awi;
+                server.TestConnectionFinished += _relay.OnTestConnectionFinished;
+                server.DeviceControlCompleted += _relay.OnDeviceControlCompleted;
+            }
+        }
+
+        private static void registrationFinished(DeviceInfoBase device, ErrorId result)
+        {
+            KeyValuePair<Guid, Registration> entry;
+            lock (_registrations)
+                entry = _registrations.FirstOrDefault(r => r.Value.State.DeviceId == device.Id && r.Value.State.IsRunning);
+            var registration = entry.Value;
+            if (registration == null)
+                return;
+            if (result == ErrorId.Success)
+            {
+                device.ClientType = registration.ClientType;
+                device.Memo = registration.Memo1 ?? string.Empty;
+                device.Memo2 = registration.Memo2 ?? string.Empty;
+                if (registration.AroundDevices != null)
+                    device.AroundDeviceInfos = registration.AroundDevices;
+                result = awi.AddProjecter(registration.ParentId, device);
+            }
+            lock (_registrations)
+            {
+                registration.State.Result = result;
+                registration.State.IsRunning = false;
+            }
+        }
+
+        /// <summary>Starts the test connection of the device; it is registered when the test succeeds (see QueryState).</summary>
+        public ErrorId AddProjector(Guid sessionId, Guid parentId, bool supportEws, string ipAddr, string user, string password, string pJLinkPassword,
+            string memo1, string memo2, AroundDeviceInfoList aroundDeviceInfo)
+        {
+            subscribe();
+            var registration = new Registration { ParentId = parentId, ClientType = clientType(supportEws), Memo1 = memo1, Memo2 = memo2, AroundDevices = aroundDeviceInfo };
+            DeviceInfoBase device;
+            lock (_registrations)
+            {
+                ErrorId ret = awi.TestConnection(ipAddr, user, password, pJLinkPassword, out device);
+                if (ret != ErrorId.Success)
+                    return ret;
+                registration.State.DeviceId = device.Id;
+                _registrations[sessionId] = registration;
+            }
+            return ErrorId.ID_000_Success;
+        }
+
+        /// <summary>The state of the session's last registration.</summary>
+        public ErrorId QueryState(Guid sessionId, int requestType, out QueryStateInfo info)
+        {
+            Registration registration;
+            lock (_registrations)
+                _registrations.TryGetValue(sessionId, out registration);
+            info = registration?.State;
+            return registration == null ? ErrorId.ErrorNotFoundDevice : ErrorId.ID_000_Success;
+        }
+
+        /// <summary>Forgets the session's registration; a test that has not finished then adds nothing.</summary>
+        public void CancelAddProjector(Guid sessionId, Guid id)
+        {
+            lock (_registrations)
+                _registrations.Remove(sessionId);
+        }
+
+        public ErrorId RequestDeviceControl(Guid sessionId, List<ControlRequestData> requestList)
+        {
+            subscribe();
+            var targets = requestList.ConvertAll(r => r.TargetId);
+            lock (_controlResults)
+            {
+                targets.ForEach(t => _controlResults.Remove(t));
+                _controlTargets[sessionId] = targets;
+            }
+            Guid requestId;
+            return awi.RequestDeviceControl(requestList, out requestId);
+        }
+
+        /// <summary>The results of the session's last control request, for the devices that have answered.</summary>
+        public ErrorId GetDeviceControlResult(Guid sessionId, out List<ControlResponse> responseList)
+        {
+            List<Guid> targets;
+            lock (_controlResults)
+            {
+                _controlTargets.TryGetValue(sessionId, out targets);
+                responseList = (targets ?? new List<Guid>()).Where(_controlResults.ContainsKey)
+                    .Select(t => new ControlResponse { TargetId = t, Control = _controlResults[t].Control, Result = _controlResults[t].Result }).ToList();
+            }
+            return targets == null ? ErrorId.ErrorNotFoundDevice : ErrorId.ID_000_Success;
+        }
+    }
+}
