@@ -67,8 +67,10 @@ namespace PJAW.Controller
         /// <summary>When the update of every device was last started.</summary>
         public DateTime LastExecuteDate { get; private set; }
 
+        private int _updating;
+
         /// <summary>Whether the update of every device is under way.</summary>
-        public bool IsAllProjectorUpdateRunning => LastExecuteDate != default(DateTime) && ProjectorManager.Instance.IsCommunicate;
+        public bool IsAllProjectorUpdateRunning => _updating > 0;
 
         /// <summary>Updates every device now and then every PollingIntervalMinutes.</summary>
         public ErrorId StartWorker()
@@ -121,13 +123,24 @@ namespace PJAW.Controller
         /// <summary>After the machine resumes, every device is updated at once and then on its interval.</summary>
         public void PowerModesResume() => _worker?.Change(TimeSpan.Zero, interval);
 
-        /// <summary>Queues the update of every registered device.</summary>
+        /// <summary>Queues the update of every registered device; ProjectorManager hears when it starts and when the last one ends.</summary>
         public ErrorId ManualUpdateStatusAll()
         {
+            var devices = ProjectorManager.Instance.RegisteredProjectors;
             LastExecuteDate = DateTime.Now;
-            foreach (var device in ProjectorManager.Instance.RegisteredProjectors)
-                ProjectorManager.Instance.UpdateStatus(device.Id);
+            if (devices.Count == 0 || Interlocked.CompareExchange(ref _updating, devices.Count, 0) != 0)
+                return ErrorId.Success;
+            ProjectorManager.Instance.PjMonitor_AllProjectorUpdateStarted(this, EventArgs.Empty);
+            foreach (var device in devices)
+                if (ProjectorManager.Instance.UpdateStatus(device.Id, (s, e) => updateFinished()) != ErrorId.Success)
+                    updateFinished();
             return ErrorId.Success;
+        }
+
+        private void updateFinished()
+        {
+            if (Interlocked.Decrement(ref _updating) == 0)
+                ProjectorManager.Instance.PjMonitor_AllProjectorUpdateFinished(this, EventArgs.Empty);
         }
 
         public ErrorId RequestDeviceControl(List<PJAW.Control.ControlRequestData> reqList, out Guid requestId) =>

@@ -94,7 +94,7 @@ namespace PJAW.Tests
                     Assert.Equal(ErrorId.Success, awi.ImportDevice(root.Id, "127.0.0.1", "", "", "", PjLinkModel.ModelName, "PJ-L", ClientSoftwareType.None));
                     var pj = (DeviceInfoBase)awi.GetProjectorTree().SubNodes.OfType<DeviceInfoBase>().Single(d => d.IpAddress == "127.0.0.1");
 
-                    Assert.Equal(ErrorId.Success, awi.UpdateStatus(pj.Id));
+                    Assert.Equal(ErrorId.Success, awi.UpdateStatusAll());
                     waitWhileCommunicating(pj.Id);
                     Assert.Equal(ProjectorConnectStatus.OK, pj.ConnectStatus);
                     Assert.Equal(ProjectorPowerStatus.Standby, pj.PowerStatus);

@@ -128,6 +128,8 @@ namespace PJAW.ProjectorInformation
                 ErrorRecovered?.Invoke(this, new ErrorStatusEventArgs(this, recovered));
         }
 
+        public void RaiseSignalControled(SignalControlMode mode) => SignalControled?.Invoke(this, new SignalControledEventArgs(this, mode));
+
         /// <summary>Raises UpdateFinished with the process that updated the device as the sender.</summary>
         public void RaiseUpdateFinished(object process) => UpdateFinished?.Invoke(process, new ProjectorEventArgs(this));
 

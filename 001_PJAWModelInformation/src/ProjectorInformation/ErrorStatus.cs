@@ -35,14 +35,17 @@ namespace PJAW.ProjectorInformation
         public override bool Equals(object obj) => obj is ErrorStatus o && o.Type == Type && o.DetailMessageId == DetailMessageId && o.ProcedureMessageId.SequenceEqual(ProcedureMessageId);
         public override int GetHashCode() => (DetailMessageId ?? string.Empty).GetHashCode() ^ (int)Type;
 
-        /// <summary>The messages of a no-signal control; false for a mode that logs nothing.</summary>
+        /// <summary>
+        /// The messages of a no-signal control: the detail NSC0001 (the id that ProjectorManager
+        /// looks for), and the procedure of the mode; false for a mode that does nothing.
+        /// </summary>
         public static bool GetNoSignalControlMessageId(SignalControlMode mode, bool isFp, out string detailMessageId, out string procedureMessageId)
         {
             detailMessageId = procedureMessageId = null;
             if (mode == SignalControlMode.Disable)
                 return false;
-            detailMessageId = "NOSIGNAL_" + mode.ToString().ToUpperInvariant();
-            procedureMessageId = detailMessageId + "_PROC";
+            detailMessageId = "NSC0001";
+            procedureMessageId = "NSC0001_" + mode.ToString().ToUpperInvariant();
             return true;
         }
     }

@@ -92,12 +92,29 @@ namespace PJAW.Controller.Process
 
     public class RemotePreviewCommunicateManager : CommunicateManagerBase<RemotePreviewCommunicateManager> { }
 
-    /// <summary>Turns a device's output off or on while it has no signal.</summary>
-    public class SignalControlProcess : CommunicateProcessBase
+    /// <summary>Turns a device's picture off as its no-signal control mode says, and tells the device so.</summary>
+    public class SignalControlProcess : PjCommunicate.UpdateInfoProcess
     {
-        public SignalControlProcess(PJAW.ProjectorInformation.DeviceInfoBase projector) { Projector = projector; }
-        public PJAW.ProjectorInformation.DeviceInfoBase Projector { get; }
-        public override Guid DeviceId => Projector.Id;
-        protected override ErrorId Execute() => throw new NotImplementedException(Pending.DeviceCommunication);
+        public SignalControlProcess(PJAW.ProjectorInformation.DeviceInfoBase projector) : base(projector, PjCommunicate.CommProcessType.ManualUpdate) { }
+
+        protected override ErrorId Execute()
+        {
+            var mode = Projector.Setting.NoSignalControl;
+            string[] command = mode == PJAW.ProjectorInformation.SignalControlMode.Shutter ? new[] { "AVMT", "31" } : new[] { "POWR", "0" };
+            using (var client = new Privatra.Comm.Projector.PjLink.PjLinkClient())
+            {
+                Privatra.Comm.Projector.PjLink.ResultCode code = Privatra.Comm.Projector.PjLink.ResultCode.NoResponse;
+                string value;
+                var result = client.Connect(Projector.IpAddress, AppConfigManager.Instance.Config.PjLinkPort, Projector.PJLinkPassword);
+                if (result == Privatra.Comm.Projector.CommResult.Success)
+                    result = client.Send(command[0], command[1], out code, out value);
+                if (result != Privatra.Comm.Projector.CommResult.Success)
+                    return ErrorId.ErrorConnectDevice;
+                if (code != Privatra.Comm.Projector.PjLink.ResultCode.Ok)
+                    return ErrorId.ErrorDeviceControl;
+            }
+            Projector.RaiseSignalControled(mode);
+            return ErrorId.Success;
+        }
     }
 }
