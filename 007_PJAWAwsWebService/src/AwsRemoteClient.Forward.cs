@@ -44,6 +44,13 @@ namespace PJAW.RemoteClient
             return awi.ChangeNetworkCameraInfo(deviceId, networkCameraInfo);
         }
 
+        /// <summary>Starts the fetch of the camera's image; imageId names the camera whose current image it becomes.</summary>
+        public ErrorId NetworkCameraGetImage(Guid sessionId, Guid deviceId, Guid targetId, out string imageId)
+        {
+            imageId = targetId.ToString();
+            return awi.NetworkCameraGetImage(deviceId, targetId);
+        }
+
         public ErrorId DeleteNetworkCameraInfo(Guid sessionId, Guid deviceId, Guid targetId) => awi.DeleteNetworkCamera(deviceId, targetId);
         public ErrorId ChangeDioSetting(Guid sessionId, Guid deviceId, Guid targetId, DioSetting dioSetting) => awi.ChangeDioSetting(deviceId, targetId, dioSetting);
         public ErrorId ChangeDigitalLinkSwitcherInfo(Guid sessionId, Guid deviceId, DigitalLinkSwitcherInfo digitalLinkSwitcherInfo) => awi.ChangeDigitalLinkSwitcherInfo(deviceId, digitalLinkSwitcherInfo);

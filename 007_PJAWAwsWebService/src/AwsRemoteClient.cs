@@ -55,7 +55,6 @@ namespace PJAW.RemoteClient
         public ErrorId CreateMonthlyReportFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path) => throw new NotImplementedException(Pending.Histories);
         public ErrorId StartTestConnection(Guid sessionId, Guid targetId, string ipAddr, string user, string password, string pJLinkPassword, AroundDeviceInfoList aroundDeviceInfo) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId GetDigitalLinkStatus(Guid sessionId, Guid id, Guid digitalLinkId, out RemoteDigitalLinkSwitcherInfo info) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public ErrorId NetworkCameraGetImage(Guid sessionId, Guid deviceId, Guid targetId, out string imageId) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId RemotePreviewGetImage(Guid sessionId, Guid deviceId, out string imageId, out int duration) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId GetPreviewImage(Guid sessionId, Guid deviceId, out string imageId, out int duration) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId GetDioResult(Guid sessionId, Guid deviceId, Guid targetId, out RemoteDioResult web, out RemoteDioResult dio) => throw new NotImplementedException(Pending.Histories);

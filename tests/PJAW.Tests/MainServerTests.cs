@@ -121,6 +121,43 @@ namespace PJAW.Tests
         }
 
         [Fact]
+        public void CameraImageIsSavedAndAWrongAccountFailsItsTest()
+        {
+            var info = new System.Diagnostics.ProcessStartInfo("python3", "\"" + Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/network_camera.py")) + "\" 18080 cam secret") { UseShellExecute = false };
+            using (var camera = System.Diagnostics.Process.Start(info))
+            {
+                try
+                {
+                    System.Threading.Thread.Sleep(1000);
+                    var root = awi.GetProjectorTree();
+                    Assert.Equal(ErrorId.Success, awi.ImportDevice(root.Id, "127.0.0.20", "", "", "", PjLinkModel.ModelName, "PJ-C", ClientSoftwareType.None));
+                    var pj = awi.GetProjectorTree().SubNodes.OfType<DeviceInfoBase>().Single(d => d.IpAddress == "127.0.0.20");
+                    var cam = new NetworkCameraInfo("127.0.0.1", "cam", "secret", null);
+                    Assert.Equal(ErrorId.Success, awi.AddNetworkCamera(pj.Id, cam));
+
+                    Assert.Equal(ErrorId.Success, awi.NetworkCameraGetImage(pj.Id, cam.Id));
+                    string image = Controller.NetworkCameraImageDefinition.GetNowImageFilePath(cam.Id);
+                    for (int i = 0; i < 50 && !File.Exists(image); i++)
+                        System.Threading.Thread.Sleep(100);
+                    Assert.Equal(new byte[] { 0xff, 0xd8 }, File.ReadAllBytes(image).Take(2));
+
+                    var finished = new System.Threading.ManualResetEvent(false);
+                    ErrorId result = ErrorId.Success;
+                    NetworkCameraTestConnectionFinishedEventHandler handler = (s, e) => { result = e.Result; finished.Set(); };
+                    awi.NetworkCameraTestConnectionFinished += handler;
+                    Assert.Equal(ErrorId.Success, awi.NetworkCameraTestConnection(pj.Id, new NetworkCameraInfo("127.0.0.1", "cam", "wrong", null, cam.Id)));
+                    Assert.True(finished.WaitOne(10000));
+                    awi.NetworkCameraTestConnectionFinished -= handler;
+                    Assert.Equal(ErrorId.ErrorConnectDevice, result);
+                }
+                finally
+                {
+                    camera.Kill();
+                }
+            }
+        }
+
+        [Fact]
         public void PeriodicUpdateIsDelayedStoppedAndResumed()
         {
             string next;

@@ -144,8 +144,8 @@ namespace PJAW.Controller.Process.PjCommunicate
 
     public class RemotePreviewSaveImageProcess : UpdateInfoProcess
     {
-        /// <summary>Milliseconds an image request may take.</summary>
-        public const int TIME_OUT = 30000;
+        /// <summary>Milliseconds after the last image in which another request is not sent.</summary>
+        public const int TIME_OUT = 5000;
 
         public RemotePreviewSaveImageProcess(DeviceInfoBase projector, string outputPath, bool overwrite, bool keep, CommProcessType processType)
             : base(projector, processType) { OutputPath = outputPath; }
@@ -160,21 +160,61 @@ namespace PJAW.Controller.Process.NetworkCameraCommunicate
 
     public class NetworkCameraCommunicateManager : CommunicateManagerBase<NetworkCameraCommunicateManager> { }
 
+    /// <summary>Fetches the camera's image over HTTP (NetworkCameraImageUrl of the .config, {0} for the camera's address) with its account.</summary>
     public class NetworkCameraTestConnectionProcess : CommunicateProcessBase
     {
         public NetworkCameraTestConnectionProcess(NetworkCameraInfo networkCamera, NetworkCameraCommProcessType processType) { NetworkCamera = networkCamera; }
         public NetworkCameraInfo NetworkCamera { get; }
-        protected override ErrorId Execute() => throw new NotImplementedException(Pending.DeviceCommunication);
+
+        protected byte[] GetImage()
+        {
+            using (var client = new System.Net.WebClient())
+            {
+                if (!string.IsNullOrEmpty(NetworkCamera.UserName))
+                    client.Credentials = new System.Net.NetworkCredential(NetworkCamera.UserName, NetworkCamera.Password);
+                return client.DownloadData(string.Format(AppConfigManager.Instance.Config.NetworkCameraImageUrl, NetworkCamera.IpAddress));
+            }
+        }
+
+        protected override ErrorId Execute()
+        {
+            try
+            {
+                GetImage();
+                return ErrorId.Success;
+            }
+            catch (System.Net.WebException e)
+            {
+                Logger.Instance.WriteTrace("Network camera " + NetworkCamera.IpAddress, e);
+                return ErrorId.ErrorConnectDevice;
+            }
+        }
     }
 
+    /// <summary>Saves the camera's image as the camera's current image.</summary>
     public class NetworkCameraSaveImageProcess : NetworkCameraTestConnectionProcess
     {
-        /// <summary>Milliseconds an image request may take.</summary>
-        public const int TIME_OUT = 30000;
+        /// <summary>Milliseconds after the last image in which another request is not sent.</summary>
+        public const int TIME_OUT = 5000;
 
         public NetworkCameraSaveImageProcess(NetworkCameraInfo networkCamera, string outputPath, bool overwrite, bool keep, NetworkCameraCommProcessType processType)
             : base(networkCamera, processType) { OutputPath = outputPath; }
         public string OutputPath { get; }
+
+        protected override ErrorId Execute()
+        {
+            try
+            {
+                System.IO.File.WriteAllBytes(OutputPath, GetImage());
+                NetworkCamera.LastUpdateDate = DateTime.Now;
+                return ErrorId.Success;
+            }
+            catch (System.Net.WebException e)
+            {
+                Logger.Instance.WriteTrace("Network camera " + NetworkCamera.IpAddress, e);
+                return ErrorId.ErrorConnectDevice;
+            }
+        }
     }
 }
 
