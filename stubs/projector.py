@@ -2,11 +2,14 @@
 # Stand-in for a projector on the PJLink port (class 1). It keeps a state of its own - power, AV
 # mute, input, the six error digits of ERST, lamp hours, name, maker and model - answers the
 # queries from that state and changes it on the settings it accepts. Power-on takes effect at once.
-#   stubs/projector.py [port] [password] [model]   e.g. stubs/projector.py 4352 "" PT-X1
+# With an HTTP port it also serves the picture it shows (a small JPEG) at any path there.
+#   stubs/projector.py [port] [password] [model] [http port]   e.g. stubs/projector.py 4352 "" PT-X1 8081
 import hashlib
+import http.server
 import os
 import socketserver
 import sys
+import threading
 
 PORT = int(sys.argv[1]) if len(sys.argv) > 1 else 4352
 PASSWORD = sys.argv[2] if len(sys.argv) > 2 else ""
@@ -63,4 +66,16 @@ class Server(socketserver.ThreadingTCPServer):
     daemon_threads = True
 
 
+class Picture(http.server.BaseHTTPRequestHandler):
+    def do_GET(self):
+        body = b"\xff\xd8\xff\xfe\x00\x09picture\xff\xd9"
+        self.send_response(200)
+        self.send_header("Content-Type", "image/jpeg")
+        self.send_header("Content-Length", str(len(body)))
+        self.end_headers()
+        self.wfile.write(body)
+
+
+if len(sys.argv) > 4:
+    threading.Thread(target=http.server.HTTPServer(("127.0.0.1", int(sys.argv[4])), Picture).serve_forever, daemon=True).start()
 Server(("127.0.0.1", PORT), Handler).serve_forever()

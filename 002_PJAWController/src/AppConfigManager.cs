@@ -15,6 +15,7 @@ namespace PJAW.Controller
         public int MailLogLoadMaxCount { get; set; } = 1000;
         public int PollingIntervalMinutes { get; set; } = 5;
         public string NetworkCameraImageUrl { get; set; } = "http://{0}/cgi-bin/camera";
+        public string RemotePreviewImageUrl { get; set; } = "http://{0}/cgi-bin/get_image.cgi";
         public int PjLinkPort { get; set; } = Privatra.Comm.Projector.PjLink.PjLinkClient.DefaultPort;
         public string LicenseServerUrl { get; set; } = "http://127.0.0.1:8790/license";
         public int PjLinkCategoryNumber { get; set; } = (int)PJAW.ModelInformation.Category.CategoryType.Projector;

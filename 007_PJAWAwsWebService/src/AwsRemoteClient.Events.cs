@@ -15,10 +15,11 @@ namespace PJAW.RemoteClient
     public partial class AwsRemoteClient
     {
 
-        /// <summary>A registration waiting for the test connection of its device.</summary>
+        /// <summary>A registration, or a test alone, waiting for the test connection of its device.</summary>
         private class Registration
         {
             public QueryStateInfo State = new QueryStateInfo { IsRunning = true };
+            public bool AddWhenConnected = true;
             public Guid ParentId;
             public ClientSoftwareType ClientType;
             public string Memo1, Memo2;
@@ -59,7 +60,7 @@ namespace PJAW.RemoteClient
             var registration = entry.Value;
             if (registration == null)
                 return;
-            if (result == ErrorId.Success)
+            if (result == ErrorId.Success && registration.AddWhenConnected)
             {
                 device.ClientType = registration.ClientType;
                 device.Memo = registration.Memo1 ?? string.Empty;
@@ -93,7 +94,24 @@ namespace PJAW.RemoteClient
             return ErrorId.ID_000_Success;
         }
 
-        /// <summary>The state of the session's last registration.</summary>
+        /// <summary>Tests a registered device's new address and account; QueryState gives the result, and ChangeProjector then keeps them.</summary>
+        public ErrorId StartTestConnection(Guid sessionId, Guid targetId, string ipAddr, string user, string password, string pJLinkPassword, AroundDeviceInfoList aroundDeviceInfo)
+        {
+            subscribe();
+            var test = new Registration { AddWhenConnected = false };
+            DeviceInfoBase device;
+            lock (_registrations)
+            {
+                ErrorId ret = awi.TestConnection(ipAddr, user, password, pJLinkPassword, targetId, out device);
+                if (ret != ErrorId.Success)
+                    return ret;
+                test.State.DeviceId = device.Id;
+                _registrations[sessionId] = test;
+            }
+            return ErrorId.ID_000_Success;
+        }
+
+        /// <summary>The state of the session's last registration or test.</summary>
         public ErrorId QueryState(Guid sessionId, int requestType, out QueryStateInfo info)
         {
             Registration registration;

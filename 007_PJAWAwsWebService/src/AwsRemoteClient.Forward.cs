@@ -51,6 +51,16 @@ namespace PJAW.RemoteClient
             return awi.NetworkCameraGetImage(deviceId, targetId);
         }
 
+        /// <summary>Starts the fetch of the device's picture; imageId names the device, duration is how long (ms) the picture stays current.</summary>
+        public ErrorId RemotePreviewGetImage(Guid sessionId, Guid deviceId, out string imageId, out int duration)
+        {
+            imageId = deviceId.ToString();
+            duration = PJAW.Controller.Process.PjCommunicate.RemotePreviewSaveImageProcess.TIME_OUT;
+            return awi.RemotePreviewGetImage(deviceId);
+        }
+
+        public ErrorId GetPreviewImage(Guid sessionId, Guid deviceId, out string imageId, out int duration) => RemotePreviewGetImage(sessionId, deviceId, out imageId, out duration);
+
         public ErrorId DeleteNetworkCameraInfo(Guid sessionId, Guid deviceId, Guid targetId) => awi.DeleteNetworkCamera(deviceId, targetId);
         public ErrorId ChangeDioSetting(Guid sessionId, Guid deviceId, Guid targetId, DioSetting dioSetting) => awi.ChangeDioSetting(deviceId, targetId, dioSetting);
         public ErrorId ChangeDigitalLinkSwitcherInfo(Guid sessionId, Guid deviceId, DigitalLinkSwitcherInfo digitalLinkSwitcherInfo) => awi.ChangeDigitalLinkSwitcherInfo(deviceId, digitalLinkSwitcherInfo);

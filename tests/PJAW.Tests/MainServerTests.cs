@@ -83,7 +83,7 @@ namespace PJAW.Tests
         [Fact]
         public void UpdateReadsTheProjectorsStateAndErrorsAndPowerOnChangesIt()
         {
-            var info = new System.Diagnostics.ProcessStartInfo("python3", "\"" + Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/projector.py")) + "\" 14352 \"\" PJ-STANDIN") { UseShellExecute = false, RedirectStandardOutput = true };
+            var info = new System.Diagnostics.ProcessStartInfo("python3", "\"" + Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/projector.py")) + "\" 14352 \"\" PJ-STANDIN 18081") { UseShellExecute = false, RedirectStandardOutput = true };
             info.EnvironmentVariables["PJ_ERST"] = "020000";
             using (var projector = System.Diagnostics.Process.Start(info))
             {
@@ -112,6 +112,12 @@ namespace PJAW.Tests
                     awi.UpdateStatus(pj.Id);
                     waitWhileCommunicating(pj.Id);
                     Assert.Equal(ProjectorPowerStatus.PowerOn, pj.PowerStatus);
+
+                    Assert.Equal(ErrorId.Success, awi.RemotePreviewGetImage(pj.Id));
+                    string picture = Controller.RemotePreviewImageDefinition.GetNowImageFilePath(pj.Id);
+                    for (int i = 0; i < 50 && !File.Exists(picture); i++)
+                        System.Threading.Thread.Sleep(100);
+                    Assert.Equal(new byte[] { 0xff, 0xd8 }, File.ReadAllBytes(picture).Take(2));
                 }
                 finally
                 {

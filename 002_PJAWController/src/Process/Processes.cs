@@ -142,6 +142,7 @@ namespace PJAW.Controller.Process.PjCommunicate
         }
     }
 
+    /// <summary>Saves the picture a projector shows, fetched over HTTP (RemotePreviewImageUrl of the .config, {0} for its address) with its account.</summary>
     public class RemotePreviewSaveImageProcess : UpdateInfoProcess
     {
         /// <summary>Milliseconds after the last image in which another request is not sent.</summary>
@@ -150,7 +151,26 @@ namespace PJAW.Controller.Process.PjCommunicate
         public RemotePreviewSaveImageProcess(DeviceInfoBase projector, string outputPath, bool overwrite, bool keep, CommProcessType processType)
             : base(projector, processType) { OutputPath = outputPath; }
         public string OutputPath { get; }
-        protected override ErrorId Execute() => throw new NotImplementedException(Pending.DeviceCommunication);
+
+        protected override ErrorId Execute()
+        {
+            try
+            {
+                using (var client = new System.Net.WebClient())
+                {
+                    if (!string.IsNullOrEmpty(Projector.UserName))
+                        client.Credentials = new System.Net.NetworkCredential(Projector.UserName, Projector.Password);
+                    System.IO.File.WriteAllBytes(OutputPath, client.DownloadData(string.Format(AppConfigManager.Instance.Config.RemotePreviewImageUrl, Projector.IpAddress)));
+                }
+                Projector.RemotePreviewLastUpdateDate = DateTime.Now;
+                return ErrorId.Success;
+            }
+            catch (System.Net.WebException e)
+            {
+                Logger.Instance.WriteTrace("Remote preview " + Projector.IpAddress, e);
+                return ErrorId.ErrorConnectDevice;
+            }
+        }
     }
 }
 
