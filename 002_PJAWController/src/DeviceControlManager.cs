@@ -87,25 +87,30 @@ namespace PJAW.Control
             else if (!COMMANDS.TryGetValue(request.Control ?? string.Empty, out commands))
                 result.Result = ErrorId.ErrorDeviceControl;
             else
-                using (var client = new PjLinkClient())
-                {
-                    CommResult comm = client.Connect(device.IpAddress, AppConfigManager.Instance.Config.PjLinkPort, device.PJLinkPassword);
-                    foreach (var command in commands)
-                    {
-                        ResultCode code = ResultCode.Ok;
-                        string value;
-                        if (comm == CommResult.Success)
-                            comm = client.Send(command[0], command[1], out code, out value);
-                        if (comm != CommResult.Success)
-                            result.Result = ErrorId.ErrorConnectDevice;
-                        else if (code != ResultCode.Ok)
-                            result.Result = ErrorId.ErrorDeviceControl;
-                        if (result.Result != ErrorId.Success)
-                            break;
-                    }
-                }
+                result.Result = Send(device, commands);
             Logger.Instance.WriteInfoTrace(string.Format("Device control {0} [{1}] {2}", request.Control, request.TargetId, result.Result));
             return result;
+        }
+
+        /// <summary>Sends PJLink settings ({command, parameter}) to the device in order, up to the first that fails.</summary>
+        public static ErrorId Send(DeviceInfoBase device, string[][] commands)
+        {
+            using (var client = new PjLinkClient())
+            {
+                CommResult comm = client.Connect(device.IpAddress, AppConfigManager.Instance.Config.PjLinkPort, device.PJLinkPassword);
+                foreach (var command in commands)
+                {
+                    ResultCode code = ResultCode.Ok;
+                    string value;
+                    if (comm == CommResult.Success)
+                        comm = client.Send(command[0], command[1], out code, out value);
+                    if (comm != CommResult.Success)
+                        return ErrorId.ErrorConnectDevice;
+                    if (code != ResultCode.Ok)
+                        return ErrorId.ErrorDeviceControl;
+                }
+            }
+            return ErrorId.Success;
         }
     }
 }

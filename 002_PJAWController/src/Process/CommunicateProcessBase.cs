@@ -23,6 +23,25 @@ namespace PJAW.Controller.Process
 
         protected abstract ErrorId Execute();
 
+        /// <summary>An image fetched over HTTP from the address put into urlFormat, with the account if any; null, logged, when it cannot be had.</summary>
+        protected static byte[] DownloadImage(string urlFormat, string address, string user, string password)
+        {
+            try
+            {
+                using (var client = new System.Net.WebClient())
+                {
+                    if (!string.IsNullOrEmpty(user))
+                        client.Credentials = new System.Net.NetworkCredential(user, password);
+                    return client.DownloadData(string.Format(urlFormat, address));
+                }
+            }
+            catch (System.Net.WebException e)
+            {
+                Logger.Instance.WriteTrace("Image from " + address, e);
+                return null;
+            }
+        }
+
         /// <summary>Runs the process on the calling thread and raises Finished.</summary>
         public void StartProcessSync()
         {
@@ -101,18 +120,9 @@ namespace PJAW.Controller.Process
         {
             var mode = Projector.Setting.NoSignalControl;
             string[] command = mode == PJAW.ProjectorInformation.SignalControlMode.Shutter ? new[] { "AVMT", "31" } : new[] { "POWR", "0" };
-            using (var client = new Privatra.Comm.Projector.PjLink.PjLinkClient())
-            {
-                Privatra.Comm.Projector.PjLink.ResultCode code = Privatra.Comm.Projector.PjLink.ResultCode.NoResponse;
-                string value;
-                var result = client.Connect(Projector.IpAddress, AppConfigManager.Instance.Config.PjLinkPort, Projector.PJLinkPassword);
-                if (result == Privatra.Comm.Projector.CommResult.Success)
-                    result = client.Send(command[0], command[1], out code, out value);
-                if (result != Privatra.Comm.Projector.CommResult.Success)
-                    return ErrorId.ErrorConnectDevice;
-                if (code != Privatra.Comm.Projector.PjLink.ResultCode.Ok)
-                    return ErrorId.ErrorDeviceControl;
-            }
+            ErrorId ret = PJAW.Control.DeviceControlManager.Send(Projector, new[] { command });
+            if (ret != ErrorId.Success)
+                return ret;
             Projector.RaiseSignalControled(mode);
             return ErrorId.Success;
         }

@@ -154,22 +154,12 @@ namespace PJAW.Controller.Process.PjCommunicate
 
         protected override ErrorId Execute()
         {
-            try
-            {
-                using (var client = new System.Net.WebClient())
-                {
-                    if (!string.IsNullOrEmpty(Projector.UserName))
-                        client.Credentials = new System.Net.NetworkCredential(Projector.UserName, Projector.Password);
-                    System.IO.File.WriteAllBytes(OutputPath, client.DownloadData(string.Format(AppConfigManager.Instance.Config.RemotePreviewImageUrl, Projector.IpAddress)));
-                }
-                Projector.RemotePreviewLastUpdateDate = DateTime.Now;
-                return ErrorId.Success;
-            }
-            catch (System.Net.WebException e)
-            {
-                Logger.Instance.WriteTrace("Remote preview " + Projector.IpAddress, e);
+            byte[] image = DownloadImage(AppConfigManager.Instance.Config.RemotePreviewImageUrl, Projector.IpAddress, Projector.UserName, Projector.Password);
+            if (image == null)
                 return ErrorId.ErrorConnectDevice;
-            }
+            System.IO.File.WriteAllBytes(OutputPath, image);
+            Projector.RemotePreviewLastUpdateDate = DateTime.Now;
+            return ErrorId.Success;
         }
     }
 }
@@ -186,29 +176,10 @@ namespace PJAW.Controller.Process.NetworkCameraCommunicate
         public NetworkCameraTestConnectionProcess(NetworkCameraInfo networkCamera, NetworkCameraCommProcessType processType) { NetworkCamera = networkCamera; }
         public NetworkCameraInfo NetworkCamera { get; }
 
-        protected byte[] GetImage()
-        {
-            using (var client = new System.Net.WebClient())
-            {
-                if (!string.IsNullOrEmpty(NetworkCamera.UserName))
-                    client.Credentials = new System.Net.NetworkCredential(NetworkCamera.UserName, NetworkCamera.Password);
-                return client.DownloadData(string.Format(AppConfigManager.Instance.Config.NetworkCameraImageUrl, NetworkCamera.IpAddress));
-            }
-        }
+        protected byte[] GetImage() =>
+            DownloadImage(AppConfigManager.Instance.Config.NetworkCameraImageUrl, NetworkCamera.IpAddress, NetworkCamera.UserName, NetworkCamera.Password);
 
-        protected override ErrorId Execute()
-        {
-            try
-            {
-                GetImage();
-                return ErrorId.Success;
-            }
-            catch (System.Net.WebException e)
-            {
-                Logger.Instance.WriteTrace("Network camera " + NetworkCamera.IpAddress, e);
-                return ErrorId.ErrorConnectDevice;
-            }
-        }
+        protected override ErrorId Execute() => GetImage() == null ? ErrorId.ErrorConnectDevice : ErrorId.Success;
     }
 
     /// <summary>Saves the camera's image as the camera's current image.</summary>
@@ -223,17 +194,12 @@ namespace PJAW.Controller.Process.NetworkCameraCommunicate
 
         protected override ErrorId Execute()
         {
-            try
-            {
-                System.IO.File.WriteAllBytes(OutputPath, GetImage());
-                NetworkCamera.LastUpdateDate = DateTime.Now;
-                return ErrorId.Success;
-            }
-            catch (System.Net.WebException e)
-            {
-                Logger.Instance.WriteTrace("Network camera " + NetworkCamera.IpAddress, e);
+            byte[] image = GetImage();
+            if (image == null)
                 return ErrorId.ErrorConnectDevice;
-            }
+            System.IO.File.WriteAllBytes(OutputPath, image);
+            NetworkCamera.LastUpdateDate = DateTime.Now;
+            return ErrorId.Success;
         }
     }
 }
