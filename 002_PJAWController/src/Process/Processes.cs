@@ -110,11 +110,21 @@ namespace PJAW.Controller.Process.PjCommunicate
         }
     }
 
-    /// <summary>The update of demo mode, from the recorded data instead of the network.</summary>
+    /// <summary>
+    /// The update of demo mode: the device keeps the data that Record mode saved and Load gave it
+    /// back, and is reported as connected without any network.
+    /// </summary>
     public class UpdateInfoProcessForDemo : UpdateInfoProcess
     {
         public UpdateInfoProcessForDemo(DeviceInfoBase projector, CommProcessType processType) : base(projector, processType) { }
-        protected override ErrorId Execute() => throw new NotImplementedException(Pending.DeviceCommunication);
+
+        protected override ErrorId Execute()
+        {
+            lock (Projector)
+                Projector.Status.ConnectStatus = ProjectorConnectStatus.OK;
+            Projector.RaiseUpdateFinished(this);
+            return ErrorId.Success;
+        }
     }
 
     /// <summary>Connects to a device and reads its name and model (INF2), which picks its model definition.</summary>
