@@ -113,6 +113,17 @@ namespace PJAW.Tests
                     waitWhileCommunicating(pj.Id);
                     Assert.Equal(ProjectorPowerStatus.PowerOn, pj.PowerStatus);
 
+                    // A model mismatch with a no-signal control mode makes the update mute the picture.
+                    pj.Setting.NoSignalControl = SignalControlMode.Shutter;
+                    pj.Status.List.Add(new ErrorStatus(ErrorType.ModelNotMatched | ErrorType.UnknownFirmware, "MISMATCH"));
+                    awi.UpdateStatus(pj.Id);
+                    for (int i = 0; i < 50 && !pj.Status.List.Exists(e => e.DetailMessageId == "NSC0001"); i++)
+                        System.Threading.Thread.Sleep(100);
+                    Assert.Contains(pj.Status.List, e => e.DetailMessageId == "NSC0001" && e.Type == ErrorType.PartialDifferentProjector);
+                    awi.UpdateStatus(pj.Id);
+                    waitWhileCommunicating(pj.Id);
+                    Assert.Equal(ProjectorAvMuteStatus.On, pj.AvMuteStatus);
+
                     Assert.Equal(ErrorId.Success, awi.RemotePreviewGetImage(pj.Id));
                     string picture = Controller.RemotePreviewImageDefinition.GetNowImageFilePath(pj.Id);
                     for (int i = 0; i < 50 && !File.Exists(picture); i++)

@@ -99,10 +99,17 @@ namespace PJAW.Controller.Process
                     _running.Add(process);
                     Task.Run(() =>
                     {
-                        process.StartProcessSync();
-                        lock (_waiting)
-                            _running.Remove(process);
-                        startWaiting();
+                        try
+                        {
+                            process.StartProcessSync();
+                        }
+                        finally
+                        {
+                            // A Finished handler that throws must not keep the slot or the device busy.
+                            lock (_waiting)
+                                _running.Remove(process);
+                            startWaiting();
+                        }
                     });
                 }
             }
