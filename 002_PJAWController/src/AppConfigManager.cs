@@ -16,6 +16,7 @@ namespace PJAW.Controller
         public int PollingIntervalMinutes { get; set; } = 5;
         public string NetworkCameraImageUrl { get; set; } = "http://{0}/cgi-bin/camera";
         public string RemotePreviewImageUrl { get; set; } = "http://{0}/cgi-bin/get_image.cgi";
+        public int NtControlPort { get; set; } = Privatra.Comm.Projector.NtControl.NtControlClient.DefaultPort;
         public int PjLinkPort { get; set; } = Privatra.Comm.Projector.PjLink.PjLinkClient.DefaultPort;
         public string LicenseServerUrl { get; set; } = "http://127.0.0.1:8790/license";
         public int PjLinkCategoryNumber { get; set; } = (int)PJAW.ModelInformation.Category.CategoryType.Projector;

@@ -24,7 +24,7 @@ namespace PJAW.Tests
             ApplicationInfo.InitSettingFileFolder = Path.Combine(dir, "InitSetting");
             Directory.CreateDirectory(ApplicationInfo.DataFolderPath);
             Directory.CreateDirectory(ApplicationInfo.DefinitionsFileFolder);
-            File.WriteAllText(Path.Combine(ApplicationInfo.DefinitionsFileFolder, "models.def"), "MODEL\t[" + PjLinkModel.ModelName + "]\tPjLink\t1.0\t1\t\n");
+            File.WriteAllText(Path.Combine(ApplicationInfo.DefinitionsFileFolder, "models.def"), "MODEL\t[" + PjLinkModel.ModelName + "]\tPjLink\t1.0\t1\t\nMODEL\t[PJ-EWS]\tEws\t1.0\t1\t\n");
             return Program.Start();
         }
 
@@ -83,20 +83,23 @@ namespace PJAW.Tests
         [Fact]
         public void UpdateReadsTheProjectorsStateAndErrorsAndPowerOnChangesIt()
         {
-            var info = new System.Diagnostics.ProcessStartInfo("python3", "\"" + Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/projector.py")) + "\" 14352 \"\" PJ-STANDIN 18081") { UseShellExecute = false, RedirectStandardOutput = true };
+            var info = new System.Diagnostics.ProcessStartInfo("python3", "\"" + Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/projector.py")) + "\" 14352 \"\" PJ-EWS 18081 11024") { UseShellExecute = false, RedirectStandardOutput = true };
             info.EnvironmentVariables["PJ_ERST"] = "020000";
+            info.EnvironmentVariables["PJ_SERIAL"] = "SN-TEST";
             using (var projector = System.Diagnostics.Process.Start(info))
             {
                 try
                 {
                     System.Threading.Thread.Sleep(1000);
                     var root = awi.GetProjectorTree();
-                    Assert.Equal(ErrorId.Success, awi.ImportDevice(root.Id, "127.0.0.1", "", "", "", PjLinkModel.ModelName, "PJ-L", ClientSoftwareType.None));
+                    Assert.Equal(ErrorId.Success, awi.ImportDevice(root.Id, "127.0.0.1", "admin", "", "", "PJ-EWS", "PJ-L", ClientSoftwareType.None));
                     var pj = (DeviceInfoBase)awi.GetProjectorTree().SubNodes.OfType<DeviceInfoBase>().Single(d => d.IpAddress == "127.0.0.1");
 
                     Assert.Equal(ErrorId.Success, awi.UpdateStatusAll());
                     waitWhileCommunicating(pj.Id);
                     Assert.Equal(ProjectorConnectStatus.OK, pj.ConnectStatus);
+                    Assert.Equal(ModelDefinitionType.Ews, pj.ModelType);
+                    Assert.Equal("SN-TEST", pj.SerialNumber);
                     Assert.Equal(ProjectorPowerStatus.Standby, pj.PowerStatus);
                     Assert.Equal(1200, pj.GetData(InternalDataId._200_LampTotalTime1).Value);
                     var error = pj.Status.List.Single();

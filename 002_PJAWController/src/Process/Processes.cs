@@ -83,7 +83,23 @@ namespace PJAW.Controller.Process.PjCommunicate
                 }
                 Projector.SetReportedErrors(reported);
             }
-            return result;
+            return Projector.ModelType == ModelDefinitionType.Ews ? readSerialNumber() : result;
+        }
+
+        // Models with their own definition also answer NTControl (port NtControlPort of the .config) with the serial number.
+        private CommResult readSerialNumber()
+        {
+            using (var client = new Privatra.Comm.Projector.NtControl.NtControlClient())
+            {
+                var query = new Privatra.Comm.Projector.NtControl.SerialNumberQuery();
+                CommResult result = client.Connect(Projector.IpAddress, AppConfigManager.Instance.Config.NtControlPort, Projector.UserName, Projector.Password);
+                if (result == CommResult.Success)
+                    result = client.Send(query);
+                if (result == CommResult.Success)
+                    lock (Projector)
+                        Projector.SerialNumber = query.SerialNumber;
+                return result;
+            }
         }
 
         // LAMP answers "hours on" for each lamp.
