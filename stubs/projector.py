@@ -8,6 +8,7 @@
 #   stubs/projector.py [port] [password] [model] [http port] [ntcontrol port]
 #   e.g. stubs/projector.py 4352 "" PT-X1 8081 1024
 import hashlib
+import ntcontrol
 import http.server
 import os
 import socketserver
@@ -79,33 +80,9 @@ class Picture(http.server.BaseHTTPRequestHandler):
         self.wfile.write(body)
 
 
-class NtControl(socketserver.StreamRequestHandler):
-    def handle(self):
-        random = os.urandom(4).hex()
-        digest = hashlib.md5(("%s:%s:%s" % (os.environ.get("PJ_USER", "admin"), PASSWORD, random)).encode()).hexdigest() if PASSWORD else ""
-        self.wfile.write(("NTCONTROL 1 %s\r" % random if PASSWORD else "NTCONTROL 0\r").encode())
-        first = True
-        while True:
-            line = b""
-            while not line.endswith(b"\r"):
-                byte = self.rfile.read(1)
-                if not byte:
-                    return
-                line += byte
-            line = line.decode("ascii", "replace").strip("\r")
-            if first and PASSWORD:
-                if not line.startswith(digest):
-                    self.wfile.write(b"ERRA\r")
-                    return
-                line = line[len(digest):]
-            first = False
-            query = line[2:]
-            answers = {"QSN": os.environ.get("PJ_SERIAL", "SN0001"), "QTM": STATE["LAMP"].split()[0]}
-            self.wfile.write(("00" + answers.get(query, "ER401") + "\r").encode())
-
-
 if len(sys.argv) > 5:
-    threading.Thread(target=Server(("127.0.0.1", int(sys.argv[5])), NtControl).serve_forever, daemon=True).start()
+    ntcontrol.start(int(sys.argv[5]), os.environ.get("PJ_USER", "admin"), PASSWORD,
+                    lambda query: {"QSN": os.environ.get("PJ_SERIAL", "SN0001"), "QTM": STATE["LAMP"].split()[0]}.get(query))
 if len(sys.argv) > 4:
     threading.Thread(target=http.server.HTTPServer(("127.0.0.1", int(sys.argv[4])), Picture).serve_forever, daemon=True).start()
 Server(("127.0.0.1", PORT), Handler).serve_forever()

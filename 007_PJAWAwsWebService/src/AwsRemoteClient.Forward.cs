@@ -9,6 +9,7 @@ using PJAW.Configuration;
 using PJAW.Control;
 using PJAW.Controller;
 using PJAW.ProjectorInformation;
+using PJAW.RemoteInterface.Data;
 
 namespace PJAW.RemoteClient
 {
@@ -34,6 +35,17 @@ namespace PJAW.RemoteClient
         public ErrorId StopAndDelayUpdateProjectorInfo(Guid sessionId, int delayMinute, out string nextTiming) => awi.StopAndDelayUpdateStatus(delayMinute, out nextTiming);
         public ErrorId CancelDelayUpdateProjectorInfo(Guid sessionId) => awi.CancelDelayUpdateStatus();
         public ErrorId UpdateDigitalLinkStatus(Guid sessionId, Guid id, Guid digitalLinkId) => awi.UpdateDigitalLinkStatus(id, digitalLinkId);
+
+        /// <summary>What the last exchange with the switcher found; UpdateDigitalLinkStatus asks it again.</summary>
+        public ErrorId GetDigitalLinkStatus(Guid sessionId, Guid id, Guid digitalLinkId, out RemoteDigitalLinkSwitcherInfo info)
+        {
+            var switcher = (awi.GetNode(id) as DeviceInfoBase)?.AroundDeviceInfos.FindDevice(digitalLinkId) as DigitalLinkSwitcherInfo;
+            info = switcher == null ? null : new RemoteDigitalLinkSwitcherInfo
+            {
+                Id = switcher.Id, IpAddress = switcher.IpAddress, ConnectStatus = switcher.ConnectStatus, SerialNumber = switcher.SerialNumber, LastUpdateDate = switcher.LastUpdateDate,
+            };
+            return switcher == null ? ErrorId.ErrorNotFoundDigitalLinkSwitcher : ErrorId.ID_000_Success;
+        }
 
         public ErrorId SetReadAlready(Guid sessionId, Guid errorLogId) => awi.SetReadStatus(errorLogId, ErrorReadInfo.Status.Read);
         public ErrorId SetUnread(Guid sessionId, Guid errorLogId) => awi.SetReadStatus(errorLogId, ErrorReadInfo.Status.Unread);

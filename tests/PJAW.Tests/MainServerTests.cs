@@ -178,6 +178,44 @@ namespace PJAW.Tests
         }
 
         [Fact]
+        public void SwitcherStatusIsReadAndAWrongPasswordFailsItsTest()
+        {
+            var info = new System.Diagnostics.ProcessStartInfo("python3", "\"" + Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/digital_link_switcher.py")) + "\" 11024 admin pw DL-TEST") { UseShellExecute = false };
+            using (var switcherStub = System.Diagnostics.Process.Start(info))
+            {
+                try
+                {
+                    System.Threading.Thread.Sleep(1000);
+                    var root = awi.GetProjectorTree();
+                    Assert.Equal(ErrorId.Success, awi.ImportDevice(root.Id, "127.0.0.30", "", "", "", PjLinkModel.ModelName, "PJ-D", ClientSoftwareType.None));
+                    var pj = awi.GetProjectorTree().SubNodes.OfType<DeviceInfoBase>().Single(d => d.IpAddress == "127.0.0.30");
+                    var switcher = new DigitalLinkSwitcherInfo("127.0.0.1", "admin", "pw");
+                    Assert.Equal(ErrorId.Success, awi.AddDigitalLinkSwitcher(pj.Id, switcher));
+                    var registered = (DigitalLinkSwitcherInfo)pj.AroundDeviceInfos.FindDevice(switcher.Id);
+
+                    Assert.Equal(ErrorId.Success, awi.UpdateDigitalLinkStatus(pj.Id, switcher.Id));
+                    for (int i = 0; i < 50 && registered.LastUpdateDate == default(DateTime); i++)
+                        System.Threading.Thread.Sleep(100);
+                    Assert.Equal(ProjectorConnectStatus.OK, registered.ConnectStatus);
+                    Assert.Equal("DL-TEST", registered.SerialNumber);
+
+                    var finished = new System.Threading.ManualResetEvent(false);
+                    ErrorId result = ErrorId.Success;
+                    DigitalLinkSwitcherTestConnectionFinishedEventHandler handler = (s, e) => { result = e.Result; finished.Set(); };
+                    awi.DigitalLinkSwitcherTestConnectionFinished += handler;
+                    Assert.Equal(ErrorId.Success, awi.DigitalLinkSwitcherTestConnection(pj.Id, new DigitalLinkSwitcherInfo("127.0.0.1", "admin", "wrong", switcher.Id)));
+                    Assert.True(finished.WaitOne(10000));
+                    awi.DigitalLinkSwitcherTestConnectionFinished -= handler;
+                    Assert.Equal(ErrorId.ErrorDevicePassword, result);
+                }
+                finally
+                {
+                    switcherStub.Kill();
+                }
+            }
+        }
+
+        [Fact]
         public void PeriodicUpdateIsDelayedStoppedAndResumed()
         {
             string next;

@@ -87,6 +87,11 @@ namespace PJAW.ProjectorInformation
 
         public override AroundDeviceType DeviceType => AroundDeviceType.DigitalLink;
 
+        /// <summary>What the last exchange with the switcher found.</summary>
+        [XmlIgnore] public ProjectorConnectStatus ConnectStatus { get; set; }
+        [XmlIgnore] public string SerialNumber { get; set; }
+        [XmlIgnore] public DateTime LastUpdateDate { get; set; }
+
         public void ChangeInfo(DigitalLinkSwitcherInfo info) => changeInfo(info);
     }
 

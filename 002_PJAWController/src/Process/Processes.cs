@@ -8,6 +8,7 @@ using PJAW.Definition;
 using PJAW.ModelInformation;
 using PJAW.ProjectorInformation;
 using Privatra.Comm.Projector;
+using Privatra.Comm.Projector.NtControl;
 using Privatra.Comm.Projector.PjLink;
 
 namespace PJAW.Controller.Process.PjCommunicate
@@ -89,17 +90,12 @@ namespace PJAW.Controller.Process.PjCommunicate
         // Models with their own definition also answer NTControl (port NtControlPort of the .config) with the serial number.
         private CommResult readSerialNumber()
         {
-            using (var client = new Privatra.Comm.Projector.NtControl.NtControlClient())
-            {
-                var query = new Privatra.Comm.Projector.NtControl.SerialNumberQuery();
-                CommResult result = client.Connect(Projector.IpAddress, AppConfigManager.Instance.Config.NtControlPort, Projector.UserName, Projector.Password);
-                if (result == CommResult.Success)
-                    result = client.Send(query);
-                if (result == CommResult.Success)
-                    lock (Projector)
-                        Projector.SerialNumber = query.SerialNumber;
-                return result;
-            }
+            var query = new SerialNumberQuery();
+            CommResult result = NtControlClient.Query(Projector.IpAddress, AppConfigManager.Instance.Config.NtControlPort, Projector.UserName, Projector.Password, query);
+            if (result == CommResult.Success)
+                lock (Projector)
+                    Projector.SerialNumber = query.SerialNumber;
+            return result;
         }
 
         // LAMP answers "hours on" for each lamp.
@@ -236,13 +232,28 @@ namespace PJAW.Controller.Process.DigitalLinkCommunicate
 
     public class DigitalLinkSwitcherCommunicateManager : CommunicateManagerBase<DigitalLinkSwitcherCommunicateManager> { }
 
+    /// <summary>Asks the switcher its serial number over NTControl (NtControlPort of the .config) with its account.</summary>
     public class DigitalLinkSwitcherTestConnectionProcess : CommunicateProcessBase
     {
         public DigitalLinkSwitcherTestConnectionProcess(DigitalLinkSwitcherInfo digitalLink, DigitalLinkSwitcherCommProcessType processType) { DigitalLinkSwithcer = digitalLink; }
         public DigitalLinkSwitcherInfo DigitalLinkSwithcer { get; }
-        protected override ErrorId Execute() => throw new NotImplementedException(Pending.DeviceCommunication);
+
+        protected override ErrorId Execute()
+        {
+            var query = new SerialNumberQuery();
+            CommResult result = NtControlClient.Query(DigitalLinkSwithcer.IpAddress, AppConfigManager.Instance.Config.NtControlPort, DigitalLinkSwithcer.UserName, DigitalLinkSwithcer.Password, query);
+            lock (DigitalLinkSwithcer)
+            {
+                DigitalLinkSwithcer.ConnectStatus = result == CommResult.Success ? ProjectorConnectStatus.OK : ProjectorConnectStatus.NG;
+                DigitalLinkSwithcer.LastUpdateDate = DateTime.Now;
+                if (result == CommResult.Success)
+                    DigitalLinkSwithcer.SerialNumber = query.SerialNumber;
+            }
+            return result == CommResult.Success ? ErrorId.Success : result == CommResult.PasswordError ? ErrorId.ErrorDevicePassword : ErrorId.ErrorConnectDevice;
+        }
     }
 
+    /// <summary>Reads the switcher's state into the registered switcher.</summary>
     public class DigitalLinkSwitcherUpdateInfoProcess : DigitalLinkSwitcherTestConnectionProcess
     {
         public DigitalLinkSwitcherUpdateInfoProcess(DigitalLinkSwitcherInfo digitalLink, DigitalLinkSwitcherCommProcessType processType) : base(digitalLink, processType) { }

@@ -67,6 +67,16 @@ namespace Privatra.Comm.Projector.NtControl
             }
         }
 
+        /// <summary>Connects, asks one MIS command and closes.</summary>
+        public static CommResult Query(string host, int port, string user, string password, NtControlMisCommandBase command)
+        {
+            using (var client = new NtControlClient())
+            {
+                CommResult result = client.Connect(host, port, user, password);
+                return result == CommResult.Success ? client.Send(command) : result;
+            }
+        }
+
         private byte[] readLine(int max)
         {
             var line = new List<byte>();

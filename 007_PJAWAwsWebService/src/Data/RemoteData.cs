@@ -239,6 +239,11 @@ namespace PJAW.RemoteInterface.Data
     [DataContract]
     public class RemoteDigitalLinkSwitcherInfo
     {
+        [DataMember] public Guid Id { get; set; }
+        [DataMember] public string IpAddress { get; set; }
+        [DataMember] public ProjectorConnectStatus ConnectStatus { get; set; }
+        [DataMember] public string SerialNumber { get; set; }
+        [DataMember] public DateTime LastUpdateDate { get; set; }
     }
 
     [DataContract]
