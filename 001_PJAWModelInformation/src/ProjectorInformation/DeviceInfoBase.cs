@@ -185,7 +185,24 @@ namespace PJAW.ProjectorInformation
             ClientType = device.ClientType;
         }
 
-        public void ResetConnectWarning() => throw new NotImplementedException(Pending.DeviceCommunication);
+        /// <summary>The warning a device has while it cannot be reached.</summary>
+        public static readonly ErrorStatus ConnectWarning = new ErrorStatus(ErrorType.Warning, "CONNECTION_ERROR");
+
+        /// <summary>Gives the device the connection warning, raising ErrorAdded the first time.</summary>
+        public void SetConnectWarning()
+        {
+            if (Status.List.Contains(ConnectWarning))
+                return;
+            Status.List.Add(ConnectWarning);
+            ErrorAdded?.Invoke(this, new ErrorStatusEventArgs(this, new List<ErrorStatus> { ConnectWarning }));
+        }
+
+        /// <summary>Drops the connection warning, raising ErrorRecovered when there was one.</summary>
+        public void ResetConnectWarning()
+        {
+            if (Status.List.RemoveAll(e => e.Equals(ConnectWarning)) > 0)
+                ErrorRecovered?.Invoke(this, new ErrorStatusEventArgs(this, new List<ErrorStatus> { ConnectWarning }));
+        }
         /// <summary>The maintenance limits of the device's parts, as MaintenanceSettingManager stores them.</summary>
         [XmlIgnore] public List<PartsMaintenanceSetting> MaintenanceSetting { get; private set; } = new List<PartsMaintenanceSetting>();
         public void SetMaintenanceSetting(List<PartsMaintenanceSetting> setting) => MaintenanceSetting = setting ?? new List<PartsMaintenanceSetting>();

@@ -37,7 +37,11 @@ namespace PJAW.Controller.Process.PjCommunicate
                 if (result == CommResult.Success)
                     result = Communicate();
                 lock (Projector)
+                {
                     Projector.Status.ConnectStatus = result == CommResult.Success ? ProjectorConnectStatus.OK : ProjectorConnectStatus.NG;
+                    if (result != CommResult.Success)
+                        Projector.SetConnectWarning();
+                }
                 if (result != CommResult.Success)
                     Logger.Instance.WriteWarningTrace(string.Format("{0} of {1} ({2}) failed.", GetType().Name, Projector.Name, Projector.IpAddress), result);
                 if (result != CommResult.Success)
