@@ -161,8 +161,9 @@ namespace PJAW.Controller
     {
         public static DioManager Instance { get; } = new DioManager();
 
-        public ErrorId Delete(Guid deviceId, Guid networkCameraId) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId Reset(Guid deviceId, Guid networkCameraId) => throw new NotImplementedException(Pending.Histories);
+        /// <summary>Nothing is stored for a camera until the DIO results are kept, so there is nothing to delete or reset.</summary>
+        public ErrorId Delete(Guid deviceId, Guid networkCameraId) => ErrorId.Success;
+        public ErrorId Reset(Guid deviceId, Guid networkCameraId) => ErrorId.Success;
         public bool IsMaxSupport(Guid networkCameraId) => throw new NotImplementedException(Pending.Histories);
     }
 

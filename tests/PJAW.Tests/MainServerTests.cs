@@ -169,6 +169,9 @@ namespace PJAW.Tests
                     Assert.True(finished.WaitOne(10000));
                     awi.NetworkCameraTestConnectionFinished -= handler;
                     Assert.Equal(ErrorId.ErrorConnectDevice, result);
+
+                    Assert.Equal(ErrorId.Success, awi.DeleteInfo(pj.Id));
+                    Assert.False(Directory.Exists(Controller.NetworkCameraImageDefinition.GetFolderPath(cam.Id)));
                 }
                 finally
                 {
