@@ -30,14 +30,17 @@ namespace PJAW.Controller
         public string DeviceName { get; set; }
         public ErrorStatus Status { get; set; }
         public bool Recovered { get; set; }
+        public bool IsRead { get; set; }
     }
 
-    /// <summary>The log of the errors that devices reported and recovered from.</summary>
+    /// <summary>The log of the errors that devices reported and recovered from, kept in error_log.xml of the data folder.</summary>
     public class ErrorLogManager
     {
         public static ErrorLogManager Instance { get; } = new ErrorLogManager();
 
-        private readonly List<ErrorLogEntry> _entries = new List<ErrorLogEntry>();
+        private List<ErrorLogEntry> _entries = new List<ErrorLogEntry>();
+
+        private static IDataAccess<List<ErrorLogEntry>> access => new XmlFileAccess<List<ErrorLogEntry>>(Path.Combine(ApplicationInfo.DataFolderPath, "error_log.xml"), true, false);
 
         public event ErrorLogLoadCompletedEventHandler LoadCompleted;
 
@@ -46,11 +49,17 @@ namespace PJAW.Controller
             get { lock (_entries) return new List<ErrorLogEntry>(_entries); }
         }
 
+        // Called with _entries locked.
+        private ErrorId save() => access.SetData(_entries) ? ErrorId.Success : ErrorId.AW_WEB_ERROR_INTERNAL_SERVER_ERROR;
+
         private void add(DateTime date, DeviceInfoBase device, IEnumerable<ErrorStatus> list, bool recovered)
         {
             lock (_entries)
+            {
                 foreach (var status in list ?? new List<ErrorStatus>())
                     _entries.Add(new ErrorLogEntry { Date = date, DeviceId = device.Id, DeviceName = device.Name, Status = status, Recovered = recovered });
+                save();
+            }
         }
 
         public void Add(Notification.NotificationItem item)
@@ -74,12 +83,54 @@ namespace PJAW.Controller
                     if (device == null || !device.Status.List.Contains(entry.Status))
                         _entries.Add(new ErrorLogEntry { Date = DateTime.Now, DeviceId = entry.DeviceId, DeviceName = entry.DeviceName, Status = entry.Status, Recovered = true });
                 }
+                if (open.Count > 0)
+                    save();
             }
         }
 
-        public ErrorId Load(int start, int count) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId ClearAllLog() => throw new NotImplementedException(Pending.Histories);
-        public ErrorId SetReadStatus(Guid errorId, ErrorReadInfo.Status status) => throw new NotImplementedException(Pending.Histories);
+        /// <summary>Reads the log, keeping count entries from start (the newest when there are more), and raises LoadCompleted with them.</summary>
+        public ErrorId Load(int start, int count)
+        {
+            List<ErrorLogEntry> entries;
+            if (!File.Exists(Path.Combine(ApplicationInfo.DataFolderPath, "error_log.xml")))
+                entries = new List<ErrorLogEntry>();
+            else if (!access.GetData(out entries))
+                return ErrorId.AW_WEB_ERROR_HISTORY_NOT_FOUND;
+            entries = entries.Skip(start).ToList();
+            entries = entries.Skip(Math.Max(0, entries.Count - count)).ToList();
+            lock (_entries)
+                _entries = entries;
+            var logList = entries.ConvertAll(e => new DeviceErrorStatus
+            {
+                Projector = ProjectorManager.Instance.GetNode(e.DeviceId) as DeviceInfoBase ?? new ProjectorInfo { Id = e.DeviceId, Name = e.DeviceName },
+                OccurredDateTime = e.Date,
+                ErrorStatusList = new List<ErrorStatus> { e.Status },
+            });
+            LoadCompleted?.Invoke(this, new ErrorLogLoadCompletedEventArgs { Result = ErrorId.Success, LogList = logList });
+            return ErrorId.Success;
+        }
+
+        public ErrorId ClearAllLog()
+        {
+            lock (_entries)
+            {
+                _entries.Clear();
+                return save();
+            }
+        }
+
+        public ErrorId SetReadStatus(Guid errorId, ErrorReadInfo.Status status)
+        {
+            lock (_entries)
+            {
+                var entry = _entries.Find(e => e.Id == errorId);
+                if (entry == null)
+                    return ErrorId.AW_WEB_ERROR_NOT_FOUND;
+                entry.IsRead = status == ErrorReadInfo.Status.Read;
+                return save();
+            }
+        }
+
         public Dictionary<Guid, double> GetErrorOccurDeviceList() => throw new NotImplementedException(Pending.Histories);
         public Dictionary<Guid, double> GetWarningOccurDeviceList() => throw new NotImplementedException(Pending.Histories);
     }

@@ -1,7 +1,7 @@
 /*
- * PJAW.exe, the main server: loads its settings, model definitions, projector tree, users and
- * activation, starts the update worker, publishes AdvanceWarningInterface over .NET Remoting on
- * 127.0.0.1, serves the RMDB pipe, and runs until it is stopped.
+ * PJAW.exe, the main server: loads its settings, model definitions, projector tree, users,
+ * activation and error log, starts the update worker, publishes AdvanceWarningInterface over
+ * .NET Remoting on 127.0.0.1, serves the RMDB pipe, and runs until it is stopped.
  */
 using System;
 using System.Collections;
@@ -57,6 +57,7 @@ namespace PJAW
                 || ((ret = awi.LoadProjectorTree()) != ErrorId.Success && ret != ErrorId.ErrorLoadProjectorTreeData)
                 || (ret = awi.LoadUserList()) != ErrorId.Success
                 || (ret = awi.LoadActivationInfo()) != ErrorId.Success
+                || (ret = awi.LoadErrorLog()) != ErrorId.Success
                 || (ret = awi.StartWorker()) != ErrorId.Success)
             {
                 Logger.Instance.WriteErrorTrace("PJAW could not start.", ret);

@@ -105,7 +105,13 @@ namespace PJAW.Tests
                     var error = pj.Status.List.Single();
                     Assert.Equal(ErrorType.Error, error.Type);
                     Assert.Equal("ERST_LAMP", error.DetailMessageId);
-                    Assert.Contains(Controller.ErrorLogManager.Instance.Entries, entry => entry.DeviceId == pj.Id && !entry.Recovered);
+                    Assert.Equal(ErrorId.Success, awi.LoadErrorLog());
+                    var logged = Controller.ErrorLogManager.Instance.Entries.Single(entry => entry.DeviceId == pj.Id && !entry.Recovered);
+                    Assert.Equal("ERST_LAMP", logged.Status.DetailMessageId);
+                    Assert.Equal(ErrorId.Success, awi.SetReadStatus(logged.Id, Controller.ErrorReadInfo.Status.Read));
+                    Assert.Equal(ErrorId.AW_WEB_ERROR_NOT_FOUND, awi.SetReadStatus(Guid.NewGuid(), Controller.ErrorReadInfo.Status.Read));
+                    awi.LoadErrorLog();
+                    Assert.True(Controller.ErrorLogManager.Instance.Entries.Single(entry => entry.Id == logged.Id).IsRead);
 
                     Guid requestId;
                     Assert.Equal(ErrorId.Success, awi.RequestDeviceControl(new System.Collections.Generic.List<Control.ControlRequestData> { new Control.ControlRequestData { TargetId = pj.Id, Control = "PowerOn" } }, out requestId));
