@@ -24,7 +24,7 @@ namespace PJAW.Tests
             ApplicationInfo.InitSettingFileFolder = Path.Combine(dir, "InitSetting");
             Directory.CreateDirectory(ApplicationInfo.DataFolderPath);
             Directory.CreateDirectory(ApplicationInfo.DefinitionsFileFolder);
-            File.WriteAllText(Path.Combine(ApplicationInfo.DefinitionsFileFolder, "models.def"), "MODEL\t[" + PjLinkModel.ModelName + "]\tPjLink\t1.0\t1\t\nMODEL\t[PJ-EWS]\tEws\t1.0\t1\t\n");
+            File.WriteAllText(Path.Combine(ApplicationInfo.DefinitionsFileFolder, "models.def"), "MODEL\t[" + PjLinkModel.ModelName + "]\tPjLink\t1.0\t1\t\nMODEL\t[PJ-EWS]\tEws\t1.0\t1\t\nCOMMAND\tLAMP\t_1552_MaxBrightness\tQuery\t\t\tLampHours\t1\n");
             return Program.Start();
         }
 
@@ -102,6 +102,7 @@ namespace PJAW.Tests
                     Assert.Equal("SN-TEST", pj.SerialNumber);
                     Assert.Equal(ProjectorPowerStatus.Standby, pj.PowerStatus);
                     Assert.Equal(1200, pj.GetData(InternalDataId._200_LampTotalTime1).Value);
+                    Assert.Equal("1200", pj.GetData(InternalDataId._1552_MaxBrightness).Value);
                     var error = pj.Status.List.Single();
                     Assert.Equal(ErrorType.Error, error.Type);
                     Assert.Equal("ERST_LAMP", error.DetailMessageId);

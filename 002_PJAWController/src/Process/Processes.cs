@@ -88,7 +88,38 @@ namespace PJAW.Controller.Process.PjCommunicate
                 }
                 Projector.SetReportedErrors(reported);
             }
-            return Projector.ModelType == ModelDefinitionType.Ews ? readSerialNumber() : result;
+            result = readDefinedData();
+            if (result == CommResult.Success && Projector.ModelType == ModelDefinitionType.Ews)
+                result = readSerialNumber();
+            return result;
+        }
+
+        // Each COMMAND of the model with a response property puts its answer, or the answer's
+        // ResponseIndex-th field, into the internal data it names.
+        private CommResult readDefinedData()
+        {
+            CommResult result = CommResult.Success;
+            foreach (var definition in Projector.ModelInformation?.Commands.List ?? new List<CommandDefinition>())
+            {
+                if (!definition.UseResponseProperty)
+                    continue;
+                string answer = Query(definition.Id.ToString(), ref result);
+                if (result != CommResult.Success)
+                    return result;
+                if (answer == null)
+                    continue;
+                string[] fields = answer.Split(' ');
+                string value = definition.ResponseIndex == null ? answer : definition.ResponseIndex <= fields.Length ? fields[definition.ResponseIndex.Value - 1] : null;
+                lock (Projector)
+                {
+                    var data = Projector.GetData(definition.DataId);
+                    if (data == null)
+                        Projector.InternalDataList.Add(data = new ProjectorInternalData { Id = definition.DataId });
+                    data.Value = value;
+                    data.IsValueValid = value != null;
+                }
+            }
+            return result;
         }
 
         // Models with their own definition also answer NTControl (port NtControlPort of the .config) with the serial number.
