@@ -11,7 +11,6 @@ import hashlib
 import ntcontrol
 import http.server
 import os
-import socketserver
 import sys
 import threading
 
@@ -23,29 +22,6 @@ STATE = {
     "INFO": "", "CLSS": "1", "INST": "11 31",
 }
 SETTABLE = {"POWR": ("0", "1"), "AVMT": ("10", "11", "20", "21", "30", "31"), "INPT": ("11", "31")}
-
-
-class Handler(socketserver.StreamRequestHandler):
-    def handle(self):
-        random = os.urandom(4).hex()
-        digest = hashlib.md5((random + PASSWORD).encode()).hexdigest() if PASSWORD else ""
-        self.wfile.write(("PJLINK 1 %s\r" % random if PASSWORD else "PJLINK 0\r").encode())
-        first = True
-        while True:
-            line = b""
-            while not line.endswith(b"\r"):
-                byte = self.rfile.read(1)
-                if not byte:
-                    return
-                line += byte
-            line = line.decode("ascii", "replace").strip("\r\n")
-            if first and PASSWORD:
-                if not line.startswith(digest):
-                    self.wfile.write(b"PJLINK ERRA\r")
-                    return
-                line = line[len(digest):]
-            first = False
-            self.wfile.write((answer(line) + "\r").encode())
 
 
 def answer(line):
@@ -65,11 +41,6 @@ def answer(line):
     return "%1" + command + "=OK"
 
 
-class Server(socketserver.ThreadingTCPServer):
-    allow_reuse_address = True
-    daemon_threads = True
-
-
 class Picture(http.server.BaseHTTPRequestHandler):
     def do_GET(self):
         body = b"\xff\xd8\xff\xfe\x00\x09picture\xff\xd9"
@@ -85,4 +56,6 @@ if len(sys.argv) > 5:
                     lambda query: {"QSN": os.environ.get("PJ_SERIAL", "SN0001"), "QTM": STATE["LAMP"].split()[0]}.get(query))
 if len(sys.argv) > 4:
     threading.Thread(target=http.server.HTTPServer(("127.0.0.1", int(sys.argv[4])), Picture).serve_forever, daemon=True).start()
-Server(("127.0.0.1", PORT), Handler).serve_forever()
+ntcontrol.serve_lines(PORT, lambda random: "PJLINK 1 %s" % random if PASSWORD else "PJLINK 0",
+                      lambda random: hashlib.md5((random + PASSWORD).encode()).hexdigest() if PASSWORD else "",
+                      "PJLINK ERRA", answer, background=False)
