@@ -15,8 +15,15 @@ namespace PJAWDataList
     }
 
     [Serializable]
+    public class DeviceCommon
+    {
+        public string Name { get; set; }
+    }
+
+    [Serializable]
     public class DeviceInfo
     {
+        public DeviceCommon Common { get; set; }
         public DeviceBaseData DeviceBaseData { get; set; }
     }
 }

@@ -20,6 +20,11 @@ namespace PJAW
         AW_WEB_ERROR_INTERNAL_SERVER_ERROR, AW_WEB_ERROR_NOT_FOUND, AW_WEB_ERROR_HISTORY_NOT_FOUND,
         AW_WEB_ERROR_CREATE_BACKUP_DATA_FILE, AW_WEB_ERROR_CREATE_BACKUP_DATA_FILE_POST_PROCESS,
 
+        // The results of the remote-maintenance requests. A control or a request that succeeded is a success.
+        Completed = Success, RequestSuccesful = Success,
+        RequestFailed_Fail_Exceed_Proc_Limits = 7001, RequestFailed_Fail_Duplicated_Processing, RequestFailed_Fail_Filedownload, RequestFailed_Error_Undefined,
+        FirmwareUpdateForProjectorIsNowInProgress = RequestFailed_Fail_Duplicated_Processing,
+
         // The codes of the web service. Its success is the main server's, so a result passes through unchanged.
         ID_000_Success = Success,
         ID_901_Success_WithError = 901, ID_902_ReceiveValueError = 902,

@@ -57,7 +57,7 @@ namespace PJAW
             {
                 IPAddress address;
                 IPAddress.TryParse(d.IpAddress, out address);
-                return new DeviceInfo { DeviceBaseData = new DeviceBaseData { ModelName = d.ModelName, IpAddress = address } };
+                return new DeviceInfo { Common = new DeviceCommon { Name = d.Name }, DeviceBaseData = new DeviceBaseData { ModelName = d.ModelName, IpAddress = address } };
             });
             return new object[] { list };
         }

@@ -91,6 +91,7 @@ namespace PJAWRmService
                 {
                     receiveToolUrlList.Add(Utility.ByteToString(urlLength, now, ENCODE_NAME, cmd));
                     urlLength = 0;
+                    now = i + 1;
                 }
             }
 

@@ -18,7 +18,7 @@ namespace PJAW.RemoteClient
         /// <summary>A registration, or a test alone, waiting for the test connection of its device.</summary>
         private class Registration
         {
-            public QueryStateInfo State = new QueryStateInfo { IsRunning = true };
+            public QueryStateInfo State = new QueryStateInfo { State = InvokeState.Executing };
             public bool AddWhenConnected = true;
             public Guid ParentId;
             public ClientSoftwareType ClientType;
@@ -56,7 +56,7 @@ namespace PJAW.RemoteClient
         {
             KeyValuePair<Guid, Registration> entry;
             lock (_registrations)
-                entry = _registrations.FirstOrDefault(r => r.Value.State.DeviceId == device.Id && r.Value.State.IsRunning);
+                entry = _registrations.FirstOrDefault(r => r.Value.State.DeviceId == device.Id && r.Value.State.State == InvokeState.Executing);
             var registration = entry.Value;
             if (registration == null)
                 return;
@@ -72,7 +72,7 @@ namespace PJAW.RemoteClient
             lock (_registrations)
             {
                 registration.State.Result = result;
-                registration.State.IsRunning = false;
+                registration.State.State = InvokeState.Completed;
             }
         }
 
@@ -111,9 +111,19 @@ namespace PJAW.RemoteClient
             return ErrorId.ID_000_Success;
         }
 
-        /// <summary>The state of the session's last registration or test.</summary>
+        /// <summary>The state of the session's last registration or test, or of its last device control.</summary>
         public ErrorId QueryState(Guid sessionId, int requestType, out QueryStateInfo info)
         {
+            if (requestType == (int)QueryStateRequestType.DeviceControl)
+            {
+                List<Guid> targets;
+                lock (_controlResults)
+                {
+                    _controlTargets.TryGetValue(sessionId, out targets);
+                    info = new QueryStateInfo { State = targets?.All(_controlResults.ContainsKey) == false ? InvokeState.Executing : InvokeState.Completed };
+                }
+                return targets == null ? ErrorId.ErrorNotFoundDevice : ErrorId.ID_000_Success;
+            }
             Registration registration;
             lock (_registrations)
                 _registrations.TryGetValue(sessionId, out registration);
@@ -149,7 +159,7 @@ namespace PJAW.RemoteClient
             {
                 _controlTargets.TryGetValue(sessionId, out targets);
                 responseList = (targets ?? new List<Guid>()).Where(_controlResults.ContainsKey)
-                    .Select(t => new ControlResponse { TargetId = t, Control = _controlResults[t].Control, Result = _controlResults[t].Result }).ToList();
+                    .Select(t => new ControlResponse { TargetId = t, ControlResult = new ControlCommandResponse { Control = _controlResults[t].Control, Result = _controlResults[t].Result } }).ToList();
             }
             return targets == null ? ErrorId.ErrorNotFoundDevice : ErrorId.ID_000_Success;
         }

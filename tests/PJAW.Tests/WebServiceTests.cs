@@ -51,24 +51,37 @@ namespace PJAW.Tests
             Assert.DoesNotContain("viewer", service.GetUserList(new SessionRequest { SessionId = session }).Info.Select(u => u.User));
         }
 
-        [Fact]
-        public void ProjectorIsRegisteredAfterItsTestConnectionAndPoweredOn()
+        /// <summary>Starts stubs/projector.py on PJAW.exe's PJLink port (4352).</summary>
+        internal static System.Diagnostics.Process StartProjector()
         {
             var info = new System.Diagnostics.ProcessStartInfo("python3", "\"" + System.IO.Path.GetFullPath(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/projector.py")) + "\" 4352 \"\" PJ-STANDIN")
                 { UseShellExecute = false, RedirectStandardOutput = true };
-            using (var projector = System.Diagnostics.Process.Start(info))
+            var projector = System.Diagnostics.Process.Start(info);
+            System.Threading.Thread.Sleep(1000);
+            return projector;
+        }
+
+        /// <summary>Registers the projector stand-in at 127.0.0.1 as AddProjector and QueryState do.</summary>
+        internal static DeviceInfoBase Register(AwsWebService.AwsWebService service, Guid session)
+        {
+            var root = service.GetProjectorTree(new SessionRequest { SessionId = session }).Info;
+            Assert.Equal(ErrorId.ID_000_Success, service.AddProjector(new AddProjectorRequest { SessionId = session, ParentId = root.Node.Id, IpAddr = "127.0.0.1", User = "", Password = "", PJLinkPassword = "" }).Result);
+            var state = service.QueryState(new QueryStateRequest { SessionId = session });
+            for (int i = 0; i < 100 && state.Info.State == RemoteInterface.Data.InvokeState.Executing; i++, state = service.QueryState(new QueryStateRequest { SessionId = session }))
+                System.Threading.Thread.Sleep(100);
+            Assert.Equal(ErrorId.ID_000_Success, state.Info.Result);
+            return (DeviceInfoBase)service.GetProjectorTree(new SessionRequest { SessionId = session }).Info.Sub_node.Single(n => n.Node.Id == state.Info.DeviceId).Node;
+        }
+
+        [Fact]
+        public void ProjectorIsRegisteredAfterItsTestConnectionAndPoweredOn()
+        {
+            Guid session = start("admin", "admin");
+            using (var projector = StartProjector())
             {
+                var device = Register(service, session);
                 try
                 {
-                    System.Threading.Thread.Sleep(1000);
-                    Guid session = start("admin", "admin");
-                    var root = service.GetProjectorTree(new SessionRequest { SessionId = session }).Info;
-                    Assert.Equal(ErrorId.ID_000_Success, service.AddProjector(new AddProjectorRequest { SessionId = session, ParentId = root.Node.Id, IpAddr = "127.0.0.1", User = "", Password = "", PJLinkPassword = "" }).Result);
-                    var state = service.QueryState(new QueryStateRequest { SessionId = session });
-                    for (int i = 0; i < 100 && state.Info.IsRunning; i++, state = service.QueryState(new QueryStateRequest { SessionId = session }))
-                        System.Threading.Thread.Sleep(100);
-                    Assert.Equal(ErrorId.ID_000_Success, state.Info.Result);
-                    var device = (DeviceInfoBase)service.GetProjectorTree(new SessionRequest { SessionId = session }).Info.Sub_node.Single(n => n.Node.Id == state.Info.DeviceId).Node;
                     Assert.Equal("PJ-STANDIN", device.ModelName);
 
                     var control = new Control.ControlRequestData { TargetId = device.Id, Control = "PowerOn" };
@@ -76,11 +89,12 @@ namespace PJAW.Tests
                     var results = service.GetDeviceControlResult(new SessionRequest { SessionId = session }).ResponseList;
                     for (int i = 0; i < 100 && results.Count == 0; i++, results = service.GetDeviceControlResult(new SessionRequest { SessionId = session }).ResponseList)
                         System.Threading.Thread.Sleep(100);
-                    Assert.Equal(ErrorId.ID_000_Success, results.Single().Result);
+                    Assert.Equal(ErrorId.ID_000_Success, results.Single().ControlResult.Result);
                     Assert.Equal("POWR 1", projector.StandardOutput.ReadLine());
                 }
                 finally
                 {
+                    service.Delete(new ProjectorRequest { SessionId = session, id = device.Id });
                     projector.Kill();
                 }
             }

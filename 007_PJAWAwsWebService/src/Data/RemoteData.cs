@@ -38,12 +38,23 @@ namespace PJAW.RemoteInterface.Data
     {
     }
 
+    /// <summary>A control that the remote-maintenance service asks for.</summary>
+    public class ControlRequest : Control.ControlRequestData
+    {
+    }
+
+    [DataContract]
+    public class ControlCommandResponse
+    {
+        [DataMember] public string Control { get; set; }
+        [DataMember] public ErrorId Result { get; set; }
+    }
+
     [DataContract]
     public class ControlResponse
     {
         [DataMember] public Guid TargetId { get; set; }
-        [DataMember] public string Control { get; set; }
-        [DataMember] public ErrorId Result { get; set; }
+        [DataMember] public ControlCommandResponse ControlResult { get; set; }
     }
 
     [DataContract]
@@ -212,12 +223,17 @@ namespace PJAW.RemoteInterface.Data
         [DataMember] public Guid ParentId { get; set; }
     }
 
+    public enum InvokeState { Waiting, Executing, Completed }
+
+    /// <summary>What QueryState asks about: the session's registration or test connection, or its device control.</summary>
+    public enum QueryStateRequestType { Registration, DeviceControl }
+
     [DataContract]
     public class QueryStateInfo
     {
-        /// <summary>The device being registered; its test connection runs while IsRunning.</summary>
+        /// <summary>The device being registered; its test connection runs while Executing.</summary>
         [DataMember] public Guid DeviceId { get; set; }
-        [DataMember] public bool IsRunning { get; set; }
+        [DataMember] public InvokeState State { get; set; }
         [DataMember] public ErrorId Result { get; set; }
     }
 
