@@ -15,7 +15,7 @@ namespace PJAW
         ErrorIpAddressString, ErrorLoadProjectorTreeData, ErrorSaveProjectorTreeData, ErrorUnRegisterGwScManager,
         ErrorFailedGetUsedTimeHistoryData, ErrorTemperatureHistoryAnomaly, ErrorACCurrentHistoryAnomaly,
         ErrorFanInfoHistoryAnomaly, ErrorMenuSettingsHistoryAnomaly,
-        ErrorConnectDevice, ErrorDevicePassword, ErrorDeviceControl, ErrorNotFoundUser, ErrorAlreadyExistsUser, ErrorUserPassword, ErrorLicenseRefused, ErrorLoadConfig, ErrorLoadUserList,
+        ErrorConnectDevice, ErrorDevicePassword, ErrorDeviceControl, ErrorNotFoundUser, ErrorAlreadyExistsUser, ErrorUserPassword, ErrorLicenseRefused, ErrorSendMail, ErrorSendSnmp, ErrorLoadConfig, ErrorLoadUserList,
         AW_EWS4_ERROR_SUCCESS, AW_EWS4_ERROR_CONFIG_SAVE_FAILED,
         AW_WEB_ERROR_INTERNAL_SERVER_ERROR, AW_WEB_ERROR_NOT_FOUND, AW_WEB_ERROR_HISTORY_NOT_FOUND,
         AW_WEB_ERROR_CREATE_BACKUP_DATA_FILE, AW_WEB_ERROR_CREATE_BACKUP_DATA_FILE_POST_PROCESS,

@@ -37,16 +37,61 @@ namespace PJAW.Configuration
     {
         public uint HistoryRetentionCount { get; set; } = 10000;
         public LanguageKind Language { get; set; }
+        /// <summary>Minutes between two runs of the MMCS schedules.</summary>
+        public uint MmcsInterval { get; set; } = 1;
     }
 
     [Serializable]
     public class AdvanceWarningConfig
     {
         public GeneralConfig General { get; set; } = new GeneralConfig();
+        public MailConfig Mail { get; set; } = new MailConfig();
+        public SnmpConfig Snmp { get; set; } = new SnmpConfig();
+        public ErrorConfig Error { get; set; } = new ErrorConfig();
+        public NotifyConfig Notify { get; set; } = new NotifyConfig();
+        /// <summary>The message ids (ErrorStatus.DetailMessageId) that are not notified.</summary>
+        public List<string> ProhibitionNotificationIds { get; set; } = new List<string>();
     }
 
-    [Serializable] public class MailConfig { }
-    [Serializable] public class SnmpConfig { }
+    /// <summary>The SMTP server that notifications are sent through, and the addresses.</summary>
+    [Serializable]
+    public class MailConfig
+    {
+        public string SmtpServer { get; set; } = string.Empty;
+        public int SmtpPort { get; set; } = 25;
+        public string UserName { get; set; } = string.Empty;
+        public string Password { get; set; } = string.Empty;
+        public string From { get; set; } = string.Empty;
+        /// <summary>The addresses, separated by commas.</summary>
+        public string To { get; set; } = string.Empty;
+    }
+
+    /// <summary>Where SNMP traps (v2c) are sent.</summary>
+    [Serializable]
+    public class SnmpConfig
+    {
+        public string TrapAddress { get; set; } = string.Empty;
+        public int TrapPort { get; set; } = 162;
+        public string Community { get; set; } = "public";
+    }
+
+    /// <summary>Which kinds of device states are notified.</summary>
+    [Serializable]
+    public class ErrorConfig
+    {
+        public bool Error { get; set; } = true;
+        public bool Warning { get; set; } = true;
+        public bool Recovery { get; set; }
+    }
+
+    /// <summary>Which ways notifications go.</summary>
+    [Serializable]
+    public class NotifyConfig
+    {
+        public bool Mail { get; set; }
+        public bool Snmp { get; set; }
+    }
+
     public enum SnmpTrapType { Error, Warning }
 }
 

@@ -29,8 +29,6 @@ namespace PJAW.Controller
         public ErrorId CreateBackupServiceFile() => throw new NotImplementedException(Pending.Histories);
         public ErrorId ValidateAndRestoreAllFiles() => throw new NotImplementedException(Pending.Histories);
         public ErrorId UpdateSelfNotificationSetting() => throw new NotImplementedException(Pending.Settings);
-        public ErrorId TestMail(MailConfig config) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId TestSnmp(SnmpTrapType type, SnmpConfig config) => throw new NotImplementedException(Pending.Settings);
         public TemperatureHistoryList GetTemperatureHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
         public TemperatureHistoryList GetTemperatureTodayHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
         public List<string> GetTemperaturePastHistoryLog(Guid deviceId, bool isAll) => throw new NotImplementedException(Pending.Histories);
@@ -63,7 +61,6 @@ namespace PJAW.Controller
         public DioResult GetDioResultHistory(Guid resultId) => throw new NotImplementedException(Pending.Histories);
         public DioResult GetDioPopupResult(Guid deviceId, Guid networkCameraId) => throw new NotImplementedException(Pending.Histories);
         public DioResult GetDioPopupResultHistory(Guid resultId) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetPushNotificationStatus(out List<Guid> deviceIdList) => throw new NotImplementedException(Pending.Settings);
         public ErrorId NotifyUpdateCommandScheduleToMmcsScheduler() => throw new NotImplementedException(Pending.Settings);
         public void NotifySetCommandScheduleToSwa700() => throw new NotImplementedException(Pending.Settings);
         public ErrorId NotifySetCommandScheduleToMmcsScheduler() => throw new NotImplementedException(Pending.Settings);

@@ -60,6 +60,19 @@ namespace PJAW.Controller
             return ErrorId.AW_EWS4_ERROR_SUCCESS;
         }
 
+        public ErrorId TestMail(MailConfig config) => Notification.NotificationManager.SendMail(config, "[PJAW] Test mail", "This is a test mail.");
+
+        public ErrorId TestSnmp(SnmpTrapType type, SnmpConfig config) => Notification.NotificationManager.SendTrap(config, type, "Test trap (" + type + ")");
+
+        /// <summary>The devices that the users receive push notifications on.</summary>
+        public ErrorId GetPushNotificationStatus(out List<Guid> deviceIdList)
+        {
+            List<RegistUserInfo> users;
+            ErrorId ret = UserListManager.Instance.GetUserList(null, UserAuth.Admin, out users);
+            deviceIdList = users.Select(u => u.DeviceId).Where(id => id != Guid.Empty).Distinct().ToList();
+            return ret;
+        }
+
         public LanguageKind GetLanguage() => ConfigManager.Instance.AdvanceWarningConfig.General.Language;
 
         public DateTime GetServiceDateTime() => DateTime.Now;

@@ -145,7 +145,14 @@ namespace PJAWRmService.AwsClientForRm
         public bool SetGeoCukMisalignmentRequest(string projectName, int adjustmentItems) =>
             _client.SetGeoCukMisalignmentDetail(Session, projectName, string.Empty, out _, new List<string> { adjustmentItems.ToString() }) == ErrorId.Success;
 
-        public bool SetGeneralSetting(uint interval) => throw new NotImplementedException(Pending.Settings);
+        /// <summary>Sets the minutes between two runs of the MMCS schedules.</summary>
+        public bool SetGeneralSetting(uint interval)
+        {
+            GeneralSetting setting;
+            _client.GetGeneralSetting(Session, out setting);
+            setting.General.MmcsInterval = interval;
+            return _client.SetGeneralSetting(Session, null, setting) == ErrorId.Success;
+        }
 
         public bool UpdateMmcsSchedule(int action) => _client.SetUpdateMmcsCommandScheduleInfo(Session, action, new List<CommandListScheduleInfo>()) == ErrorId.Success;
 

@@ -57,16 +57,6 @@ namespace PJAW.RemoteClient
         public ErrorId GetDioResultHistory(Guid sessionId, Guid historyId, out RemoteDioResult web) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetDioPopupResult(Guid sessionId, Guid deviceId, Guid targetId, out RemoteDioResult web, out RemoteDioResult dio) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetDioPopupResultHistory(Guid sessionId, Guid historyId, out RemoteDioResult web) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetGeneralSetting(Guid sessionId, out GeneralSetting info) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId SetGeneralSetting(Guid sessionId, GeneralSetting srcData, GeneralSetting changedData) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId GetSnmpSetting(Guid sessionId, out SnmpSetting info) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId SetSnmpSetting(Guid sessionId, SnmpSetting srcData, SnmpSetting changedData) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId GetMailSetting(Guid sessionId, out MailSetting info) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId SetMailSetting(Guid sessionId, MailSetting srcData, MailSetting changedData) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId GetErrorSetting(Guid sessionId, out ErrorSetting info) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId SetErrorSetting(Guid sessionId, ErrorSetting srcData, ErrorSetting changedData) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId GetNotifySetting(Guid sessionId, out NotifySetting info) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId SetNotifySetting(Guid sessionId, NotifySetting srcData, NotifySetting changedData) => throw new NotImplementedException(Pending.Settings);
         public ErrorId SetTemperatureInfoSetting(Guid sessionId, TemperatureInfoSetting srcData, TemperatureInfoSetting changedData) => throw new NotImplementedException(Pending.Histories);
         public ErrorId SetGeoCukAdjustResult(Guid sessionId, GeoCukAdjustResult response) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId GetGeoCukAdjustResult(Guid sessionId, out GeoCukAdjustResult info) => throw new NotImplementedException(Pending.DeviceCommunication);
@@ -78,8 +68,6 @@ namespace PJAW.RemoteClient
         public ErrorId GetGeoCukAdjustmentHistory(Guid sessionId, out List<GeoCukAdjustmentHistory> info) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId SetGeoCukMisalignmentDetail(Guid sessionId, string cukProjectName, string applicationID, out int applicationID2, List<string> adjustmentItems) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId GetGeoCukRMIAInformation(Guid sessionId, out CukRMIAInformation info) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public ErrorId GetNotificationIDInfo(Guid sessionId, out List<NotificationIDInfo> info) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId SetProhibitionNotificationID(Guid sessionId, List<string> messageIDList) => throw new NotImplementedException(Pending.Settings);
         public ErrorId SetMmcsToRMIAScheduleListInfo(Guid sessionId, List<CommandListScheduleInfo> info) => throw new NotImplementedException(Pending.Settings);
         public ErrorId SetMmcsCommandScheduleInfo(Guid sessionId, List<CommandListScheduleInfo> info) => throw new NotImplementedException(Pending.Settings);
         public ErrorId GetMmcsCommandScheduleInfo(Guid sessionId, out List<CommandListScheduleInfo> info) => throw new NotImplementedException(Pending.Settings);

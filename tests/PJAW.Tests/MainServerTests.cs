@@ -139,10 +139,55 @@ namespace PJAW.Tests
                     for (int i = 0; i < 50 && !File.Exists(picture); i++)
                         System.Threading.Thread.Sleep(100);
                     Assert.Equal(new byte[] { 0xff, 0xd8 }, File.ReadAllBytes(picture).Take(2));
+                    awi.DeleteInfo(pj.Id);
                 }
                 finally
                 {
                     projector.Kill();
+                }
+            }
+        }
+
+        [Fact]
+        public void ErrorsFoundByTheUpdateAreMailedAndTrappedUnlessProhibited()
+        {
+            var config = awi.GetConfiguration();
+            config.Mail = new Configuration.MailConfig { SmtpServer = "127.0.0.1", SmtpPort = 12525, From = "pjaw@localhost", To = "admin@localhost" };
+            config.Snmp = new Configuration.SnmpConfig { TrapAddress = "127.0.0.1", TrapPort = 11162 };
+            config.Notify = new Configuration.NotifyConfig { Mail = true, Snmp = true };
+            config.ProhibitionNotificationIds = new System.Collections.Generic.List<string> { "ERST_FAN" };
+            Assert.Equal(ErrorId.AW_EWS4_ERROR_SUCCESS, awi.SaveConfiguration(config));
+            Configuration.ConfigManager.Instance.AdvanceWarningConfig = new Configuration.AdvanceWarningConfig();
+            Assert.Equal(ErrorId.Success, awi.LoadConfiguration());
+            Assert.Equal(12525, awi.GetConfiguration().Mail.SmtpPort);
+
+            var info = new System.Diagnostics.ProcessStartInfo("python3", "\"" + Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/projector.py")) + "\" 14352 \"\" PJ-L") { UseShellExecute = false, RedirectStandardOutput = true };
+            info.EnvironmentVariables["PJ_ERST"] = "220000";
+            using (var projector = System.Diagnostics.Process.Start(info))
+            using (var smtp = WebServiceTests.Stub("smtp_sink.py", "12525"))
+            using (var traps = WebServiceTests.Stub("snmp_trap_receiver.py", "11162"))
+            {
+                DeviceInfoBase pj = null;
+                try
+                {
+                    Assert.Equal(ErrorId.Success, awi.ImportDevice(awi.GetProjectorTree().Id, "127.0.0.1", "admin", "", "", PjLinkModel.ModelName, "PJ-L", ClientSoftwareType.None));
+                    pj = awi.GetProjectorTree().SubNodes.OfType<DeviceInfoBase>().Single(d => d.IpAddress == "127.0.0.1");
+                    awi.UpdateStatus(pj.Id);
+                    waitWhileCommunicating(pj.Id);
+                    Assert.Equal(2, pj.Status.List.Count);
+                    Assert.StartsWith("MAIL pjaw@localhost -> admin@localhost: [PJAW] ", smtp.StandardOutput.ReadLine());
+                    Assert.EndsWith("Error ERST_LAMP", smtp.StandardOutput.ReadLine());
+                    Assert.EndsWith("Error ERST_LAMP", traps.StandardOutput.ReadLine());
+                }
+                finally
+                {
+                    if (pj != null)
+                        awi.DeleteInfo(pj.Id);
+                    config.Notify = new Configuration.NotifyConfig();
+                    awi.SaveConfiguration(config);
+                    projector.Kill();
+                    smtp.Kill();
+                    traps.Kill();
                 }
             }
         }

@@ -100,6 +100,43 @@ namespace PJAW.Tests
             }
         }
 
+        internal static System.Diagnostics.Process Stub(string script, string arguments)
+        {
+            var stub = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("python3", "\"" + System.IO.Path.GetFullPath(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/" + script)) + "\" " + arguments)
+                { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true });
+            System.Threading.Thread.Sleep(1000);
+            return stub;
+        }
+
+        [Fact]
+        public void MailSettingIsSavedAndTheMailAndSnmpTestsReachTheStandIns()
+        {
+            Guid session = start("admin", "admin");
+            using (var smtp = Stub("smtp_sink.py", "12525"))
+            using (var traps = Stub("snmp_trap_receiver.py", "11162"))
+            {
+                try
+                {
+                    var mail = new Configuration.MailConfig { SmtpServer = "127.0.0.1", SmtpPort = 12525, From = "pjaw@localhost", To = "admin@localhost" };
+                    Assert.Equal(ErrorId.ID_000_Success, service.SetMailSetting(new MailSettingRequest { SessionId = session, ChangedData = new RemoteInterface.Data.MailSetting { Mail = mail } }).Result);
+                    Assert.Equal(12525, service.GetMailSetting(new SessionRequest { SessionId = session }).Info.Mail.SmtpPort);
+                    Assert.Equal(ErrorId.ID_000_Success, service.TestMail(new TestMailRequest { SessionId = session, Mail = mail }).Result);
+                    Assert.Equal("MAIL pjaw@localhost -> admin@localhost: [PJAW] Test mail", smtp.StandardOutput.ReadLine());
+                    mail.SmtpPort = 1;
+                    Assert.Equal(ErrorId.ErrorSendMail, service.TestMail(new TestMailRequest { SessionId = session, Mail = mail }).Result);
+
+                    var snmp = new Configuration.SnmpConfig { TrapAddress = "127.0.0.1", TrapPort = 11162 };
+                    Assert.Equal(ErrorId.ID_000_Success, service.TestSnmp(new TestSnmpRequest { SessionId = session, Snmp = snmp, Trap = Configuration.SnmpTrapType.Warning }).Result);
+                    Assert.Equal("TRAP public 1.3.6.1.4.1.0.1.2 Test trap (Warning)", traps.StandardOutput.ReadLine());
+                }
+                finally
+                {
+                    smtp.Kill();
+                    traps.Kill();
+                }
+            }
+        }
+
         [Fact]
         public void AddedGroupIsReadBackFromTheTree()
         {

@@ -4,6 +4,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using PJAW.Definition;
 using PJAW.ModelInformation;
 using PJAW.ProjectorInformation;
@@ -21,6 +22,9 @@ namespace PJAW.Controller.Process.PjCommunicate
     public class UpdateInfoProcess : CommunicateProcessBase
     {
         private static readonly string[] ERST_PARTS = { "FAN", "LAMP", "TEMPERATURE", "COVER", "FILTER", "OTHER" };
+
+        /// <summary>The message id of each ERST part whose model names no message of its own.</summary>
+        public static IEnumerable<string> ErstMessageIds => ERST_PARTS.Select(p => "ERST_" + p);
 
         public UpdateInfoProcess(DeviceInfoBase projector, CommProcessType processType) { Projector = projector; ProcessType = processType; }
         public DeviceInfoBase Projector { get; }

@@ -99,11 +99,13 @@ namespace PJAW.RemoteInterface.Data
     [DataContract]
     public class ErrorSetting
     {
+        [DataMember] public ErrorConfig Error { get; set; }
     }
 
     [DataContract]
     public class GeneralSetting
     {
+        [DataMember] public GeneralConfig General { get; set; }
     }
 
     [DataContract]
@@ -176,6 +178,7 @@ namespace PJAW.RemoteInterface.Data
     [DataContract]
     public class MailSetting
     {
+        [DataMember] public MailConfig Mail { get; set; }
     }
 
     [DataContract]
@@ -196,11 +199,14 @@ namespace PJAW.RemoteInterface.Data
     [DataContract]
     public class NotificationIDInfo
     {
+        [DataMember] public string Id { get; set; }
+        [DataMember] public bool IsProhibited { get; set; }
     }
 
     [DataContract]
     public class NotifySetting
     {
+        [DataMember] public NotifyConfig Notify { get; set; }
     }
 
     [DataContract]
@@ -321,6 +327,7 @@ namespace PJAW.RemoteInterface.Data
     [DataContract]
     public class SnmpSetting
     {
+        [DataMember] public SnmpConfig Snmp { get; set; }
     }
 
     [DataContract]
