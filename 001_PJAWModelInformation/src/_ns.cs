@@ -24,8 +24,15 @@ namespace PJAW.GatewayConfig
     [System.Serializable]
     public class GwSettingConfig
     {
+        /// <summary>The server's URL, to which the data is posted.</summary>
         public string ServerAddress { get; set; }
         /// <summary>"1" for a server, else a terminal.</summary>
         public string DestinationType { get; set; }
+        public string UserName { get; set; }
+        public string Password { get; set; }
+        public string LocationId { get; set; }
+        public string LocationName { get; set; }
+        /// <summary>Whether the data is uploaded (a setting).</summary>
+        public bool UploadEnabled { get; set; } = true;
     }
 }

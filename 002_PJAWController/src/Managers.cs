@@ -218,27 +218,102 @@ namespace PJAW.Controller
         public bool IsMaxSupport(Guid networkCameraId) => throw new NotImplementedException(Pending.Histories);
     }
 
+    /// <summary>
+    /// The gateway server (gw_server_info.xml: address, account, location) and the gateway settings
+    /// (gw_setting.xml) of the data folder. A server info file holds "key=value" lines of the same
+    /// names as GwSettingConfig's.
+    /// </summary>
     public class GwSettingManager
     {
         public static GwSettingManager Instance { get; } = new GwSettingManager();
 
-        private static string path => Path.Combine(ApplicationInfo.DataFolderPath, "gw_server_info.xml");
+        private static XmlFileAccess<GwSettingConfig> access(string name) => new XmlFileAccess<GwSettingConfig>(Path.Combine(ApplicationInfo.DataFolderPath, name), false, true);
 
-        /// <summary>The gateway server that is set, or an empty one.</summary>
-        public GwSettingConfig GetServerInfo(bool reload)
+        private static GwSettingConfig read(string name)
         {
             GwSettingConfig config;
-            return new XmlFileAccess<GwSettingConfig>(path, false, true).GetData(out config) ? config : new GwSettingConfig();
+            return access(name).GetData(out config) ? config : new GwSettingConfig();
         }
+
+        private static ErrorId write(string name, GwSettingConfig config) => access(name).SetData(config) ? ErrorId.Success : ErrorId.AW_WEB_ERROR_INTERNAL_SERVER_ERROR;
+
+        /// <summary>The gateway server that is set, or an empty one.</summary>
+        public GwSettingConfig GetServerInfo(bool reload) => read("gw_server_info.xml");
 
         public bool IsServerSet => !string.IsNullOrEmpty(GetServerInfo(false).ServerAddress);
 
-        public GwSettingConfig GetSetting(bool reload) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId SetSetting(GwSettingConfig config) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId SetServerInfo(GwSettingConfig config) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId SetServerInfoWithFile(string info) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId SetLocationInfo(GwSettingConfig config) => throw new NotImplementedException(Pending.Settings);
-        public void GetGwConnectStatus(out bool isConnect, out string message) => throw new NotImplementedException(Pending.Settings);
+        public GwSettingConfig GetSetting(bool reload) => read("gw_setting.xml");
+        public ErrorId SetSetting(GwSettingConfig config) => write("gw_setting.xml", config);
+        public ErrorId SetServerInfo(GwSettingConfig config) => write("gw_server_info.xml", config);
+
+        public ErrorId SetServerInfoWithFile(string info)
+        {
+            var config = new GwSettingConfig();
+            foreach (var pair in (info ?? string.Empty).Split('\n').Select(l => l.Trim().Split(new[] { '=' }, 2)).Where(p => p.Length == 2))
+            {
+                var property = typeof(GwSettingConfig).GetProperty(pair[0].Trim());
+                if (property == null || property.PropertyType != typeof(string))
+                    return ErrorId.ID_902_ReceiveValueError;
+                property.SetValue(config, pair[1].Trim());
+            }
+            return string.IsNullOrEmpty(config.ServerAddress) ? ErrorId.ID_902_ReceiveValueError : SetServerInfo(config);
+        }
+
+        public ErrorId SetLocationInfo(GwSettingConfig config)
+        {
+            var server = GetServerInfo(false);
+            server.LocationId = config.LocationId;
+            server.LocationName = config.LocationName;
+            return SetServerInfo(server);
+        }
+
+        /// <summary>Whether the server answers a GET of its address.</summary>
+        public void GetGwConnectStatus(out bool isConnect, out string message)
+        {
+            var server = GetServerInfo(false);
+            try
+            {
+                using (var client = new System.Net.WebClient())
+                {
+                    if (!string.IsNullOrEmpty(server.UserName))
+                        client.Credentials = new System.Net.NetworkCredential(server.UserName, server.Password);
+                    client.DownloadString(server.ServerAddress);
+                }
+                isConnect = true;
+                message = string.Empty;
+            }
+            catch (Exception e)
+            {
+                isConnect = false;
+                message = e.Message;
+            }
+        }
+
+        /// <summary>Posts data to the server's address with the query given, when a server is set and the upload is enabled; a failure is logged.</summary>
+        public void Upload(string query, object data)
+        {
+            var server = GetServerInfo(false);
+            if (string.IsNullOrEmpty(server.ServerAddress) || !GetSetting(false).UploadEnabled)
+                return;
+            var body = new MemoryStream();
+            new System.Xml.Serialization.XmlSerializer(data.GetType()).Serialize(body, data);
+            System.Threading.Tasks.Task.Run(() =>
+            {
+                try
+                {
+                    using (var client = new System.Net.WebClient())
+                    {
+                        if (!string.IsNullOrEmpty(server.UserName))
+                            client.Credentials = new System.Net.NetworkCredential(server.UserName, server.Password);
+                        client.UploadData(server.ServerAddress.TrimEnd('/') + "/" + query, body.ToArray());
+                    }
+                }
+                catch (Exception e)
+                {
+                    Logger.Instance.WriteTrace("Upload to " + server.ServerAddress, e);
+                }
+            });
+        }
     }
 
     public static class ProjectorLogger

@@ -162,13 +162,10 @@ namespace PJAW.Controller
         /// <summary>The category, and so the icon, that PJLink devices are shown with.</summary>
         public int GetPjLinkCategoryNumber() => AppConfigManager.Instance.Config.PjLinkCategoryNumber;
 
-        /// <summary>Sends the registration data to the gateway server; nothing is sent while none is set.</summary>
-        public void UploadDatabaseSyncRegistrationData(Guid deviceId, bool isDelete, bool isAll)
-        {
-            if (!GwSettingManager.Instance.IsServerSet)
-                return;
-            throw new NotImplementedException(Pending.Settings);
-        }
+        /// <summary>Sends the registration data to the gateway server (POST .../registration): every device, or the one changed (none when it was deleted); nothing is sent while none is set.</summary>
+        public void UploadDatabaseSyncRegistrationData(Guid deviceId, bool isDelete, bool isAll) =>
+            GwSettingManager.Instance.Upload(string.Format("registration?device={0}&delete={1}&all={2}", deviceId, isDelete, isAll), DBUpload.UploadDevice.From(
+                ProjectorManager.Instance.RegisteredProjectors.Where(d => isAll || (!isDelete && d.Id == deviceId))));
 
         #region Licence
 

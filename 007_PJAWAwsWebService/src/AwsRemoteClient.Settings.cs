@@ -1,7 +1,8 @@
 /*
  * The members of AwsRemoteClient for the settings that PJAW.exe keeps in its configuration
  * (GetConfiguration / SaveConfiguration): general, mail, SNMP, the kinds and ways of notification,
- * and the message ids that are not notified. A setting is saved as the changed data says.
+ * and the message ids that are not notified; and the gateway server and its settings. A setting
+ * is saved as the changed data says.
  */
 using System;
 using System.Collections.Generic;
@@ -73,5 +74,30 @@ namespace PJAW.RemoteClient
         }
 
         public ErrorId SetProhibitionNotificationID(Guid sessionId, List<string> messageIDList) => save(c => c.ProhibitionNotificationIds = messageIDList ?? new List<string>());
+
+        public ErrorId GetGwServerInfo(Guid sessionId, out GwServerInfo info)
+        {
+            info = new GwServerInfo { Server = awi.GetGwServerInfo() };
+            return info.Server == null ? ErrorId.AW_WEB_ERROR_INTERNAL_SERVER_ERROR : ErrorId.ID_000_Success;
+        }
+
+        public ErrorId SetGwServerInfo(Guid sessionId, GwServerInfo info) => awi.SetGwServerInfo(info.Server);
+
+        public ErrorId SetGwServerInfoWithFile(Guid sessionId, string serverInfoFile) => awi.SetGwServerInfoWithFile(serverInfoFile);
+
+        public ErrorId GetGwSetting(Guid sessionId, out GwSetting info)
+        {
+            info = new GwSetting { Setting = awi.GetGwSetting() };
+            return info.Setting == null ? ErrorId.AW_WEB_ERROR_INTERNAL_SERVER_ERROR : ErrorId.ID_000_Success;
+        }
+
+        public ErrorId SetGwSetting(Guid sessionId, GwSetting info) => awi.SetGwSetting(info.Setting);
+
+        /// <summary>The licence's remote maintenance, whether the gateway server answers, and this location.</summary>
+        public ErrorId GetRmStateInfo(out RmStateInfo infomation)
+        {
+            infomation = new RmStateInfo { IsRmsLicense = awi.IsRMSLicense(), IsGatewayConnected = awi.GetGwConnectionStatus(), LocationId = awi.GetGwServerInfo()?.LocationId };
+            return ErrorId.ID_000_Success;
+        }
     }
 }

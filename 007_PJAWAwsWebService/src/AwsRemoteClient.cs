@@ -73,17 +73,11 @@ namespace PJAW.RemoteClient
         public ErrorId GetMmcsCommandScheduleInfo(Guid sessionId, out List<CommandListScheduleInfo> info) => throw new NotImplementedException(Pending.Settings);
         public ErrorId SetUpdateMmcsCommandScheduleInfo(Guid sessionId, int action, List<CommandListScheduleInfo> info) => throw new NotImplementedException(Pending.Settings);
         public ErrorId GetUpdateMmcsCommandScheduleInfo(Guid sessionId, out int action, out List<CommandListScheduleInfo> info) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId GetRmStateInfo(out RmStateInfo infomation) => throw new NotImplementedException(Pending.Settings);
         public ErrorId GetAccumulateFileList(Guid sessionId, int dataFileType, out List<string> fileList) => throw new NotImplementedException(Pending.Histories);
         public ErrorId CreateSelectAccumulateDataFile(Guid sessionId, int dataFileType, List<string> fileList, out string path, out Guid id, out int interval) => throw new NotImplementedException(Pending.Histories);
         public ErrorId CreateAccumulateDataFile(Guid sessionId, int dataFileType, out string path, out Guid id, out int interval) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetCreateAccumulateDataFileProgress(Guid sessionId, int dataFileType, Guid dataId, out int status, out string zippath) => throw new NotImplementedException(Pending.Histories);
         public ErrorId NotifyDownloadComplete(Guid sessionId, DownloadCompleteInfo info) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetLsStateInfo(out LsStateInfo info) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId GetGwServerInfo(Guid sessionId, out GwServerInfo info) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId SetGwServerInfo(Guid sessionId, GwServerInfo info) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId SetGwServerInfoWithFile(Guid sessionId, string serverInfoFile) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId GetGwSetting(Guid sessionId, out GwSetting info) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId SetGwSetting(Guid sessionId, GwSetting info) => throw new NotImplementedException(Pending.Settings);
+        public ErrorId GetLsStateInfo(out LsStateInfo info) => throw new NotImplementedException(Pending.Histories);
     }
 }

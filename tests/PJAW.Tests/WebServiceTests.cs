@@ -138,6 +138,31 @@ namespace PJAW.Tests
         }
 
         [Fact]
+        public void GatewayServerFromAFileIsConnectedAndReceivesTreeEdits()
+        {
+            Guid session = start("admin", "admin");
+            Assert.Equal(ErrorId.ID_902_ReceiveValueError, service.SetGatewayServerInfoWithFile(new GatewayServerInfoWithFileRequest { SessionId = session, ServerInfoFile = "Unknown=1" }).Result);
+            using (var gateway = Stub("gateway_server.py", "18793"))
+            {
+                try
+                {
+                    Assert.Equal(ErrorId.ID_000_Success, service.SetGatewayServerInfoWithFile(new GatewayServerInfoWithFileRequest { SessionId = session, ServerInfoFile = "ServerAddress=http://127.0.0.1:18793/\nLocationId=LOC-1" }).Result);
+                    Assert.Equal("LOC-1", service.GetGatewayServerInfo(new SessionRequest { SessionId = session }).Info.Server.LocationId);
+                    Assert.True(service.GetRmStateInfo().Info.IsGatewayConnected);
+                    var root = service.GetProjectorTree(new SessionRequest { SessionId = session }).Info;
+                    service.AddGroup(new AddGroupRequest { SessionId = session, ParentId = root.Node.Id, Name = "Uploaded", Memo1 = "" });
+                    Assert.StartsWith("POST /registration?", gateway.StandardOutput.ReadLine());
+                }
+                finally
+                {
+                    service.SetGatewayServerInfo(new GatewayServerInfoRequest { SessionId = session, Info = new RemoteInterface.Data.GwServerInfo { Server = new GatewayConfig.GwSettingConfig() } });
+                    gateway.Kill();
+                }
+            }
+            Assert.False(service.GetRmStateInfo().Info.IsGatewayConnected);
+        }
+
+        [Fact]
         public void AddedGroupIsReadBackFromTheTree()
         {
             Guid session = start("admin", "admin");

@@ -3,6 +3,8 @@
  * of its filter (ACF).
  */
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using PJAW.ProjectorInformation;
 
 namespace PJAW.Controller.AdvanceWarning.Calculator
@@ -26,15 +28,28 @@ namespace PJAW.Controller.AdvanceWarning.Calculator
 
 namespace PJAW.Controller.DBUpload
 {
-    /// <summary>Sends the registered devices and their state to the gateway server.</summary>
+    /// <summary>A registered device and its state as the gateway server receives it.</summary>
+    public class UploadDevice
+    {
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+        public string IpAddress { get; set; }
+        public string ModelName { get; set; }
+        public ProjectorConnectStatus ConnectStatus { get; set; }
+        public ProjectorPowerStatus PowerStatus { get; set; }
+        public List<string> Errors { get; set; }
+
+        public static List<UploadDevice> From(IEnumerable<DeviceInfoBase> devices) => devices.Select(d => new UploadDevice
+        {
+            Id = d.Id, Name = d.Name, IpAddress = d.IpAddress, ModelName = d.ModelName, ConnectStatus = d.ConnectStatus, PowerStatus = d.PowerStatus,
+            Errors = d.Status.List.Select(e => e.Type + " " + e.DetailMessageId).ToList(),
+        }).ToList();
+    }
+
+    /// <summary>Sends the registered devices and their state to the gateway server (POST .../devices).</summary>
     public static class PJAWDBUpload
     {
         /// <summary>Nothing is sent while no gateway server is set.</summary>
-        public static void UploadDatabaseAll()
-        {
-            if (!GwSettingManager.Instance.IsServerSet)
-                return;
-            throw new NotImplementedException(Pending.Settings);
-        }
+        public static void UploadDatabaseAll() => GwSettingManager.Instance.Upload("devices", UploadDevice.From(ProjectorManager.Instance.RegisteredProjectors));
     }
 }

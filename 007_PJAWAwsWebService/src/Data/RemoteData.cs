@@ -139,11 +139,13 @@ namespace PJAW.RemoteInterface.Data
     [DataContract]
     public class GwServerInfo
     {
+        [DataMember] public GatewayConfig.GwSettingConfig Server { get; set; }
     }
 
     [DataContract]
     public class GwSetting
     {
+        [DataMember] public GatewayConfig.GwSettingConfig Setting { get; set; }
     }
 
     [DataContract]
@@ -322,6 +324,10 @@ namespace PJAW.RemoteInterface.Data
     [DataContract]
     public class RmStateInfo
     {
+        /// <summary>Whether the licence allows remote maintenance.</summary>
+        [DataMember] public bool IsRmsLicense { get; set; }
+        [DataMember] public bool IsGatewayConnected { get; set; }
+        [DataMember] public string LocationId { get; set; }
     }
 
     [DataContract]
