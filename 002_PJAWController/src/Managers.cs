@@ -102,6 +102,9 @@ namespace PJAW.Controller
                 _entries = entries;
             var logList = entries.ConvertAll(e => new DeviceErrorStatus
             {
+                Id = e.Id,
+                Recovered = e.Recovered,
+                IsRead = e.IsRead,
                 Projector = ProjectorManager.Instance.GetNode(e.DeviceId) as DeviceInfoBase ?? new ProjectorInfo { Id = e.DeviceId, Name = e.DeviceName },
                 OccurredDateTime = e.Date,
                 ErrorStatusList = new List<ErrorStatus> { e.Status },
@@ -131,8 +134,18 @@ namespace PJAW.Controller
             }
         }
 
-        public Dictionary<Guid, double> GetErrorOccurDeviceList() => throw new NotImplementedException(Pending.Histories);
-        public Dictionary<Guid, double> GetWarningOccurDeviceList() => throw new NotImplementedException(Pending.Histories);
+        /// <summary>The devices with a logged error that has not recovered, each with the hours since it last came.</summary>
+        public Dictionary<Guid, double> GetErrorOccurDeviceList() => occurDeviceList(ErrorType.Error);
+
+        /// <summary>The devices with a logged warning that has not recovered, as GetErrorOccurDeviceList.</summary>
+        public Dictionary<Guid, double> GetWarningOccurDeviceList() => occurDeviceList(ErrorType.Warning);
+
+        private Dictionary<Guid, double> occurDeviceList(ErrorType type)
+        {
+            lock (_entries)
+                return _entries.GroupBy(e => new { e.DeviceId, e.Status }).Select(g => g.Last()).Where(e => !e.Recovered && e.Status.Type.HasFlag(type))
+                    .GroupBy(e => e.DeviceId).ToDictionary(g => g.Key, g => (DateTime.Now - g.Max(e => e.Date)).TotalHours);
+        }
     }
 
     public class MaintenanceSettingManager

@@ -83,10 +83,12 @@ namespace PJAW
     {
         public event TestConnectionFinishedEventHandler TestConnectionFinished;
         public event DeviceControlCompletedEventHandler DeviceControlCompleted;
+        public event ErrorLogLoadCompletedEventHandler ErrorLogLoadCompleted;
 
         public override object InitializeLifetimeService() => null;
 
         public void OnTestConnectionFinished(object sender, TestConnectionFinishedEventArgs e) => TestConnectionFinished?.Invoke(sender, e);
         public void OnDeviceControlCompleted(object sender, DeviceControlCompletedEventArgs e) => DeviceControlCompleted?.Invoke(sender, e);
+        public void OnErrorLogLoadCompleted(object sender, ErrorLogLoadCompletedEventArgs e) => ErrorLogLoadCompleted?.Invoke(sender, e);
     }
 }

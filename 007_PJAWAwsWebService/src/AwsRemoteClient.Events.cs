@@ -31,6 +31,8 @@ namespace PJAW.RemoteClient
         private static readonly Dictionary<Guid, Registration> _registrations = new Dictionary<Guid, Registration>();
         private static readonly Dictionary<Guid, ControlResultData> _controlResults = new Dictionary<Guid, ControlResultData>();
         private static readonly Dictionary<Guid, List<Guid>> _controlTargets = new Dictionary<Guid, List<Guid>>();
+        private static readonly object _errorLogLock = new object();
+        private static List<DeviceErrorStatus> _errorLog;
 
         private static void subscribe()
         {
@@ -46,7 +48,9 @@ namespace PJAW.RemoteClient
                         foreach (var result in e.ControlResultDataList)
                             _controlResults[result.TargetId] = result;
                 };
+                _relay.ErrorLogLoadCompleted += (s, e) => _errorLog = e.LogList;
                 var server = awi;
+                server.ErrorLogLoadCompleted += _relay.OnErrorLogLoadCompleted;
                 server.TestConnectionFinished += _relay.OnTestConnectionFinished;
                 server.DeviceControlCompleted += _relay.OnDeviceControlCompleted;
             }
@@ -162,6 +166,42 @@ namespace PJAW.RemoteClient
                     .Select(t => new ControlResponse { TargetId = t, ControlResult = new ControlCommandResponse { Control = _controlResults[t].Control, Result = _controlResults[t].Result } }).ToList();
             }
             return targets == null ? ErrorId.ErrorNotFoundDevice : ErrorId.ID_000_Success;
+        }
+    
+        /// <summary>PJAW.exe's error log, as LoadErrorLog hands it in its completion event.</summary>
+        private static List<DeviceErrorStatus> errorLog()
+        {
+            subscribe();
+            lock (_errorLogLock)
+            {
+                _errorLog = null;
+                awi.LoadErrorLog();
+                return _errorLog ?? new List<DeviceErrorStatus>();
+            }
+        }
+
+        /// <summary>The logged errors of a device (every device for an empty id) that have not recovered; with plus, the recoveries too.</summary>
+        private static ErrorId projectorError(Guid id, bool plus, out ProjectorErrorInfo info)
+        {
+            info = new ProjectorErrorInfo
+            {
+                ErrorList = errorLog().Where(e => (id == Guid.Empty || e.Projector.Id == id) && (plus || !e.Recovered)).SelectMany(e => e.ErrorStatusList.Select(status => new ErrorLogInfo
+                {
+                    Id = e.Id, Date = e.OccurredDateTime, DeviceId = e.Projector.Id, DeviceName = e.Projector.Name,
+                    Type = status.Type, DetailMessageId = status.DetailMessageId, Recovered = e.Recovered, IsRead = e.IsRead,
+                })).ToList(),
+            };
+            return ErrorId.ID_000_Success;
+        }
+
+        public ErrorId GetProjectorError(Guid sessionId, Guid id, out ProjectorErrorInfo info) => projectorError(id, false, out info);
+
+        public ErrorId GetProjectorErrorPlus(Guid sessionId, Guid id, out ProjectorErrorInfo info) => projectorError(id, true, out info);
+
+        public ErrorId GetNumberUnreadErrorLog(Guid sessionId, out NumberUnreadErrorLogInfo info)
+        {
+            info = new NumberUnreadErrorLogInfo { Count = errorLog().Count(e => !e.IsRead) };
+            return ErrorId.ID_000_Success;
         }
     }
 }

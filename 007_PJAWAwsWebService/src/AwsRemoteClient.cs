@@ -17,8 +17,6 @@ namespace PJAW.RemoteClient
 {
     public partial class AwsRemoteClient
     {
-        public ErrorId GetProjectorError(Guid sessionId, Guid id, out ProjectorErrorInfo info) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetProjectorErrorPlus(Guid sessionId, Guid id, out ProjectorErrorInfo info) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetMaintenanceInfo(Guid sessionId, Guid id, out MaintenanceInfo info) => throw new NotImplementedException(Pending.Histories);
         public ErrorId ResetMaintenanceTime(Guid sessionId, Guid id, string parts, out MaintenanceInfo info) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetMaintenanceSetting(Guid sessionId, Guid id, out RemoteMaintenanceSetting info) => throw new NotImplementedException(Pending.Histories);
@@ -29,7 +27,6 @@ namespace PJAW.RemoteClient
         public ErrorId GetSystemHistory(Guid sessionId, out List<SystemHistoryInfo> info) => throw new NotImplementedException(Pending.Histories);
         public ErrorId CreateSystemHistoryFile(Guid sessionId, bool needAllData, out string path) => throw new NotImplementedException(Pending.Histories);
         public ErrorId DeleteHistory(Guid sessionId) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetNumberUnreadErrorLog(Guid sessionId, out NumberUnreadErrorLogInfo info) => throw new NotImplementedException(Pending.Histories);
         public FileResponse CreateAssetReportFile(Guid sessionId, string path) => throw new NotImplementedException(Pending.Histories);
         public FileResponse CreateMaintenanceReportFile(Guid sessionId, MaintenanceReportSetting setting, string path) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetMaintenanceReport(Guid sessionId, MaintenanceReportSetting setting, out MaintenanceReport report) => throw new NotImplementedException(Pending.Histories);

@@ -109,6 +109,8 @@ namespace PJAW.Tests
                     Assert.Equal(ErrorId.Success, awi.LoadErrorLog());
                     var logged = Controller.ErrorLogManager.Instance.Entries.Single(entry => entry.DeviceId == pj.Id && !entry.Recovered);
                     Assert.Equal("ERST_LAMP", logged.Status.DetailMessageId);
+                    Assert.Contains(awi.GetErrorOccurDeviceList().Keys, d => d.Id == pj.Id);
+                    Assert.DoesNotContain(awi.GetWarningOccurDeviceList().Keys, d => d.Id == pj.Id);
                     Assert.Equal(ErrorId.Success, awi.SetReadStatus(logged.Id, Controller.ErrorReadInfo.Status.Read));
                     Assert.Equal(ErrorId.AW_WEB_ERROR_NOT_FOUND, awi.SetReadStatus(Guid.NewGuid(), Controller.ErrorReadInfo.Status.Read));
                     awi.LoadErrorLog();

@@ -52,10 +52,11 @@ namespace PJAW.Tests
         }
 
         /// <summary>Starts stubs/projector.py on PJAW.exe's PJLink port (4352).</summary>
-        internal static System.Diagnostics.Process StartProjector()
+        internal static System.Diagnostics.Process StartProjector(string erst = "000000")
         {
             var info = new System.Diagnostics.ProcessStartInfo("python3", "\"" + System.IO.Path.GetFullPath(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/projector.py")) + "\" 4352 \"\" PJ-STANDIN")
                 { UseShellExecute = false, RedirectStandardOutput = true };
+            info.EnvironmentVariables["PJ_ERST"] = erst;
             var projector = System.Diagnostics.Process.Start(info);
             System.Threading.Thread.Sleep(1000);
             return projector;
@@ -160,6 +161,42 @@ namespace PJAW.Tests
                 }
             }
             Assert.False(service.GetRmStateInfo().Info.IsGatewayConnected);
+        }
+
+        [Fact]
+        public void LoggedErrorIsListedAndItsReadMarkChangesTheUnreadCount()
+        {
+            Guid session = start("admin", "admin");
+            DeviceInfoBase device;
+            using (var projector = StartProjector())
+            {
+                device = Register(service, session);
+                projector.Kill();
+            }
+            // The projector now reports a temperature warning, which the next update logs.
+            using (var projector = StartProjector("001000"))
+            {
+                try
+                {
+                    Assert.Equal(ErrorId.ID_000_Success, service.UpdateProjectorInfo(new UpdateProjectorInfoRequest { SessionId = session, DeviceList = new System.Collections.Generic.List<Guid> { device.Id } }).Result);
+                    RemoteInterface.Data.ErrorLogInfo error = null;
+                    for (int i = 0; i < 100 && error == null; i++, System.Threading.Thread.Sleep(100))
+                        error = service.GetProjectorError(new ProjectorRequest { SessionId = session, id = device.Id }).Info.ErrorList.SingleOrDefault();
+                    Assert.Equal("ERST_TEMPERATURE", error.DetailMessageId);
+                    Assert.Empty(service.GetProjectorError(new ProjectorRequest { SessionId = session, id = Guid.NewGuid() }).Info.ErrorList);
+
+                    int unread = service.GetNumberUnreadErrorLog(new SessionRequest { SessionId = session }).Info.Count;
+                    Assert.Equal(ErrorId.ID_000_Success, service.SetReadAlready(new SetErrorLogRequest { SessionId = session, ErrorLogId = error.Id }).Result);
+                    Assert.Equal(unread - 1, service.GetNumberUnreadErrorLog(new SessionRequest { SessionId = session }).Info.Count);
+                    Assert.Equal(ErrorId.ID_000_Success, service.SetUnread(new SetErrorLogRequest { SessionId = session, ErrorLogId = error.Id }).Result);
+                    Assert.Equal(unread, service.GetNumberUnreadErrorLog(new SessionRequest { SessionId = session }).Info.Count);
+                }
+                finally
+                {
+                    service.Delete(new ProjectorRequest { SessionId = session, id = device.Id });
+                    projector.Kill();
+                }
+            }
         }
 
         [Fact]

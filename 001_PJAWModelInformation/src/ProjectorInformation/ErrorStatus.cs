@@ -54,6 +54,10 @@ namespace PJAW.ProjectorInformation
     [Serializable]
     public class DeviceErrorStatus
     {
+        /// <summary>The error log entry, for its read mark; and whether it logs a recovery, and is read.</summary>
+        public Guid Id { get; set; }
+        public bool Recovered { get; set; }
+        public bool IsRead { get; set; }
         public DeviceInfoBase Projector { get; set; }
         public DateTime OccurredDateTime { get; set; }
         public List<ErrorStatus> ErrorStatusList { get; set; } = new List<ErrorStatus>();

@@ -214,11 +214,27 @@ namespace PJAW.RemoteInterface.Data
     [DataContract]
     public class NumberUnreadErrorLogInfo
     {
+        [DataMember] public int Count { get; set; }
     }
 
     [DataContract]
     public class ProjectorErrorInfo
     {
+        [DataMember] public List<ErrorLogInfo> ErrorList { get; set; }
+    }
+
+    /// <summary>One logged error, warning or recovery of a device; Id is what SetReadAlready and SetUnread take.</summary>
+    [DataContract]
+    public class ErrorLogInfo
+    {
+        [DataMember] public Guid Id { get; set; }
+        [DataMember] public DateTime Date { get; set; }
+        [DataMember] public Guid DeviceId { get; set; }
+        [DataMember] public string DeviceName { get; set; }
+        [DataMember] public ErrorType Type { get; set; }
+        [DataMember] public string DetailMessageId { get; set; }
+        [DataMember] public bool Recovered { get; set; }
+        [DataMember] public bool IsRead { get; set; }
     }
 
     [DataContract]
