@@ -118,7 +118,16 @@ namespace PJAW.Controller
         public enum Status { Unread, Read }
     }
 
-    [Serializable] public class NotificationMailContent { }
+    /// <summary>A notification mail as it was sent about a device.</summary>
+    [Serializable]
+    public class NotificationMailContent
+    {
+        public Guid DeviceId { get; set; }
+        public DateTime SentDate { get; set; }
+        public string To { get; set; }
+        public string Subject { get; set; }
+        public string Body { get; set; }
+    }
     [Serializable] public class MaintenanceSetting { }
     [Serializable] public class DioResult { }
 

@@ -214,10 +214,44 @@ namespace PJAW.Controller
     public class BrightnessSensorLightDriveHistoryManager : HistoryManagerBase<BrightnessSensorLightDriveHistoryManager, BrightnessSensorLightDriveHistoryList> { }
     public class MenuSettingsHistoryManager : HistoryManagerBase<MenuSettingsHistoryManager, MenuSettingsHistoryList> { }
     public class SystemLogManager : HistoryManagerBase<SystemLogManager, object> { }
+    /// <summary>The notification mails sent about each device, kept in notification_mail_history.xml of the data folder.</summary>
     public class NotificationMailHistoryManager : HistoryManagerBase<NotificationMailHistoryManager, object>
     {
-        public ErrorId GetTargetNotificationMailList(DeviceInfoBase device, int start, int count, out List<NotificationMailContent> list) =>
-            throw new NotImplementedException(Pending.Settings);
+        private static XmlFileAccess<List<NotificationMailContent>> access => new XmlFileAccess<List<NotificationMailContent>>(Path.Combine(ApplicationInfo.DataFolderPath, "notification_mail_history.xml"), false, false);
+
+        private List<NotificationMailContent> read()
+        {
+            List<NotificationMailContent> list;
+            return access.GetData(out list) ? list : new List<NotificationMailContent>();
+        }
+
+        public void Add(NotificationMailContent mail)
+        {
+            lock (this)
+            {
+                var list = read();
+                list.Add(mail);
+                access.SetData(list);
+            }
+        }
+
+        /// <summary>Forgets the mails of a deleted device.</summary>
+        public new ErrorId Clear(Guid deviceId)
+        {
+            lock (this)
+            {
+                var list = read();
+                return list.RemoveAll(m => m.DeviceId == deviceId) == 0 || access.SetData(list) ? ErrorId.Success : ErrorId.AW_WEB_ERROR_INTERNAL_SERVER_ERROR;
+            }
+        }
+
+        /// <summary>The device's mails, newest first, count of them from start.</summary>
+        public ErrorId GetTargetNotificationMailList(DeviceInfoBase device, int start, int count, out List<NotificationMailContent> list)
+        {
+            lock (this)
+                list = read().Where(m => m.DeviceId == device.Id).OrderByDescending(m => m.SentDate).Skip(start).Take(count).ToList();
+            return ErrorId.Success;
+        }
     }
     public class BrightDeteriorationLogManager : HistoryManagerBase<BrightDeteriorationLogManager, object> { }
 

@@ -180,6 +180,9 @@ namespace PJAW.Tests
                     Assert.StartsWith("MAIL pjaw@localhost -> admin@localhost: [PJAW] ", smtp.StandardOutput.ReadLine());
                     Assert.EndsWith("Error ERST_LAMP", smtp.StandardOutput.ReadLine());
                     Assert.EndsWith("Error ERST_LAMP", traps.StandardOutput.ReadLine());
+                    System.Collections.Generic.List<Controller.NotificationMailContent> mails;
+                    Assert.Equal(ErrorId.Success, awi.GetNotificationMailList(pj, out mails));
+                    Assert.EndsWith("Error ERST_LAMP", mails.Single().Body);
                 }
                 finally
                 {

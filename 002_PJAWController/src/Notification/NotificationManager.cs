@@ -86,8 +86,9 @@ namespace PJAW.Controller.Notification
                     .Select(l => new { l.Type, Text = string.Format("{0:yyyy/MM/dd HH:mm:ss} {1} ({2}): {3}", item.OccurredDateTime, item.Device?.Name, item.Device?.IpAddress, l.Text) }).ToList();
                 if (lines.Count == 0)
                     continue;
-                if (config.Notify.Mail)
-                    SendMail(config.Mail, "[PJAW] " + item.Device?.Name, string.Join(Environment.NewLine, lines.Select(l => l.Text)));
+                var body = string.Join(Environment.NewLine, lines.Select(l => l.Text));
+                if (config.Notify.Mail && SendMail(config.Mail, "[PJAW] " + item.Device?.Name, body) == ErrorId.Success && item.Device != null)
+                    NotificationMailHistoryManager.Instance.Add(new NotificationMailContent { DeviceId = item.Device.Id, SentDate = DateTime.Now, To = config.Mail.To, Subject = "[PJAW] " + item.Device.Name, Body = body });
                 if (config.Notify.Snmp)
                     foreach (var line in lines)
                         SendTrap(config.Snmp, line.Type.HasFlag(ErrorType.Error) ? SnmpTrapType.Error : SnmpTrapType.Warning, line.Text);
