@@ -122,6 +122,7 @@ namespace PJAW.Controller
     [Serializable]
     public class NotificationMailContent
     {
+        public Guid Id { get; set; } = Guid.NewGuid();
         public Guid DeviceId { get; set; }
         public DateTime SentDate { get; set; }
         public string To { get; set; }

@@ -1,7 +1,7 @@
 /*
  * The members of AwsRemoteClient that hand a request to the AdvanceWarningInterface member of the
  * same job as it stands: status updates, errors, attached devices, DIO, settings tests, device
- * control and push notifications.
+ * control and push notifications, and the notification mails sent about a device.
  */
 using System;
 using System.Collections.Generic;
@@ -83,5 +83,34 @@ namespace PJAW.RemoteClient
 
 
         public ErrorId GetPushNotificationStatus(Guid sessionId, out List<Guid> statusList) => awi.GetPushNotificationStatus(out statusList);
+    
+        /// <summary>The notification mails sent about the device, newest first.</summary>
+        public ErrorId GetHistoryInfo(Guid sessionId, Guid id, out List<HistoryInfo> info)
+        {
+            info = null;
+            var device = awi.GetNode(id) as DeviceInfoBase;
+            if (device == null)
+                return ErrorId.ErrorNotFoundDevice;
+            List<NotificationMailContent> mails;
+            ErrorId ret = awi.GetNotificationMailList(device, out mails);
+            info = mails.ConvertAll(m => new HistoryInfo { MailId = m.Id, SentDate = m.SentDate, To = m.To, Subject = m.Subject, Body = m.Body });
+            return ret;
+        }
+
+        /// <summary>Writes one of those mails as Download/mail_&lt;mail id&gt;.txt beside the program.</summary>
+        public ErrorId CreateHistoryFile(Guid sessionId, Guid projectorId, Guid mailId, out string path)
+        {
+            path = null;
+            List<HistoryInfo> mails;
+            ErrorId ret = GetHistoryInfo(sessionId, projectorId, out mails);
+            var mail = mails?.Find(m => m.MailId == mailId);
+            if (mail == null)
+                return ret == ErrorId.Success ? ErrorId.AW_WEB_ERROR_HISTORY_NOT_FOUND : ret;
+            string folder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Download");
+            System.IO.Directory.CreateDirectory(folder);
+            path = System.IO.Path.Combine(folder, "mail_" + mailId + ".txt");
+            System.IO.File.WriteAllText(path, string.Format("Date: {0:yyyy/MM/dd HH:mm:ss}\r\nTo: {1}\r\nSubject: {2}\r\n\r\n{3}\r\n", mail.SentDate, mail.To, mail.Subject, mail.Body));
+            return ErrorId.ID_000_Success;
+        }
     }
 }

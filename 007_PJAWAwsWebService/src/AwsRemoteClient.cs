@@ -22,8 +22,6 @@ namespace PJAW.RemoteClient
         public ErrorId GetMaintenanceSetting(Guid sessionId, Guid id, out RemoteMaintenanceSetting info) => throw new NotImplementedException(Pending.Histories);
         public ErrorId SetMaintenanceSetting(Guid sessionId, Guid id, RemoteMaintenanceSetting srcData, RemoteMaintenanceSetting changedData) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetDefaultMaintenanceSetting(Guid sessionId, string modelName, out RemoteMaintenanceSetting info) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetHistoryInfo(Guid sessionId, Guid id, out List<HistoryInfo> info) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId CreateHistoryFile(Guid sessionId, Guid projectorId, Guid mailId, out string path) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetSystemHistory(Guid sessionId, out List<SystemHistoryInfo> info) => throw new NotImplementedException(Pending.Histories);
         public ErrorId CreateSystemHistoryFile(Guid sessionId, bool needAllData, out string path) => throw new NotImplementedException(Pending.Histories);
         public ErrorId DeleteHistory(Guid sessionId) => throw new NotImplementedException(Pending.Histories);

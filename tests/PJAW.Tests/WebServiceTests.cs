@@ -173,7 +173,11 @@ namespace PJAW.Tests
                 device = Register(service, session);
                 projector.Kill();
             }
-            // The projector now reports a temperature warning, which the next update logs.
+            // The projector now reports a temperature warning, which the next update logs and mails.
+            var mail = new Configuration.MailConfig { SmtpServer = "127.0.0.1", SmtpPort = 12525, From = "pjaw@localhost", To = "admin@localhost" };
+            service.SetMailSetting(new MailSettingRequest { SessionId = session, ChangedData = new RemoteInterface.Data.MailSetting { Mail = mail } });
+            service.SetNotifySetting(new NotifySettingRequest { SessionId = session, ChangedData = new RemoteInterface.Data.NotifySetting { Notify = new Configuration.NotifyConfig { Mail = true } } });
+            using (var smtp = Stub("smtp_sink.py", "12525"))
             using (var projector = StartProjector("001000"))
             {
                 try
@@ -190,11 +194,19 @@ namespace PJAW.Tests
                     Assert.Equal(unread - 1, service.GetNumberUnreadErrorLog(new SessionRequest { SessionId = session }).Info.Count);
                     Assert.Equal(ErrorId.ID_000_Success, service.SetUnread(new SetErrorLogRequest { SessionId = session, ErrorLogId = error.Id }).Result);
                     Assert.Equal(unread, service.GetNumberUnreadErrorLog(new SessionRequest { SessionId = session }).Info.Count);
+
+                    Assert.StartsWith("MAIL pjaw@localhost", smtp.StandardOutput.ReadLine());
+                    var sent = service.GetHistoryInfo(new ProjectorRequest { SessionId = session, id = device.Id }).Info.Single();
+                    string file = service.CreateHistoryFile(new CreateHistoryFileRequest { SessionId = session, ProjectorId = device.Id, MailId = sent.MailId }).Info;
+                    Assert.Contains("Warning ERST_TEMPERATURE", System.IO.File.ReadAllText(file));
+                    Assert.Equal(ErrorId.ErrorNotFoundDevice, service.GetHistoryInfo(new ProjectorRequest { SessionId = session, id = Guid.NewGuid() }).Result);
                 }
                 finally
                 {
+                    service.SetNotifySetting(new NotifySettingRequest { SessionId = session, ChangedData = new RemoteInterface.Data.NotifySetting { Notify = new Configuration.NotifyConfig() } });
                     service.Delete(new ProjectorRequest { SessionId = session, id = device.Id });
                     projector.Kill();
+                    smtp.Kill();
                 }
             }
         }

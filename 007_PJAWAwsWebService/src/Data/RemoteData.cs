@@ -148,9 +148,15 @@ namespace PJAW.RemoteInterface.Data
         [DataMember] public GatewayConfig.GwSettingConfig Setting { get; set; }
     }
 
+    /// <summary>A notification mail sent about a device.</summary>
     [DataContract]
     public class HistoryInfo
     {
+        [DataMember] public Guid MailId { get; set; }
+        [DataMember] public DateTime SentDate { get; set; }
+        [DataMember] public string To { get; set; }
+        [DataMember] public string Subject { get; set; }
+        [DataMember] public string Body { get; set; }
     }
 
     [DataContract]
