@@ -185,7 +185,7 @@ namespace PJAW.RemoteClient
         {
             info = new ProjectorErrorInfo
             {
-                ErrorList = errorLog().Where(e => (id == Guid.Empty || e.Projector.Id == id) && (plus || !e.Recovered)).SelectMany(e => e.ErrorStatusList.Select(status => new ErrorLogInfo
+                ErrorList = errorLog().Where(e => (id == Guid.Empty || e.Projector.Id == id) && (plus || !e.Recovered)).SelectMany(e => e.ErrorStatusList.Select(status => new SystemHistoryInfo
                 {
                     Id = e.Id, Date = e.OccurredDateTime, DeviceId = e.Projector.Id, DeviceName = e.Projector.Name,
                     Type = status.Type, DetailMessageId = status.DetailMessageId, Recovered = e.Recovered, IsRead = e.IsRead,
@@ -203,5 +203,30 @@ namespace PJAW.RemoteClient
             info = new NumberUnreadErrorLogInfo { Count = errorLog().Count(e => !e.IsRead) };
             return ErrorId.ID_000_Success;
         }
+    
+        /// <summary>Every device's logged errors, warnings and recoveries.</summary>
+        public ErrorId GetSystemHistory(Guid sessionId, out List<SystemHistoryInfo> info)
+        {
+            ProjectorErrorInfo errors;
+            ErrorId ret = projectorError(Guid.Empty, true, out errors);
+            info = errors.ErrorList;
+            return ret;
+        }
+
+        /// <summary>Writes the log as Download/system_history.csv beside the program; without needAllData, the recoveries are left out.</summary>
+        public ErrorId CreateSystemHistoryFile(Guid sessionId, bool needAllData, out string path)
+        {
+            ProjectorErrorInfo errors;
+            ErrorId ret = projectorError(Guid.Empty, needAllData, out errors);
+            string folder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Download");
+            System.IO.Directory.CreateDirectory(folder);
+            path = System.IO.Path.Combine(folder, "system_history.csv");
+            System.IO.File.WriteAllLines(path, new[] { "Date,Device,Type,Message,Recovered" }.Concat(errors.ErrorList.Select(e =>
+                string.Format("{0:yyyy/MM/dd HH:mm:ss},\"{1}\",{2},{3},{4}", e.Date, e.DeviceName, e.Type, e.DetailMessageId, e.Recovered))));
+            return ret;
+        }
+
+        /// <summary>Clears PJAW.exe's error log.</summary>
+        public ErrorId DeleteHistory(Guid sessionId) => awi.ClearErrorLog();
     }
 }

@@ -22,9 +22,6 @@ namespace PJAW.RemoteClient
         public ErrorId GetMaintenanceSetting(Guid sessionId, Guid id, out RemoteMaintenanceSetting info) => throw new NotImplementedException(Pending.Histories);
         public ErrorId SetMaintenanceSetting(Guid sessionId, Guid id, RemoteMaintenanceSetting srcData, RemoteMaintenanceSetting changedData) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetDefaultMaintenanceSetting(Guid sessionId, string modelName, out RemoteMaintenanceSetting info) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetSystemHistory(Guid sessionId, out List<SystemHistoryInfo> info) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId CreateSystemHistoryFile(Guid sessionId, bool needAllData, out string path) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId DeleteHistory(Guid sessionId) => throw new NotImplementedException(Pending.Histories);
         public FileResponse CreateAssetReportFile(Guid sessionId, string path) => throw new NotImplementedException(Pending.Histories);
         public FileResponse CreateMaintenanceReportFile(Guid sessionId, MaintenanceReportSetting setting, string path) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetMaintenanceReport(Guid sessionId, MaintenanceReportSetting setting, out MaintenanceReport report) => throw new NotImplementedException(Pending.Histories);

@@ -183,7 +183,7 @@ namespace PJAW.Tests
                 try
                 {
                     Assert.Equal(ErrorId.ID_000_Success, service.UpdateProjectorInfo(new UpdateProjectorInfoRequest { SessionId = session, DeviceList = new System.Collections.Generic.List<Guid> { device.Id } }).Result);
-                    RemoteInterface.Data.ErrorLogInfo error = null;
+                    RemoteInterface.Data.SystemHistoryInfo error = null;
                     for (int i = 0; i < 100 && error == null; i++, System.Threading.Thread.Sleep(100))
                         error = service.GetProjectorError(new ProjectorRequest { SessionId = session, id = device.Id }).Info.ErrorList.SingleOrDefault();
                     Assert.Equal("ERST_TEMPERATURE", error.DetailMessageId);
@@ -200,6 +200,11 @@ namespace PJAW.Tests
                     string file = service.CreateHistoryFile(new CreateHistoryFileRequest { SessionId = session, ProjectorId = device.Id, MailId = sent.MailId }).Info;
                     Assert.Contains("Warning ERST_TEMPERATURE", System.IO.File.ReadAllText(file));
                     Assert.Equal(ErrorId.ErrorNotFoundDevice, service.GetHistoryInfo(new ProjectorRequest { SessionId = session, id = Guid.NewGuid() }).Result);
+
+                    Assert.Contains(service.GetSystemHistory(new SessionRequest { SessionId = session }).Info, e => e.Id == error.Id);
+                    Assert.Contains(",Warning,ERST_TEMPERATURE,False", System.IO.File.ReadAllText(service.CreateSystemHistoryFile(new CreateSysHistoryFileRequest { SessionId = session, NeedAllData = true }).Info));
+                    Assert.Equal(ErrorId.ID_000_Success, service.DeleteHistory(new SessionRequest { SessionId = session }).Result);
+                    Assert.Empty(service.GetSystemHistory(new SessionRequest { SessionId = session }).Info);
                 }
                 finally
                 {

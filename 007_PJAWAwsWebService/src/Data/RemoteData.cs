@@ -226,12 +226,12 @@ namespace PJAW.RemoteInterface.Data
     [DataContract]
     public class ProjectorErrorInfo
     {
-        [DataMember] public List<ErrorLogInfo> ErrorList { get; set; }
+        [DataMember] public List<SystemHistoryInfo> ErrorList { get; set; }
     }
 
     /// <summary>One logged error, warning or recovery of a device; Id is what SetReadAlready and SetUnread take.</summary>
     [DataContract]
-    public class ErrorLogInfo
+    public class SystemHistoryInfo
     {
         [DataMember] public Guid Id { get; set; }
         [DataMember] public DateTime Date { get; set; }
@@ -356,11 +356,6 @@ namespace PJAW.RemoteInterface.Data
     public class SnmpSetting
     {
         [DataMember] public SnmpConfig Snmp { get; set; }
-    }
-
-    [DataContract]
-    public class SystemHistoryInfo
-    {
     }
 
     [DataContract]
