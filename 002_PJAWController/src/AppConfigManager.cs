@@ -19,6 +19,8 @@ namespace PJAW.Controller
         public int NtControlPort { get; set; } = Privatra.Comm.Projector.NtControl.NtControlClient.DefaultPort;
         public int PjLinkPort { get; set; } = Privatra.Comm.Projector.PjLink.PjLinkClient.DefaultPort;
         public string LicenseServerUrl { get; set; } = "http://127.0.0.1:8790/license";
+        /// <summary>The UDP port that devices send their own notices to (SelfNotificationManager).</summary>
+        public int SelfNotificationUdpPort { get; set; } = 4353;
         public int PjLinkCategoryNumber { get; set; } = (int)PJAW.ModelInformation.Category.CategoryType.Projector;
         public bool InitialLoadHistory { get; set; } = ProjectorManager.DEFAULT_INITIAL_LOAD_HISTORY;
         public bool InitialLoadTemperatureHistory { get; set; } = ProjectorManager.DEFAULT_INITIAL_LOAD_HISTORY;

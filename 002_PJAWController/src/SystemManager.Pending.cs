@@ -28,7 +28,6 @@ namespace PJAW.Controller
         public ErrorId SaveMmcsScheduleInfo() => throw new NotImplementedException(Pending.Settings);
         public ErrorId CreateBackupServiceFile() => throw new NotImplementedException(Pending.Histories);
         public ErrorId ValidateAndRestoreAllFiles() => throw new NotImplementedException(Pending.Histories);
-        public ErrorId UpdateSelfNotificationSetting() => throw new NotImplementedException(Pending.Settings);
         public TemperatureHistoryList GetTemperatureHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
         public TemperatureHistoryList GetTemperatureTodayHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
         public List<string> GetTemperaturePastHistoryLog(Guid deviceId, bool isAll) => throw new NotImplementedException(Pending.Histories);

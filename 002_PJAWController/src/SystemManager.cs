@@ -60,6 +60,20 @@ namespace PJAW.Controller
             return ErrorId.AW_EWS4_ERROR_SUCCESS;
         }
 
+        private bool _selfNotificationHandled;
+
+        /// <summary>Listens for the devices' own notices on SelfNotificationUdpPort and hands them to ProjectorManager.</summary>
+        public ErrorId UpdateSelfNotificationSetting()
+        {
+            lock (this)
+            {
+                if (!_selfNotificationHandled)
+                    Notification.SelfNotificationManager.Instance.NotificationReceived += ProjectorManager.Instance.SelfNotificationManager_NotificationReceived;
+                _selfNotificationHandled = true;
+            }
+            return Notification.SelfNotificationManager.Instance.Start(AppConfigManager.Instance.Config.SelfNotificationUdpPort);
+        }
+
         public ErrorId TestMail(MailConfig config) => Notification.NotificationManager.SendMail(config, "[PJAW] Test mail", "This is a test mail.");
 
         public ErrorId TestSnmp(SnmpTrapType type, SnmpConfig config) => Notification.NotificationManager.SendTrap(config, type, "Test trap (" + type + ")");

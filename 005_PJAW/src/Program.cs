@@ -58,6 +58,7 @@ namespace PJAW
                 || (ret = awi.LoadUserList()) != ErrorId.Success
                 || (ret = awi.LoadActivationInfo()) != ErrorId.Success
                 || (ret = awi.LoadErrorLog()) != ErrorId.Success
+                || (ret = awi.UpdateSelfNotificationSetting()) != ErrorId.Success
                 || (ret = awi.StartWorker()) != ErrorId.Success)
             {
                 Logger.Instance.WriteErrorTrace("PJAW could not start.", ret);

@@ -198,6 +198,31 @@ namespace PJAW.Tests
         }
 
         [Fact]
+        public void SosNoticeFromARegisteredDeviceIsLoggedAndOthersAreIgnored()
+        {
+            Assert.Equal(ErrorId.Success, awi.ImportDevice(awi.GetProjectorTree().Id, "127.0.0.1", "admin", "", "", PjLinkModel.ModelName, "PJ-SOS", ClientSoftwareType.None));
+            var pj = awi.GetProjectorTree().SubNodes.OfType<DeviceInfoBase>().Single(d => d.IpAddress == "127.0.0.1");
+            try
+            {
+                using (var device = new System.Net.Sockets.UdpClient())
+                {
+                    foreach (var notice in new[] { "Warning SOS0001", "SosError OTHER", "SosError SOS0001 SOS0001_PROC" })
+                        device.Send(System.Text.Encoding.UTF8.GetBytes(notice), notice.Length, "127.0.0.1", 14353);
+                }
+                for (int i = 0; i < 50 && !pj.Status.List.Exists(e => e.Type == ErrorType.SosError); i++)
+                    System.Threading.Thread.Sleep(100);
+                var sos = pj.Status.List.Single(e => e.Type == ErrorType.SosError);
+                Assert.Equal("SOS0001", sos.DetailMessageId);
+                Assert.Equal(new[] { "SOS0001_PROC" }, sos.ProcedureMessageId);
+                Assert.Contains(Controller.ErrorLogManager.Instance.Entries, e => e.DeviceId == pj.Id && e.Status.Equals(sos));
+            }
+            finally
+            {
+                awi.DeleteInfo(pj.Id);
+            }
+        }
+
+        [Fact]
         public void CameraImageIsSavedAndAWrongAccountFailsItsTest()
         {
             var info = new System.Diagnostics.ProcessStartInfo("python3", "\"" + Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/network_camera.py")) + "\" 18080 cam secret") { UseShellExecute = false };

@@ -24,6 +24,60 @@ namespace PJAW.Controller.Notification
         public List<string> ProcedureMessageId { get; set; } = new List<string>();
     }
 
+    /// <summary>
+    /// Receives the notices that devices send by themselves on the UDP port SelfNotificationUdpPort
+    /// ("EWS UDP Port"): one datagram "&lt;ErrorType&gt; &lt;detail message id&gt; [procedure message id ...]",
+    /// e.g. "SosError SOS0001", from the device's address.
+    /// </summary>
+    public class SelfNotificationManager
+    {
+        public static SelfNotificationManager Instance { get; } = new SelfNotificationManager();
+
+        private System.Net.Sockets.UdpClient _client;
+
+        public event EventHandler<SelfNotificationReceivedEventArgs> NotificationReceived;
+
+        /// <summary>Listens on the port, in place of the port listened on before.</summary>
+        public ErrorId Start(int port)
+        {
+            lock (this)
+            {
+                _client?.Close();
+                var client = _client = new UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Any, port));
+                System.Threading.Tasks.Task.Run(() => receive(client));
+            }
+            return ErrorId.Success;
+        }
+
+        private void receive(UdpClient client)
+        {
+            while (true)
+            {
+                var from = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0);
+                byte[] data;
+                try
+                {
+                    data = client.Receive(ref from);
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                var fields = Encoding.UTF8.GetString(data).Split(new[] { ' ', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                ErrorType type;
+                if (fields.Length < 2 || !Enum.TryParse(fields[0], out type))
+                {
+                    Logger.Instance.WriteWarningTrace("Self notification not understood from " + from.Address, Encoding.UTF8.GetString(data));
+                    continue;
+                }
+                NotificationReceived?.Invoke(this, new SelfNotificationReceivedEventArgs
+                {
+                    IPAddress = from.Address.ToString(), Time = DateTime.Now, Type = type, DetailMessageId = fields[1], ProcedureMessageId = fields.Skip(2).ToList(),
+                });
+            }
+        }
+    }
+
     public class NotificationManager
     {
         private readonly List<NotificationItem> _pending = new List<NotificationItem>();
