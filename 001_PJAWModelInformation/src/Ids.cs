@@ -18,6 +18,8 @@ namespace PJAW.ModelInformation
         _202_LampTotalTime3 = 202,
         _202_LampTotalTime4 = 203,
         _1552_MaxBrightness = 1552,
+        /// <summary>The time the device has run (PreWarningPartsData.SetRunTimePartsDefId).</summary>
+        _10000_SetRunTime = 10000,
     }
 
     public enum ConditionalOperator

@@ -129,7 +129,12 @@ namespace PJAW.Controller
         public string Subject { get; set; }
         public string Body { get; set; }
     }
-    [Serializable] public class MaintenanceSetting { }
+    /// <summary>The maintenance limits of a device's parts.</summary>
+    [Serializable]
+    public class MaintenanceSetting
+    {
+        public List<PartsMaintenanceSetting> Parts { get; set; } = new List<PartsMaintenanceSetting>();
+    }
     [Serializable] public class DioResult { }
 
     public class ErrorLogLoadCompletedEventArgs : EventArgs

@@ -148,16 +148,65 @@ namespace PJAW.Controller
         }
     }
 
+    /// <summary>Keeps a list of values for each device in an XML file of the data folder.</summary>
+    public class DeviceFileStore<T>
+    {
+        private readonly string _name;
+
+        public DeviceFileStore(string name) { _name = name; }
+
+        private XmlFileAccess<KeyValueDataList<Guid, T>> access => new XmlFileAccess<KeyValueDataList<Guid, T>>(Path.Combine(ApplicationInfo.DataFolderPath, _name), true, false);
+
+        private KeyValueDataList<Guid, T> read()
+        {
+            KeyValueDataList<Guid, T> list;
+            return File.Exists(Path.Combine(ApplicationInfo.DataFolderPath, _name)) && access.GetData(out list) ? list : new KeyValueDataList<Guid, T>();
+        }
+
+        public T Get(Guid deviceId)
+        {
+            lock (this)
+            {
+                var list = read();
+                return list.ContainsKey(deviceId) ? list[deviceId] : default(T);
+            }
+        }
+
+        /// <summary>Stores the value of the device; a default value removes it.</summary>
+        public ErrorId Set(Guid deviceId, T value)
+        {
+            lock (this)
+            {
+                var list = read();
+                list.RemoveAll(item => item.Key == deviceId);
+                if (!Equals(value, default(T)))
+                    list.Add(new KeyValueData<Guid, T>(deviceId, value));
+                return access.SetData(list) ? ErrorId.Success : ErrorId.AW_WEB_ERROR_INTERNAL_SERVER_ERROR;
+            }
+        }
+    }
+
+    /// <summary>The maintenance limits of each device's parts, kept in maintenance_setting.xml.</summary>
     public class MaintenanceSettingManager
     {
         public static MaintenanceSettingManager Instance { get; } = new MaintenanceSettingManager();
 
-        /// <summary>Nothing is stored until the maintenance settings are kept, so there is nothing to delete.</summary>
-        public ErrorId Delete(Guid deviceId) => ErrorId.Success;
+        private readonly DeviceFileStore<List<PartsMaintenanceSetting>> _store = new DeviceFileStore<List<PartsMaintenanceSetting>>("maintenance_setting.xml");
+
+        public ErrorId Delete(Guid deviceId) => _store.Set(deviceId, null);
         /// <summary>The stored setting; empty while none is stored.</summary>
-        public List<PartsMaintenanceSetting> GetSetting(Guid deviceId) => new List<PartsMaintenanceSetting>();
-        public ErrorId SetSetting(Guid deviceId, List<PartsMaintenanceSetting> list) => throw new NotImplementedException(Pending.Histories);
-        /// <summary>Fits the stored setting to the model's parts; with none stored there is nothing to fit.</summary>
+        public List<PartsMaintenanceSetting> GetSetting(Guid deviceId) => _store.Get(deviceId) ?? new List<PartsMaintenanceSetting>();
+
+        /// <summary>Stores the changed parts' limits over the stored ones.</summary>
+        public ErrorId SetSetting(Guid deviceId, List<PartsMaintenanceSetting> list)
+        {
+            var setting = GetSetting(deviceId);
+            setting.RemoveAll(p => list.Exists(c => c.PartsDefId == p.PartsDefId));
+            setting.AddRange(list);
+            return _store.Set(deviceId, setting);
+        }
+
+        /// <summary>Fits the stored setting to the model's parts; the limits name their parts by id, so they stay as stored.</summary>
         public ErrorId UpdateSetting(Guid deviceId, ModelInfo modelInfo) => ErrorId.Success;
     }
 
@@ -199,11 +248,49 @@ namespace PJAW.Controller
         public TList GetFirstHistory(Guid deviceId) => default(TList);
     }
 
+    /// <summary>The used time of each device's parts by date, and the used time at each part's last reset, kept in used_time_history.xml.</summary>
     public class UsedTimeHistoryManager : HistoryManagerBase<UsedTimeHistoryManager, UsedTimeHistoryList>
     {
-        public UsedTimeHistoryList GetHistory(Guid deviceId) => null;
-        public UsedTimeHistoryList GetHistoryForLog(Guid deviceId) => null;
-        public ErrorId Reset(Guid deviceId, string partsDefId, double totalUseHour, bool save) => throw new NotImplementedException(Pending.Histories);
+        private readonly DeviceFileStore<UsedTimeHistoryList> _store = new DeviceFileStore<UsedTimeHistoryList>("used_time_history.xml");
+
+        /// <summary>The device's history; an empty one while nothing is recorded.</summary>
+        public UsedTimeHistoryList GetHistory(Guid deviceId) => _store.Get(deviceId) ?? new UsedTimeHistoryList();
+        public UsedTimeHistoryList GetHistoryForLog(Guid deviceId) => GetHistory(deviceId);
+
+        public new ErrorId Clear(Guid deviceId) => _store.Set(deviceId, null);
+
+        private UsedTimeHistory parts(UsedTimeHistoryList history, string partsDefId)
+        {
+            var parts = history.History[partsDefId];
+            if (parts == null)
+                history.History.Add(parts = new UsedTimeHistory { PartsDefId = partsDefId });
+            return parts;
+        }
+
+        /// <summary>Records a part's cumulative used time for today.</summary>
+        public UsedTimeHistoryList Record(Guid deviceId, string partsDefId, double totalUseHour)
+        {
+            lock (this)
+            {
+                var history = GetHistory(deviceId);
+                var data = parts(history, partsDefId).Data;
+                data.RemoveAll(d => d.Key == DateTime.Today);
+                data.Add(new KeyValueData<DateTime, double>(DateTime.Today, totalUseHour));
+                _store.Set(deviceId, history);
+                return history;
+            }
+        }
+
+        /// <summary>Makes the part's current used time the start of its next maintenance period.</summary>
+        public ErrorId Reset(Guid deviceId, string partsDefId, double totalUseHour, bool save)
+        {
+            lock (this)
+            {
+                var history = GetHistory(deviceId);
+                parts(history, partsDefId).ResetUseHour = totalUseHour;
+                return save ? _store.Set(deviceId, history) : ErrorId.Success;
+            }
+        }
     }
 
     public class TemperatureHistoryManager : HistoryManagerBase<TemperatureHistoryManager, TemperatureHistoryList> { }

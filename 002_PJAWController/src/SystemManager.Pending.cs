@@ -54,8 +54,6 @@ namespace PJAW.Controller
         public MenuSettingsHistoryList GetMenuSettingsHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
         public MenuSettingsHistoryList GetMenuSettingsTodayHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
         public List<string> GetMenuSettingsPastHistoryLog(Guid deviceId, bool isAll) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetMaintenanceSetting(Guid deviceId, out MaintenanceSetting setting) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetDefaultMaintenanceSetting(string modelName, out MaintenanceSetting setting, out ModelInfo modelInfo) => throw new NotImplementedException(Pending.Histories);
         public DioResult GetDioResult(Guid deviceId, Guid networkCameraId) => throw new NotImplementedException(Pending.Histories);
         public DioResult GetDioResultHistory(Guid resultId) => throw new NotImplementedException(Pending.Histories);
         public DioResult GetDioPopupResult(Guid deviceId, Guid networkCameraId) => throw new NotImplementedException(Pending.Histories);

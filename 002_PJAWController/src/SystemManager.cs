@@ -60,6 +60,23 @@ namespace PJAW.Controller
             return ErrorId.AW_EWS4_ERROR_SUCCESS;
         }
 
+        public ErrorId GetMaintenanceSetting(Guid deviceId, out MaintenanceSetting setting)
+        {
+            setting = null;
+            if (!(ProjectorManager.Instance.GetNode(deviceId) is ProjectorInformation.DeviceInfoBase))
+                return ErrorId.ErrorNotFoundProjector;
+            setting = new MaintenanceSetting { Parts = MaintenanceSettingManager.Instance.GetSetting(deviceId) };
+            return ErrorId.Success;
+        }
+
+        /// <summary>The setting of a device of the model before any is stored: the run time, without a limit.</summary>
+        public ErrorId GetDefaultMaintenanceSetting(string modelName, out MaintenanceSetting setting, out ModelInformation.ModelInfo modelInfo)
+        {
+            modelInfo = DefinitionManager.Instance.GetModelInfo(modelName);
+            setting = new MaintenanceSetting { Parts = { new ProjectorInformation.PartsMaintenanceSetting { PartsDefId = ProjectorInformation.PreWarningPartsData.SetRunTimePartsDefId } } };
+            return modelInfo == null ? ErrorId.ErrorNotFoundProjector : ErrorId.Success;
+        }
+
         private bool _selfNotificationHandled;
 
         /// <summary>Listens for the devices' own notices on SelfNotificationUdpPort and hands them to ProjectorManager.</summary>

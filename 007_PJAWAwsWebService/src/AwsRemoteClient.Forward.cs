@@ -1,7 +1,7 @@
 /*
  * The members of AwsRemoteClient that hand a request to the AdvanceWarningInterface member of the
  * same job as it stands: status updates, errors, attached devices, DIO, settings tests, device
- * control and push notifications, and the notification mails sent about a device.
+ * control and push notifications, the notification mails sent about a device, and its maintenance.
  */
 using System;
 using System.Collections.Generic;
@@ -111,6 +111,54 @@ namespace PJAW.RemoteClient
             path = System.IO.Path.Combine(folder, "mail_" + mailId + ".txt");
             System.IO.File.WriteAllText(path, string.Format("Date: {0:yyyy/MM/dd HH:mm:ss}\r\nTo: {1}\r\nSubject: {2}\r\n\r\n{3}\r\n", mail.SentDate, mail.To, mail.Subject, mail.Body));
             return ErrorId.ID_000_Success;
+        }
+    
+        /// <summary>The used time of each part of the device, with its maintenance limit.</summary>
+        public ErrorId GetMaintenanceInfo(Guid sessionId, Guid id, out MaintenanceInfo info)
+        {
+            info = null;
+            var device = awi.GetNode(id) as DeviceInfoBase;
+            MaintenanceSetting setting = null;
+            ErrorId ret = device == null ? ErrorId.ErrorNotFoundDevice : awi.GetMaintenanceSetting(id, out setting);
+            if (ret != ErrorId.Success)
+                return ret;
+            info = new MaintenanceInfo
+            {
+                Parts = device.PreWarningPartsDataList.ConvertAll(p => new PartsMaintenanceInfo
+                {
+                    PartsDefId = p.PartsDefId, TotalUseHour = p.TotalUseHour, UseHourSinceReset = p.UseHourSinceReset,
+                    Threshold = setting.Parts.Find(s => s.PartsDefId == p.PartsDefId)?.Threshold ?? 0,
+                }),
+            };
+            return ErrorId.ID_000_Success;
+        }
+
+        /// <summary>Starts the part's next maintenance period from its current used time.</summary>
+        public ErrorId ResetMaintenanceTime(Guid sessionId, Guid id, string parts, out MaintenanceInfo info)
+        {
+            info = null;
+            ErrorId ret = awi.ResetPartsUsedTime(id, parts);
+            return ret == ErrorId.Success ? GetMaintenanceInfo(sessionId, id, out info) : ret;
+        }
+
+        public ErrorId GetMaintenanceSetting(Guid sessionId, Guid id, out RemoteMaintenanceSetting info)
+        {
+            MaintenanceSetting setting;
+            ErrorId ret = awi.GetMaintenanceSetting(id, out setting);
+            info = new RemoteMaintenanceSetting { Parts = setting?.Parts };
+            return ret;
+        }
+
+        public ErrorId SetMaintenanceSetting(Guid sessionId, Guid id, RemoteMaintenanceSetting srcData, RemoteMaintenanceSetting changedData) =>
+            awi.SetMaintenanceSetting(id, changedData.Parts);
+
+        public ErrorId GetDefaultMaintenanceSetting(Guid sessionId, string modelName, out RemoteMaintenanceSetting info)
+        {
+            MaintenanceSetting setting;
+            ModelInformation.ModelInfo model;
+            ErrorId ret = awi.GetDefaultMaintenanceSetting(modelName, out setting, out model);
+            info = new RemoteMaintenanceSetting { Parts = setting?.Parts };
+            return ret;
         }
     }
 }

@@ -17,11 +17,6 @@ namespace PJAW.RemoteClient
 {
     public partial class AwsRemoteClient
     {
-        public ErrorId GetMaintenanceInfo(Guid sessionId, Guid id, out MaintenanceInfo info) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId ResetMaintenanceTime(Guid sessionId, Guid id, string parts, out MaintenanceInfo info) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetMaintenanceSetting(Guid sessionId, Guid id, out RemoteMaintenanceSetting info) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId SetMaintenanceSetting(Guid sessionId, Guid id, RemoteMaintenanceSetting srcData, RemoteMaintenanceSetting changedData) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetDefaultMaintenanceSetting(Guid sessionId, string modelName, out RemoteMaintenanceSetting info) => throw new NotImplementedException(Pending.Histories);
         public FileResponse CreateAssetReportFile(Guid sessionId, string path) => throw new NotImplementedException(Pending.Histories);
         public FileResponse CreateMaintenanceReportFile(Guid sessionId, MaintenanceReportSetting setting, string path) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetMaintenanceReport(Guid sessionId, MaintenanceReportSetting setting, out MaintenanceReport report) => throw new NotImplementedException(Pending.Histories);

@@ -223,6 +223,41 @@ namespace PJAW.Tests
         }
 
         [Fact]
+        public void RunTimeOverItsLimitWarnsUntilItIsReset()
+        {
+            var info = new System.Diagnostics.ProcessStartInfo("python3", "\"" + Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/projector.py")) + "\" 14352 \"\" PJ-EWS 18081 11024") { UseShellExecute = false, RedirectStandardOutput = true };
+            using (var projector = System.Diagnostics.Process.Start(info))
+            {
+                DeviceInfoBase pj = null;
+                try
+                {
+                    System.Threading.Thread.Sleep(1000);
+                    Assert.Equal(ErrorId.Success, awi.ImportDevice(awi.GetProjectorTree().Id, "127.0.0.1", "admin", "", "", "PJ-EWS", "PJ-M", ClientSoftwareType.None));
+                    pj = awi.GetProjectorTree().SubNodes.OfType<DeviceInfoBase>().Single(d => d.IpAddress == "127.0.0.1");
+                    Assert.Equal(ErrorId.Success, awi.SetMaintenanceSetting(pj.Id, new System.Collections.Generic.List<PartsMaintenanceSetting> { new PartsMaintenanceSetting { PartsDefId = PreWarningPartsData.SetRunTimePartsDefId, Threshold = 1000 } }));
+                    awi.UpdateStatus(pj.Id);
+                    waitWhileCommunicating(pj.Id);
+                    var runTime = pj.PreWarningPartsDataList.Single();
+                    Assert.Equal(1200, runTime.TotalUseHour);
+                    Assert.Contains(pj.Status.List, e => e.DetailMessageId == "MAINTENANCE_SetRunTime");
+
+                    Assert.Equal(ErrorId.Success, awi.ResetPartsUsedTime(pj.Id, PreWarningPartsData.SetRunTimePartsDefId));
+                    Assert.Equal(0, pj.PreWarningPartsDataList.Single().UseHourSinceReset);
+                    Assert.DoesNotContain(pj.Status.List, e => e.DetailMessageId == "MAINTENANCE_SetRunTime");
+                    Controller.MaintenanceSetting setting;
+                    Assert.Equal(1000, awi.GetMaintenanceSetting(pj.Id, out setting) == ErrorId.Success ? setting.Parts.Single().Threshold : 0);
+                    Assert.Equal(ErrorId.ErrorNotFoundProjector, awi.GetMaintenanceSetting(Guid.NewGuid(), out setting));
+                }
+                finally
+                {
+                    if (pj != null)
+                        awi.DeleteInfo(pj.Id);
+                    projector.Kill();
+                }
+            }
+        }
+
+        [Fact]
         public void CameraImageIsSavedAndAWrongAccountFailsItsTest()
         {
             var info = new System.Diagnostics.ProcessStartInfo("python3", "\"" + Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/network_camera.py")) + "\" 18080 cam secret") { UseShellExecute = false };

@@ -31,6 +31,8 @@ namespace PJAW.ProjectorInformation
     public class UsedTimeHistory
     {
         public string PartsDefId { get; set; }
+        /// <summary>The cumulative used time when the part was last reset.</summary>
+        public double ResetUseHour { get; set; }
         public KeyValueDataList<DateTime, double> Data { get; set; } = new KeyValueDataList<DateTime, double>();
         public List<KeyValueData<DateTime, double>> DailyStart { get; set; } = new List<KeyValueData<DateTime, double>>();
     }

@@ -119,7 +119,7 @@ namespace PJAW.ProjectorInformation
         public void SetReportedErrors(List<ErrorStatus> reported)
         {
             var added = reported.FindAll(e => !Status.List.Contains(e));
-            var recovered = Status.List.FindAll(e => !reported.Contains(e) && (e.Type & (ErrorType.Error | ErrorType.Warning)) != 0);
+            var recovered = Status.List.FindAll(e => !reported.Contains(e) && (e.Type & (ErrorType.Error | ErrorType.Warning)) != 0 && e.DetailMessageId?.StartsWith("MAINTENANCE_") != true);
             Status.List.RemoveAll(recovered.Contains);
             Status.List.AddRange(added);
             if (added.Count > 0)
@@ -206,7 +206,38 @@ namespace PJAW.ProjectorInformation
         /// <summary>The maintenance limits of the device's parts, as MaintenanceSettingManager stores them.</summary>
         [XmlIgnore] public List<PartsMaintenanceSetting> MaintenanceSetting { get; private set; } = new List<PartsMaintenanceSetting>();
         public void SetMaintenanceSetting(List<PartsMaintenanceSetting> setting) => MaintenanceSetting = setting ?? new List<PartsMaintenanceSetting>();
-        public void UpdateUsedTimeValue(UsedTimeHistoryList history) => throw new NotImplementedException(Pending.Histories);
+
+        /// <summary>Sets each part's used time from its history: the last recorded total, and the hours since its reset.</summary>
+        public void UpdateUsedTimeValue(UsedTimeHistoryList history)
+        {
+            foreach (var parts in history.History.Where(h => h.Data.Count > 0))
+            {
+                var data = PreWarningPartsDataList.Find(p => p.PartsDefId == parts.PartsDefId);
+                if (data == null)
+                    InternalDataList.Add(data = new PreWarningPartsData { Id = InternalDataId._10000_SetRunTime, PartsDefId = parts.PartsDefId });
+                data.TotalUseHour = parts.Data.Last().Value;
+                data.UseHourSinceReset = data.TotalUseHour - parts.ResetUseHour;
+                data.Value = data.TotalUseHour;
+                data.IsValueValid = true;
+            }
+        }
+
+        /// <summary>The message id of the warning that a part is due for maintenance.</summary>
+        public static string MaintenanceMessageId(string partsDefId) => "MAINTENANCE_" + partsDefId;
+
+        /// <summary>Holds a maintenance warning for each due part and none for the others, raising ErrorAdded and ErrorRecovered for the changes.</summary>
+        public void SetMaintenanceWarnings(IEnumerable<string> dueParts)
+        {
+            var due = dueParts.Select(p => new ErrorStatus(ErrorType.Warning, MaintenanceMessageId(p))).ToList();
+            var added = due.FindAll(e => !Status.List.Contains(e));
+            var recovered = Status.List.FindAll(e => e.DetailMessageId?.StartsWith("MAINTENANCE_") == true && !due.Contains(e));
+            Status.List.RemoveAll(recovered.Contains);
+            Status.List.AddRange(added);
+            if (added.Count > 0)
+                ErrorAdded?.Invoke(this, new ErrorStatusEventArgs(this, added));
+            if (recovered.Count > 0)
+                ErrorRecovered?.Invoke(this, new ErrorStatusEventArgs(this, recovered));
+        }
     }
 
     /// <summary>A device registered by address and account before its model is known.</summary>

@@ -96,11 +96,11 @@ namespace PJAW.ProjectorInformation
         public List<string> ErrorCode { get; set; } = new List<string>();
     }
 
-    /// <summary>The maintenance limit of one part of a device.</summary>
+    /// <summary>The maintenance limit of one part of a device: the hours since its reset that make it due; 0 for none.</summary>
     [Serializable]
     public class PartsMaintenanceSetting
     {
-        public int PartsId { get; set; }
+        public string PartsDefId { get; set; }
         public double Threshold { get; set; }
     }
 

@@ -20,6 +20,8 @@ namespace PJAW.ProjectorInformation
         public const string SetRunTimePartsDefId = "SetRunTime";
         public string PartsDefId { get; set; }
         public double TotalUseHour { get; set; }
+        /// <summary>The hours used since the part's used time was last reset.</summary>
+        public double UseHourSinceReset { get; set; }
     }
 
     [Serializable]

@@ -11,7 +11,17 @@ namespace PJAW.Controller.AdvanceWarning.Calculator
 {
     public class PreWarningCalculator
     {
-        public ErrorId Calculate(DeviceInfoBase device, bool isNotify) => throw new NotImplementedException(Pending.Histories);
+        /// <summary>Applies the device's used times and warns of each part whose hours since its reset reach its maintenance limit.</summary>
+        public ErrorId Calculate(DeviceInfoBase device, bool isNotify)
+        {
+            device.UpdateUsedTimeValue(UsedTimeHistoryManager.Instance.GetHistory(device.Id));
+            device.SetMaintenanceWarnings(device.PreWarningPartsDataList.Where(p =>
+            {
+                var limit = device.MaintenanceSetting.Find(s => s.PartsDefId == p.PartsDefId);
+                return limit != null && limit.Threshold > 0 && p.UseHourSinceReset >= limit.Threshold;
+            }).Select(p => p.PartsDefId).ToList());
+            return ErrorId.Success;
+        }
     }
 
     public class AcfCalculator

@@ -95,6 +95,22 @@ namespace PJAW.Controller.Process.PjCommunicate
             result = readDefinedData();
             if (result == CommResult.Success && Projector.ModelType == ModelDefinitionType.Ews)
                 result = readSerialNumber();
+            if (result == CommResult.Success && Projector.ModelType == ModelDefinitionType.Ews)
+                result = readUsedTime();
+            return result;
+        }
+
+        // The time the device has run (NTControl), recorded in its used-time history; its maintenance warnings follow.
+        private CommResult readUsedTime()
+        {
+            var query = new UsedTimeQuery();
+            CommResult result = NtControlClient.Query(Projector.IpAddress, AppConfigManager.Instance.Config.NtControlPort, Projector.UserName, Projector.Password, query);
+            if (result == CommResult.Success)
+            {
+                UsedTimeHistoryManager.Instance.Record(Projector.Id, PreWarningPartsData.SetRunTimePartsDefId, query.UsedTime);
+                lock (Projector)
+                    new AdvanceWarning.Calculator.PreWarningCalculator().Calculate(Projector, true);
+            }
             return result;
         }
 

@@ -189,9 +189,20 @@ namespace PJAW.RemoteInterface.Data
         [DataMember] public MailConfig Mail { get; set; }
     }
 
+    /// <summary>A part of a device: its used time, the hours since its reset, and its maintenance limit (0 for none).</summary>
+    [DataContract]
+    public class PartsMaintenanceInfo
+    {
+        [DataMember] public string PartsDefId { get; set; }
+        [DataMember] public double TotalUseHour { get; set; }
+        [DataMember] public double UseHourSinceReset { get; set; }
+        [DataMember] public double Threshold { get; set; }
+    }
+
     [DataContract]
     public class MaintenanceInfo
     {
+        [DataMember] public List<PartsMaintenanceInfo> Parts { get; set; }
     }
 
     [DataContract]
@@ -326,6 +337,7 @@ namespace PJAW.RemoteInterface.Data
     [DataContract]
     public class RemoteMaintenanceSetting
     {
+        [DataMember] public List<PartsMaintenanceSetting> Parts { get; set; }
     }
 
     [DataContract]
