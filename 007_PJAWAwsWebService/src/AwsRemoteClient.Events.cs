@@ -218,9 +218,7 @@ namespace PJAW.RemoteClient
         {
             ProjectorErrorInfo errors;
             ErrorId ret = projectorError(Guid.Empty, needAllData, out errors);
-            string folder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Download");
-            System.IO.Directory.CreateDirectory(folder);
-            path = System.IO.Path.Combine(folder, "system_history.csv");
+            path = downloadPath("system_history.csv");
             System.IO.File.WriteAllLines(path, new[] { "Date,Device,Type,Message,Recovered" }.Concat(errors.ErrorList.Select(e =>
                 string.Format("{0:yyyy/MM/dd HH:mm:ss},\"{1}\",{2},{3},{4}", e.Date, e.DeviceName, e.Type, e.DetailMessageId, e.Recovered))));
             return ret;

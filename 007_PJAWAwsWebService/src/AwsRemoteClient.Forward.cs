@@ -106,9 +106,7 @@ namespace PJAW.RemoteClient
             var mail = mails?.Find(m => m.MailId == mailId);
             if (mail == null)
                 return ret == ErrorId.Success ? ErrorId.AW_WEB_ERROR_HISTORY_NOT_FOUND : ret;
-            string folder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Download");
-            System.IO.Directory.CreateDirectory(folder);
-            path = System.IO.Path.Combine(folder, "mail_" + mailId + ".txt");
+            path = downloadPath("mail_" + mailId + ".txt");
             System.IO.File.WriteAllText(path, string.Format("Date: {0:yyyy/MM/dd HH:mm:ss}\r\nTo: {1}\r\nSubject: {2}\r\n\r\n{3}\r\n", mail.SentDate, mail.To, mail.Subject, mail.Body));
             return ErrorId.ID_000_Success;
         }

@@ -17,9 +17,6 @@ namespace PJAW.RemoteClient
 {
     public partial class AwsRemoteClient
     {
-        public FileResponse CreateAssetReportFile(Guid sessionId, string path) => throw new NotImplementedException(Pending.Histories);
-        public FileResponse CreateMaintenanceReportFile(Guid sessionId, MaintenanceReportSetting setting, string path) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetMaintenanceReport(Guid sessionId, MaintenanceReportSetting setting, out MaintenanceReport report) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetTemperatureTypeList(Guid sessionId, Guid id, out List<RemoteTemperatureType> list) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetTemperatureHistory(Guid sessionId, Guid id, DateTime startDate, DateTime endDate, out List<RemoteTemperatureInfo> list, out TemperatureUnitType unitType) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetDeviceTemperatureHistory(Guid sessionId, Guid deviceId, DateTime startDate, DateTime endDate, out List<DeviceTemperature> list) => throw new NotImplementedException(Pending.Histories);

@@ -201,6 +201,7 @@ namespace PJAW.Tests
                     Assert.Contains("Warning ERST_TEMPERATURE", System.IO.File.ReadAllText(file));
                     Assert.Equal(ErrorId.ErrorNotFoundDevice, service.GetHistoryInfo(new ProjectorRequest { SessionId = session, id = Guid.NewGuid() }).Result);
 
+                    Assert.Contains("\"Stand-in\",\"127.0.0.1\",\"PJ-STANDIN\"", System.IO.File.ReadAllText(service.CreateAssetReportFile(new SessionRequest { SessionId = session }).Info));
                     Assert.Contains(service.GetSystemHistory(new SessionRequest { SessionId = session }).Info, e => e.Id == error.Id);
                     Assert.Contains(",Warning,ERST_TEMPERATURE,False", System.IO.File.ReadAllText(service.CreateSystemHistoryFile(new CreateSysHistoryFileRequest { SessionId = session, NeedAllData = true }).Info));
                     Assert.Equal(ErrorId.ID_000_Success, service.DeleteHistory(new SessionRequest { SessionId = session }).Result);

@@ -205,14 +205,27 @@ namespace PJAW.RemoteInterface.Data
         [DataMember] public List<PartsMaintenanceInfo> Parts { get; set; }
     }
 
+    /// <summary>The parts of the devices that a maintenance report covers.</summary>
     [DataContract]
     public class MaintenanceReport
     {
+        [DataMember] public List<MaintenanceReportItem> Items { get; set; }
     }
 
     [DataContract]
+    public class MaintenanceReportItem : PartsMaintenanceInfo
+    {
+        [DataMember] public Guid DeviceId { get; set; }
+        [DataMember] public string DeviceName { get; set; }
+        /// <summary>Whether the part has reached its limit.</summary>
+        [DataMember] public bool IsDue { get; set; }
+    }
+
+    /// <summary>The devices a maintenance report covers; every device when none is named.</summary>
+    [DataContract]
     public class MaintenanceReportSetting
     {
+        [DataMember] public List<Guid> DeviceIds { get; set; }
     }
 
     [DataContract]

@@ -1,0 +1,64 @@
+/*
+ * The files that AwsRemoteClient writes for download, in the Download folder beside the program:
+ * the asset report of every device and the maintenance report of the parts.
+ */
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using PJAW.AwsWebService.Data;
+using PJAW.RemoteInterface.Data;
+
+namespace PJAW.RemoteClient
+{
+    public partial class AwsRemoteClient
+    {
+        /// <summary>The path of a file of that name in the Download folder, which is made when missing.</summary>
+        private static string downloadPath(string name)
+        {
+            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Download");
+            Directory.CreateDirectory(folder);
+            return Path.Combine(folder, name);
+        }
+
+        private static string csv(params object[] fields) => string.Join(",", fields.Select(f => "\"" + (f ?? string.Empty).ToString().Replace("\"", "\"\"") + "\""));
+
+        /// <summary>Every device with its address, model, serial number, state and run time, as asset_report.csv (or the path given).</summary>
+        public FileResponse CreateAssetReportFile(Guid sessionId, string path)
+        {
+            path = path ?? downloadPath("asset_report.csv");
+            File.WriteAllLines(path, new[] { csv("Name", "IP address", "Model", "Serial number", "Connection", "Power", "Run time (h)") }.Concat(devices.Select(d =>
+                csv(d.Name, d.IpAddress, d.ModelName, d.SerialNumber, d.ConnectStatus, d.PowerStatus, d.PreWarningPartsDataList.Find(p => p.PartsDefId == ProjectorInformation.PreWarningPartsData.SetRunTimePartsDefId)?.TotalUseHour))));
+            return new FileResponse(ErrorId.ID_000_Success, path);
+        }
+
+        /// <summary>Each part of the devices the setting names, with its used time, limit and whether it is due.</summary>
+        public ErrorId GetMaintenanceReport(Guid sessionId, MaintenanceReportSetting setting, out MaintenanceReport report)
+        {
+            var items = new List<MaintenanceReportItem>();
+            foreach (var device in devices.Where(d => setting?.DeviceIds == null || setting.DeviceIds.Count == 0 || setting.DeviceIds.Contains(d.Id)))
+            {
+                MaintenanceInfo info;
+                if (GetMaintenanceInfo(sessionId, device.Id, out info) == ErrorId.ID_000_Success)
+                    items.AddRange(info.Parts.Select(p => new MaintenanceReportItem
+                    {
+                        DeviceId = device.Id, DeviceName = device.Name, PartsDefId = p.PartsDefId, TotalUseHour = p.TotalUseHour,
+                        UseHourSinceReset = p.UseHourSinceReset, Threshold = p.Threshold, IsDue = p.Threshold > 0 && p.UseHourSinceReset >= p.Threshold,
+                    }));
+            }
+            report = new MaintenanceReport { Items = items };
+            return ErrorId.ID_000_Success;
+        }
+
+        /// <summary>The maintenance report as maintenance_report.csv (or the path given).</summary>
+        public FileResponse CreateMaintenanceReportFile(Guid sessionId, MaintenanceReportSetting setting, string path)
+        {
+            MaintenanceReport report;
+            ErrorId ret = GetMaintenanceReport(sessionId, setting, out report);
+            path = path ?? downloadPath("maintenance_report.csv");
+            File.WriteAllLines(path, new[] { csv("Device", "Part", "Used time (h)", "Since reset (h)", "Limit (h)", "Due") }.Concat(report.Items.Select(i =>
+                csv(i.DeviceName, i.PartsDefId, i.TotalUseHour, i.UseHourSinceReset, i.Threshold, i.IsDue))));
+            return new FileResponse(ret, path);
+        }
+    }
+}
