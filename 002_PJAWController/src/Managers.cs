@@ -267,15 +267,17 @@ namespace PJAW.Controller
             return parts;
         }
 
-        /// <summary>Records a part's cumulative used time for today.</summary>
+        /// <summary>Records a part's cumulative used time for today; the day's first record is also its start.</summary>
         public UsedTimeHistoryList Record(Guid deviceId, string partsDefId, double totalUseHour)
         {
             lock (this)
             {
                 var history = GetHistory(deviceId);
-                var data = parts(history, partsDefId).Data;
-                data.RemoveAll(d => d.Key == DateTime.Today);
-                data.Add(new KeyValueData<DateTime, double>(DateTime.Today, totalUseHour));
+                var part = parts(history, partsDefId);
+                part.Data.RemoveAll(d => d.Key == DateTime.Today);
+                part.Data.Add(new KeyValueData<DateTime, double>(DateTime.Today, totalUseHour));
+                if (!part.DailyStart.Exists(d => d.Key == DateTime.Today))
+                    part.DailyStart.Add(new KeyValueData<DateTime, double>(DateTime.Today, totalUseHour));
                 _store.Set(deviceId, history);
                 return history;
             }

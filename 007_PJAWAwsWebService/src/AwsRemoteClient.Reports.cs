@@ -1,6 +1,7 @@
 /*
  * The files that AwsRemoteClient writes for download, in the Download folder beside the program:
- * the asset report of every device and the maintenance report of the parts.
+ * the asset report of every device, the maintenance report of the parts, and the monthly report of
+ * a device's daily run time.
  */
 using System;
 using System.Collections.Generic;
@@ -59,6 +60,21 @@ namespace PJAW.RemoteClient
             File.WriteAllLines(path, new[] { csv("Device", "Part", "Used time (h)", "Since reset (h)", "Limit (h)", "Due") }.Concat(report.Items.Select(i =>
                 csv(i.DeviceName, i.PartsDefId, i.TotalUseHour, i.UseHourSinceReset, i.Threshold, i.IsDue))));
             return new FileResponse(ret, path);
+        }
+    
+        /// <summary>The device's run time of each day from startDate to endDate, as monthly_report_&lt;device id&gt;.csv.</summary>
+        public ErrorId CreateMonthlyReportFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path)
+        {
+            path = null;
+            RemoteProjectorInfo device;
+            ErrorId ret = GetProjector(sessionId, projectorId, ProjectorInformation.ClientSoftwareType.None, out device);
+            if (ret != ErrorId.ID_000_Success)
+                return ret;
+            path = downloadPath("monthly_report_" + projectorId + ".csv");
+            File.WriteAllLines(path, new[] { csv("Day", "Run time (h)") }.Concat(device.DayUsed
+                .Where(d => string.CompareOrdinal(d.Day, startDate.ToString("yyyy/MM/dd")) >= 0 && string.CompareOrdinal(d.Day, endDate.ToString("yyyy/MM/dd")) <= 0)
+                .Select(d => csv(d.Day, d.UsedTime))));
+            return ErrorId.ID_000_Success;
         }
     }
 }

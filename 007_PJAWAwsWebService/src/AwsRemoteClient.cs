@@ -36,7 +36,6 @@ namespace PJAW.RemoteClient
         public ErrorId CreateMaintenanceInfoDownLoadFile(Guid sessionId, out string path, bool beAllInfos) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetCreateMaintenanceInfoDownLoadFileProgress(Guid sessionId, out int status) => throw new NotImplementedException(Pending.Histories);
         public FileResponse CreateMaintenanceInfoFile(Guid sessionId, bool flag1) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId CreateMonthlyReportFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetDioResult(Guid sessionId, Guid deviceId, Guid targetId, out RemoteDioResult web, out RemoteDioResult dio) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetDioResultHistory(Guid sessionId, Guid historyId, out RemoteDioResult web) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetDioPopupResult(Guid sessionId, Guid deviceId, Guid targetId, out RemoteDioResult web, out RemoteDioResult dio) => throw new NotImplementedException(Pending.Histories);
