@@ -1,7 +1,8 @@
 /*
  * The files that AwsRemoteClient writes for download, in the Download folder beside the program:
  * the asset report of every device, the maintenance report of the parts, and the monthly report of
- * a device's daily run time.
+ * a device's daily run time, and the maintenance information zip that holds the asset report, the
+ * maintenance report and the system history.
  */
 using System;
 using System.Collections.Generic;
@@ -75,6 +76,39 @@ namespace PJAW.RemoteClient
                 .Where(d => string.CompareOrdinal(d.Day, startDate.ToString("yyyy/MM/dd")) >= 0 && string.CompareOrdinal(d.Day, endDate.ToString("yyyy/MM/dd")) <= 0)
                 .Select(d => csv(d.Day, d.UsedTime))));
             return ErrorId.ID_000_Success;
+        }
+    
+        /// <summary>The sessions whose maintenance information zip is made.</summary>
+        private static readonly HashSet<Guid> _maintenanceInfoFiles = new HashSet<Guid>();
+
+        /// <summary>Writes maintenance_info.zip: the asset report, the maintenance report and the system history (with the recoveries when beAllInfos).</summary>
+        public ErrorId CreateMaintenanceInfoDownLoadFile(Guid sessionId, out string path, bool beAllInfos)
+        {
+            string history;
+            var files = new[] { CreateAssetReportFile(sessionId, null).FileName, CreateMaintenanceReportFile(sessionId, null, null).FileName };
+            CreateSystemHistoryFile(sessionId, beAllInfos, out history);
+            path = downloadPath("maintenance_info.zip");
+            File.Delete(path);
+            using (var zip = System.IO.Compression.ZipFile.Open(path, System.IO.Compression.ZipArchiveMode.Create))
+                foreach (var file in files.Concat(new[] { history }))
+                    System.IO.Compression.ZipFileExtensions.CreateEntryFromFile(zip, file, Path.GetFileName(file));
+            lock (_maintenanceInfoFiles)
+                _maintenanceInfoFiles.Add(sessionId);
+            return ErrorId.ID_000_Success;
+        }
+
+        /// <summary>100 once the session's maintenance information zip is made; the zip is made at once.</summary>
+        public ErrorId GetCreateMaintenanceInfoDownLoadFileProgress(Guid sessionId, out int status)
+        {
+            lock (_maintenanceInfoFiles)
+                status = _maintenanceInfoFiles.Contains(sessionId) ? 100 : 0;
+            return status == 100 ? ErrorId.ID_000_Success : ErrorId.AW_WEB_ERROR_NOT_FOUND;
+        }
+
+        public FileResponse CreateMaintenanceInfoFile(Guid sessionId, bool flag1)
+        {
+            string path;
+            return new FileResponse(CreateMaintenanceInfoDownLoadFile(sessionId, out path, flag1), path);
         }
     }
 }

@@ -33,9 +33,6 @@ namespace PJAW.RemoteClient
         public ErrorId CreateBrightnessSensorLightDriveHistoryFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException(Pending.Histories);
         public ErrorId TransferLSDownloadFile(Guid sessionId, string fileName, int type, string dstPath, string srcPath) => throw new NotImplementedException(Pending.Histories);
         public ErrorId CreateAllInfoHistoryFile(Guid sessionId, out string path, bool beAllInfos) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId CreateMaintenanceInfoDownLoadFile(Guid sessionId, out string path, bool beAllInfos) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetCreateMaintenanceInfoDownLoadFileProgress(Guid sessionId, out int status) => throw new NotImplementedException(Pending.Histories);
-        public FileResponse CreateMaintenanceInfoFile(Guid sessionId, bool flag1) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetDioResult(Guid sessionId, Guid deviceId, Guid targetId, out RemoteDioResult web, out RemoteDioResult dio) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetDioResultHistory(Guid sessionId, Guid historyId, out RemoteDioResult web) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetDioPopupResult(Guid sessionId, Guid deviceId, Guid targetId, out RemoteDioResult web, out RemoteDioResult dio) => throw new NotImplementedException(Pending.Histories);

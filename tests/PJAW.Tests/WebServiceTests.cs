@@ -202,6 +202,11 @@ namespace PJAW.Tests
                     Assert.Equal(ErrorId.ErrorNotFoundDevice, service.GetHistoryInfo(new ProjectorRequest { SessionId = session, id = Guid.NewGuid() }).Result);
 
                     Assert.Contains("\"Stand-in\",\"127.0.0.1\",\"PJ-STANDIN\"", System.IO.File.ReadAllText(service.CreateAssetReportFile(new SessionRequest { SessionId = session }).Info));
+                    Assert.Equal(ErrorId.AW_WEB_ERROR_NOT_FOUND, service.GetCreateMaintenanceInfoDownLoadFileProgress(new SessionRequest { SessionId = session }).Result);
+                    string zip = service.CreateMaintenanceInfoDownLoadFile(new CreateEnvironmentHistoryFileRequest { SessionId = session, BeAllInfos = true }).Info;
+                    Assert.Equal(100, service.GetCreateMaintenanceInfoDownLoadFileProgress(new SessionRequest { SessionId = session }).Progress);
+                    using (var archive = System.IO.Compression.ZipFile.OpenRead(zip))
+                        Assert.Equal(new[] { "asset_report.csv", "maintenance_report.csv", "system_history.csv" }, archive.Entries.Select(e => e.Name));
                     Assert.Contains(service.GetSystemHistory(new SessionRequest { SessionId = session }).Info, e => e.Id == error.Id);
                     Assert.Contains(",Warning,ERST_TEMPERATURE,False", System.IO.File.ReadAllText(service.CreateSystemHistoryFile(new CreateSysHistoryFileRequest { SessionId = session, NeedAllData = true }).Info));
                     Assert.Equal(ErrorId.ID_000_Success, service.DeleteHistory(new SessionRequest { SessionId = session }).Result);
