@@ -224,6 +224,20 @@ namespace PJAW.RemoteClient
             return ret;
         }
 
+        /// <summary>The device's logged errors from startDate to endDate (with the recoveries when beAllInfos) as log_&lt;device id&gt;.csv.</summary>
+        public ErrorId CreateLogDataFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos)
+        {
+            path = null;
+            if (!(awi.GetNode(projectorId) is DeviceInfoBase))
+                return ErrorId.ErrorNotFoundDevice;
+            ProjectorErrorInfo errors;
+            ErrorId ret = projectorError(projectorId, beAllInfos, out errors);
+            path = downloadPath("log_" + projectorId + ".csv");
+            System.IO.File.WriteAllLines(path, new[] { "Date,Type,Message,Recovered" }.Concat(errors.ErrorList.Where(e => e.Date >= startDate && e.Date <= endDate)
+                .Select(e => string.Format("{0:yyyy/MM/dd HH:mm:ss},{1},{2},{3}", e.Date, e.Type, e.DetailMessageId, e.Recovered))));
+            return ret;
+        }
+
         /// <summary>Clears PJAW.exe's error log.</summary>
         public ErrorId DeleteHistory(Guid sessionId) => awi.ClearErrorLog();
     }

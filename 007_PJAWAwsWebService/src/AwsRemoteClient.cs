@@ -29,7 +29,6 @@ namespace PJAW.RemoteClient
         public ErrorId CreateBrightnessHistoryFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException(Pending.Histories);
         public ErrorId CreateFanInfoHistoryFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException(Pending.Histories);
         public ErrorId CreateMenuSettingsHistoryFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId CreateLogDataFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException(Pending.Histories);
         public ErrorId CreateBrightnessSensorLightDriveHistoryFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException(Pending.Histories);
         public ErrorId TransferLSDownloadFile(Guid sessionId, string fileName, int type, string dstPath, string srcPath) => throw new NotImplementedException(Pending.Histories);
         public ErrorId CreateAllInfoHistoryFile(Guid sessionId, out string path, bool beAllInfos) => throw new NotImplementedException(Pending.Histories);

@@ -209,6 +209,8 @@ namespace PJAW.Tests
                         Assert.Equal(new[] { "asset_report.csv", "maintenance_report.csv", "system_history.csv" }, archive.Entries.Select(e => e.Name));
                     Assert.Contains(service.GetSystemHistory(new SessionRequest { SessionId = session }).Info, e => e.Id == error.Id);
                     Assert.Contains(",Warning,ERST_TEMPERATURE,False", System.IO.File.ReadAllText(service.CreateSystemHistoryFile(new CreateSysHistoryFileRequest { SessionId = session, NeedAllData = true }).Info));
+                    string log = service.CreateLogDataFile(new CreateEnvironmentHistoryFileRequest { SessionId = session, ProjectorId = device.Id, StartDate = DateTime.Today, EndDate = DateTime.Now.AddMinutes(1) }).Info;
+                    Assert.EndsWith(",Warning,ERST_TEMPERATURE,False", System.IO.File.ReadAllLines(log).Last());
                     Assert.Equal(ErrorId.ID_000_Success, service.DeleteHistory(new SessionRequest { SessionId = session }).Result);
                     Assert.Empty(service.GetSystemHistory(new SessionRequest { SessionId = session }).Info);
                 }
