@@ -118,8 +118,13 @@ namespace PJAW.ProjectorInformation
         /// <summary>Takes the errors a device reports now: what is new raises ErrorAdded, what has gone ErrorRecovered.</summary>
         public void SetReportedErrors(List<ErrorStatus> reported)
         {
-            var added = reported.FindAll(e => !Status.List.Contains(e));
-            var recovered = Status.List.FindAll(e => !reported.Contains(e) && (e.Type & (ErrorType.Error | ErrorType.Warning)) != 0 && e.DetailMessageId?.StartsWith("MAINTENANCE_") != true);
+            applyErrors(reported.FindAll(e => !Status.List.Contains(e)),
+                Status.List.FindAll(e => !reported.Contains(e) && (e.Type & (ErrorType.Error | ErrorType.Warning)) != 0 && e.DetailMessageId?.StartsWith("MAINTENANCE_") != true));
+        }
+
+        // Adds and removes errors, raising ErrorAdded and ErrorRecovered for them.
+        private void applyErrors(List<ErrorStatus> added, List<ErrorStatus> recovered)
+        {
             Status.List.RemoveAll(recovered.Contains);
             Status.List.AddRange(added);
             if (added.Count > 0)
@@ -229,14 +234,7 @@ namespace PJAW.ProjectorInformation
         public void SetMaintenanceWarnings(IEnumerable<string> dueParts)
         {
             var due = dueParts.Select(p => new ErrorStatus(ErrorType.Warning, MaintenanceMessageId(p))).ToList();
-            var added = due.FindAll(e => !Status.List.Contains(e));
-            var recovered = Status.List.FindAll(e => e.DetailMessageId?.StartsWith("MAINTENANCE_") == true && !due.Contains(e));
-            Status.List.RemoveAll(recovered.Contains);
-            Status.List.AddRange(added);
-            if (added.Count > 0)
-                ErrorAdded?.Invoke(this, new ErrorStatusEventArgs(this, added));
-            if (recovered.Count > 0)
-                ErrorRecovered?.Invoke(this, new ErrorStatusEventArgs(this, recovered));
+            applyErrors(due.FindAll(e => !Status.List.Contains(e)), Status.List.FindAll(e => e.DetailMessageId?.StartsWith("MAINTENANCE_") == true && !due.Contains(e)));
         }
     }
 
