@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -46,14 +45,10 @@ namespace PJAW.Tests
         private static string[] entries(byte[] response, int from) =>
             Enumerable.Range(0, (response.Length - 4 - from) / 40).Select(i => Utility.ByteToString(40, from + i * 40, "utf-8", response)).ToArray();
 
-        private static Process stub(string script, string arguments) =>
-            Process.Start(new ProcessStartInfo("python3", "\"" + Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/" + script)) + "\" " + arguments)
-                { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true });
-
         [Fact]
         public async Task ServiceAuthenticatesRunsRdatAndClosesWithTheServer()
         {
-            using (var server = stub("rm_server.py", "18791 " + LOCATION + " rmuser secret -- RDAT"))
+            using (var server = WebServiceTests.Stub("rm_server.py", "18791 " + LOCATION + " rmuser secret -- RDAT"))
             {
                 server.StandardInput.Close();
                 Assert.Equal("listening on 18791", server.StandardOutput.ReadLine());
@@ -73,7 +68,7 @@ namespace PJAW.Tests
             var service = new AwsWebService.AwsWebService();
             var session = service.Start(new AwsWebService.Data.StartRequest { user = "admin", password = "admin" }).Info.SessionId;
             using (var projector = WebServiceTests.StartProjector())
-            using (var firmware = stub("firmware_server.py", "18792"))
+            using (var firmware = WebServiceTests.Stub("firmware_server.py", "18792"))
             {
                 var device = WebServiceTests.Register(service, session);
                 try
