@@ -11,6 +11,8 @@ namespace PJAW.Controller
     public class AppConfig
     {
         public int MaxRegisterableProjectors { get; set; } = ProjectorManager.DEFAULT_MAX_REGISTERABLE_PROJECTORS;
+        /// <summary>How many network cameras may have a DIO setting; no limit unless set.</summary>
+        public int MaxDeviceIOConnector { get; set; } = int.MaxValue;
         public int PastHistoryMaxCount { get; set; } = 30;
         public int MailLogLoadMaxCount { get; set; } = 1000;
         public int PollingIntervalMinutes { get; set; } = 5;

@@ -351,7 +351,11 @@ namespace PJAW.Controller
         /// <summary>Nothing is stored for a camera until the DIO results are kept, so there is nothing to delete or reset.</summary>
         public ErrorId Delete(Guid deviceId, Guid networkCameraId) => ErrorId.Success;
         public ErrorId Reset(Guid deviceId, Guid networkCameraId) => ErrorId.Success;
-        public bool IsMaxSupport(Guid networkCameraId) => throw new NotImplementedException(Pending.Histories);
+
+        /// <summary>Whether the other cameras with a DIO setting already take every DIO connector (MaxDeviceIOConnector).</summary>
+        public bool IsMaxSupport(Guid networkCameraId) =>
+            ProjectorManager.Instance.RegisteredProjectors.SelectMany(d => d.AroundDeviceInfos.GetDeviceList(AroundDeviceType.NetworkCamera)).OfType<NetworkCameraInfo>()
+                .Count(c => c.DioSetting != null && c.Id != networkCameraId) >= AppConfigManager.Instance.Config.MaxDeviceIOConnector;
     }
 
     /// <summary>

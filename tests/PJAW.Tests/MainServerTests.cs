@@ -271,6 +271,9 @@ namespace PJAW.Tests
                     var pj = awi.GetProjectorTree().SubNodes.OfType<DeviceInfoBase>().Single(d => d.IpAddress == "127.0.0.20");
                     var cam = new NetworkCameraInfo("127.0.0.1", "cam", "secret", null);
                     Assert.Equal(ErrorId.Success, awi.AddNetworkCamera(pj.Id, cam));
+                    // One camera may have a DIO setting (MaxDeviceIOConnector of the tests' .config).
+                    Assert.Equal(ErrorId.Success, awi.AddNetworkCamera(pj.Id, new NetworkCameraInfo("127.0.0.2", "cam", "secret", new DioSetting())));
+                    Assert.Equal(ErrorId.ErrorMaxDeviceIOConnector, awi.AddNetworkCamera(pj.Id, new NetworkCameraInfo("127.0.0.3", "cam", "secret", new DioSetting())));
 
                     Assert.Equal(ErrorId.Success, awi.NetworkCameraGetImage(pj.Id, cam.Id));
                     string image = Controller.NetworkCameraImageDefinition.GetNowImageFilePath(cam.Id);
