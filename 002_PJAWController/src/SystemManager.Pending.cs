@@ -21,8 +21,6 @@ namespace PJAW.Controller
     public partial class SystemManager
     {
         public ErrorId LoadRmiaAccountSettingFile() => throw new NotImplementedException(Pending.Settings);
-        public ErrorId LoadConnectionConfig() => throw new NotImplementedException(Pending.Settings);
-        public ErrorId LoadDeviceIdList() => throw new NotImplementedException(Pending.Settings);
         public ErrorId LoadCukAdjustHistory() => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId LoadMmcsScheduleInfo() => throw new NotImplementedException(Pending.Settings);
         public ErrorId SaveMmcsScheduleInfo() => throw new NotImplementedException(Pending.Settings);

@@ -35,6 +35,12 @@ namespace PJAW.Controller
 
         public ErrorId LoadUserList() => UserListManager.Instance.Load();
 
+        /// <summary>The connection settings (ports, addresses) come from the .config, which AppConfigManager reads when first used.</summary>
+        public ErrorId LoadConnectionConfig() => ErrorId.Success;
+
+        /// <summary>The devices that users receive push notifications on are kept with the users.</summary>
+        public ErrorId LoadDeviceIdList() => LoadUserList();
+
         public ErrorId SaveAll()
         {
             ErrorId ret = ProjectorManager.Instance.Save();
