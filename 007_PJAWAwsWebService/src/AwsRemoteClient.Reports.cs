@@ -34,7 +34,7 @@ namespace PJAW.RemoteClient
             return new FileResponse(ErrorId.ID_000_Success, path);
         }
 
-        /// <summary>Each part of the devices the setting names, with its used time, limit and whether it is due.</summary>
+        /// <summary>Each part of the devices the setting names, with its used time, limit and whether it is due (holds its maintenance warning).</summary>
         public ErrorId GetMaintenanceReport(Guid sessionId, MaintenanceReportSetting setting, out MaintenanceReport report)
         {
             var items = new List<MaintenanceReportItem>();
@@ -45,7 +45,8 @@ namespace PJAW.RemoteClient
                     items.AddRange(info.Parts.Select(p => new MaintenanceReportItem
                     {
                         DeviceId = device.Id, DeviceName = device.Name, PartsDefId = p.PartsDefId, TotalUseHour = p.TotalUseHour,
-                        UseHourSinceReset = p.UseHourSinceReset, Threshold = p.Threshold, IsDue = p.Threshold > 0 && p.UseHourSinceReset >= p.Threshold,
+                        UseHourSinceReset = p.UseHourSinceReset, Threshold = p.Threshold,
+                        IsDue = device.Status.List.Exists(e => e.DetailMessageId == ProjectorInformation.DeviceInfoBase.MaintenanceMessageId(p.PartsDefId)),
                     }));
             }
             report = new MaintenanceReport { Items = items };
