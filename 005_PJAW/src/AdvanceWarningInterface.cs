@@ -1,4 +1,4 @@
-/*
+﻿/*
  * Gives callers one process-wide object for reaching the projector-monitoring back end:
  * SystemManager, ConfigManager, ProjectorManager, ErrorLogManager, DeviceControlManager,
  * UserListManager and GwSettingManager, each taken from its own Instance property when that object
@@ -39,11 +39,12 @@ namespace PJAW
     public class AdvanceWarningInterface : MarshalByRefObject
     {
         /// <summary>
-        /// The CLR runs this static field initializer once per AppDomain, and this is the only
+        /// Built on the first read of Instance, once per AppDomain, and this is the only
         /// place that calls the private constructor. Construction, and so the event wiring in
-        /// addControllerEvent, therefore happens a single time.
+        /// addControllerEvent, therefore happens a single time, and never in a process that only
+        /// reaches PJAW.exe's instance through a proxy.
         /// </summary>
-        private static AdvanceWarningInterface _instance = new AdvanceWarningInterface();
+        private static readonly Lazy<AdvanceWarningInterface> _instance = new Lazy<AdvanceWarningInterface>(() => new AdvanceWarningInterface());
         /// <summary>
         /// Instance field initializers run before the constructor body, so all of these references
         /// are set by the time addControllerEvent subscribes to them. Each is read once here. A few
@@ -327,9 +328,12 @@ namespace PJAW
         { 
             get 
             { 
-                return _instance;
+                return _instance.Value;
             } 
         }
+
+        /// <summary>Tells this run of PJAW.exe from an earlier one, for clients that subscribe to its events.</summary>
+        public Guid RunId { get; } = Guid.NewGuid();
 
         public CultureInfo Culture 
         {

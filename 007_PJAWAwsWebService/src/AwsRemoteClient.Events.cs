@@ -1,4 +1,4 @@
-/*
+﻿/*
  * The members of AwsRemoteClient that wait for PJAW.exe's events: a registration finishes when
  * the test connection of its device does, and device controls report their results later.
  */
@@ -34,22 +34,30 @@ namespace PJAW.RemoteClient
         private static readonly object _errorLogLock = new object();
         private static List<DeviceErrorStatus> _errorLog;
 
+        /// <summary>The run of PJAW.exe that the relay is subscribed to; a restarted PJAW.exe is subscribed to again.</summary>
+        private static Guid _subscribedRun;
+
         private static void subscribe()
         {
             lock (_channelLock)
             {
-                if (_relay != null)
-                    return;
-                _relay = new RemoteEventRelay();
-                _relay.TestConnectionFinished += (s, e) => Task.Run(() => registrationFinished(e.Projector, e.Result));
-                _relay.DeviceControlCompleted += (s, e) =>
-                {
-                    lock (_controlResults)
-                        foreach (var result in e.ControlResultDataList)
-                            _controlResults[result.TargetId] = result;
-                };
-                _relay.ErrorLogLoadCompleted += (s, e) => _errorLog = e.LogList;
                 var server = awi;
+                Guid run = server.RunId;
+                if (_relay != null && run == _subscribedRun)
+                    return;
+                if (_relay == null)
+                {
+                    _relay = new RemoteEventRelay();
+                    _relay.TestConnectionFinished += (s, e) => Task.Run(() => registrationFinished(e.Projector, e.Result));
+                    _relay.DeviceControlCompleted += (s, e) =>
+                    {
+                        lock (_controlResults)
+                            foreach (var result in e.ControlResultDataList)
+                                _controlResults[result.TargetId] = result;
+                    };
+                    _relay.ErrorLogLoadCompleted += (s, e) => _errorLog = e.LogList;
+                }
+                _subscribedRun = run;
                 server.ErrorLogLoadCompleted += _relay.OnErrorLogLoadCompleted;
                 server.TestConnectionFinished += _relay.OnTestConnectionFinished;
                 server.DeviceControlCompleted += _relay.OnDeviceControlCompleted;

@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.IO;
 using System.Linq;
 using PJAW.Activation;
@@ -403,19 +403,32 @@ namespace PJAW.Tests
     /// <summary>PJAW.exe started from its build folder with an empty Data folder, as README starts it.</summary>
     public sealed class MainServerProcess : IDisposable
     {
-        private readonly System.Diagnostics.Process _server;
+        private System.Diagnostics.Process _server;
+        private readonly string _dir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../005_PJAW/bin/Debug/net48"));
 
         public MainServerProcess()
         {
-            string dir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../005_PJAW/bin/Debug/net48"));
-            if (Directory.Exists(Path.Combine(dir, "Data")))
-                Directory.Delete(Path.Combine(dir, "Data"), true);
-            var info = new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(dir, "PJAW.exe") + "\"") { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = dir };
+            if (Directory.Exists(Path.Combine(_dir, "Data")))
+                Directory.Delete(Path.Combine(_dir, "Data"), true);
+            start();
+        }
+
+        private void start()
+        {
+            var info = new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(_dir, "PJAW.exe") + "\"") { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = _dir };
             _server = System.Diagnostics.Process.Start(info);
             FirstLine = _server.StandardOutput.ReadLine();
         }
 
-        public string FirstLine { get; }
+        /// <summary>Stops PJAW.exe and starts it again on the same Data folder.</summary>
+        public void Restart()
+        {
+            _server.Kill();
+            _server.WaitForExit();
+            start();
+        }
+
+        public string FirstLine { get; private set; }
 
         public void Dispose() => _server.Kill();
     }

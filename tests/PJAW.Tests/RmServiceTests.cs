@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -109,6 +109,23 @@ namespace PJAW.Tests
             Assert.Equal("30", new PJAWRmConfigAccessor.SettingRepository().GetData(true).KeepAliveInterval);
             Assert.Equal(1, number(run(plain("STCH", 2, Utility.StringToByte(8, "utf-8", "KPAL0040"))), 56));
             Assert.Equal("30", new PJAWRmConfigAccessor.SettingRepository().GetData(true).KeepAliveInterval);
+        }
+
+        [Fact]
+        public void StartedServiceSetsTheMmcsIntervalOfPjawExeWithoutAnInterfaceOfItsOwn()
+        {
+            string dir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../006_PJAWRmService/bin/Debug/net48"));
+            File.Delete(Path.Combine(dir, "PJAW.log"));
+            using (var server = WebServiceTests.Stub("rm_server.py", "8791 LOCATION-0001 rmuser rmpassword -- \"STCH MMCS0045\""))
+            using (var service = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(dir, "PJAWRmService.exe") + "\"") { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = dir }))
+            {
+                server.StandardInput.Close();
+                Assert.True(service.WaitForExit(30000));
+                Assert.Contains("RMRS STCH", server.StandardOutput.ReadToEnd());
+            }
+            var remote = (AdvanceWarningInterface)Activator.GetObject(typeof(AdvanceWarningInterface), "tcp://127.0.0.1:8787/" + Program.ObjectUri);
+            Assert.Equal(45u, remote.GetConfiguration().General.MmcsInterval);
+            Assert.DoesNotContain("AwInterface has been constructed", File.ReadAllText(Path.Combine(dir, "PJAW.log")));
         }
 
         [Fact]

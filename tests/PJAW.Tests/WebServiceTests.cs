@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Linq;
 using PJAW.AwsWebService.Data;
 using PJAW.ProjectorInformation;
@@ -14,7 +14,9 @@ namespace PJAW.Tests
     {
         private readonly AwsWebService.AwsWebService service = new AwsWebService.AwsWebService();
 
-        public WebServiceTests(MainServerProcess server) { }
+        private readonly MainServerProcess _server;
+
+        public WebServiceTests(MainServerProcess server) { _server = server; }
 
         private Guid start(string user, string password)
         {
@@ -75,7 +77,7 @@ namespace PJAW.Tests
         }
 
         [Fact]
-        public void ProjectorIsRegisteredAfterItsTestConnectionAndPoweredOn()
+        public void ProjectorIsRegisteredAfterItsTestConnectionAndPoweredOnAfterPjawRestarts()
         {
             Guid session = start("admin", "admin");
             using (var projector = StartProjector())
@@ -84,6 +86,8 @@ namespace PJAW.Tests
                 try
                 {
                     Assert.Equal("PJ-STANDIN", device.ModelName);
+                    // The events of the restarted PJAW.exe still reach this client.
+                    _server.Restart();
 
                     var control = new Control.ControlRequestData { TargetId = device.Id, Control = "PowerOn" };
                     Assert.Equal(ErrorId.ID_000_Success, service.RequestDeviceControl(new DeviceControlRequest { SessionId = session, RequestList = new System.Collections.Generic.List<Control.ControlRequestData> { control } }).Result);
