@@ -1,4 +1,4 @@
-/*
+﻿/*
  * Data that the main server hands to its clients: licence, settings, users, device control,
  * error-log state, maintenance, DIO and calibration results.
  */
@@ -39,6 +39,8 @@ namespace PJAW.Configuration
         public LanguageKind Language { get; set; }
         /// <summary>Minutes between two runs of the MMCS schedules.</summary>
         public uint MmcsInterval { get; set; } = 1;
+        /// <summary>Whether temperatures are given in degrees Fahrenheit rather than Celsius.</summary>
+        public bool IsFahrenheit { get; set; }
     }
 
     [Serializable]

@@ -1,4 +1,4 @@
-/*
+﻿/*
  * The stores the controller keeps beside the projector tree: error log, maintenance settings,
  * recorded internal data, histories, DIO, calibration results, gateway settings, camera images
  * and the tree log.
@@ -295,13 +295,123 @@ namespace PJAW.Controller
         }
     }
 
-    public class TemperatureHistoryManager : HistoryManagerBase<TemperatureHistoryManager, TemperatureHistoryList> { }
-    public class ACVoltageHistoryManager : HistoryManagerBase<ACVoltageHistoryManager, ACVoltageHistoryList> { }
-    public class ACCurrentHistoryManager : HistoryManagerBase<ACCurrentHistoryManager, ACCurrentHistoryList> { }
-    public class FanInfoHistoryManager : HistoryManagerBase<FanInfoHistoryManager, FanInfoHistoryList> { }
-    public class BrightnessHistoryManager : HistoryManagerBase<BrightnessHistoryManager, BrightnessHistoryList> { }
-    public class BrightnessSensorLightDriveHistoryManager : HistoryManagerBase<BrightnessSensorLightDriveHistoryManager, BrightnessSensorLightDriveHistoryList> { }
-    public class MenuSettingsHistoryManager : HistoryManagerBase<MenuSettingsHistoryManager, MenuSettingsHistoryList> { }
+    /// <summary>
+    /// One record of a device's readings of a kind after each of its updates, kept in a file of the
+    /// data folder; records older than PastHistoryMaxCount days are dropped.
+    /// </summary>
+    public abstract class ReadingHistoryManager<TManager, TList, TRecord> : HistoryManagerBase<TManager, TList>
+        where TManager : ReadingHistoryManager<TManager, TList, TRecord>, new() where TList : ReadingHistoryList<TRecord>, new() where TRecord : ReadingHistory, new()
+    {
+        private readonly DeviceFileStore<TList> _store;
+        private readonly Predicate<ProjectorInternalData> _isReading;
+
+        protected ReadingHistoryManager(string fileName, Predicate<ProjectorInternalData> isReading)
+        {
+            _store = new DeviceFileStore<TList>(fileName);
+            _isReading = isReading;
+        }
+
+        /// <summary>The device's records; none while nothing is recorded.</summary>
+        public TList GetHistory(Guid deviceId) => _store.Get(deviceId) ?? new TList();
+        public new TList GetFirstHistory(Guid deviceId) => GetHistory(deviceId);
+        public new ErrorId Clear(Guid deviceId) => _store.Set(deviceId, null);
+
+        public TList GetTodayHistory(Guid deviceId)
+        {
+            var history = GetHistory(deviceId);
+            history.Records.RemoveAll(r => r.Time.Date != DateTime.Today);
+            return history;
+        }
+
+        /// <summary>The records before today as CSV lines after their header: of the last PastHistoryMaxCount days, or all of them.</summary>
+        public List<string> GetPastHistoryLog(Guid deviceId, bool isAll)
+        {
+            var history = GetHistory(deviceId);
+            var past = history.Records.Where(r => r.Time.Date < DateTime.Today && (isAll || r.Time >= DateTime.Today.AddDays(-AppConfigManager.Instance.Config.PastHistoryMaxCount)));
+            return new[] { history.Header() }.Concat(past.Select(history.Line)).ToList();
+        }
+
+        /// <summary>Fills what the record of this kind holds beside the values.</summary>
+        protected virtual void Fill(TRecord record, DeviceInfoBase device) { }
+
+        /// <summary>Appends a record of the device's valid readings of this kind; nothing when it has none.</summary>
+        public void Append(DeviceInfoBase device)
+        {
+            List<ProjectorInternalData> readings;
+            lock (device)
+                readings = device.InternalDataList.FindAll(d => d.IsValueValid && _isReading(d));
+            if (readings.Count == 0)
+                return;
+            lock (this)
+            {
+                var history = GetHistory(device.Id);
+                var record = new TRecord { Time = DateTime.Now };
+                record.Values.AddRange(readings.Select(d => new KeyValueData<string, string>(d.PartsId ?? d.Id.ToString(), d.ToValueString())));
+                Fill(record, device);
+                history.Records.Add(record);
+                history.Records.RemoveAll(r => r.Time < DateTime.Today.AddDays(-AppConfigManager.Instance.Config.PastHistoryMaxCount));
+                _store.Set(device.Id, history);
+            }
+        }
+
+        protected static Predicate<ProjectorInternalData> Ids(int first, int last) => d => (int)d.Id >= first && (int)d.Id <= last;
+    }
+
+    public class TemperatureHistoryManager : ReadingHistoryManager<TemperatureHistoryManager, TemperatureHistoryList, ReadingHistory>
+    {
+        public TemperatureHistoryManager() : base("temperature_history.xml", Ids(300, 399)) { }
+    }
+
+    public class ACVoltageHistoryManager : ReadingHistoryManager<ACVoltageHistoryManager, ACVoltageHistoryList, ReadingHistory>
+    {
+        public ACVoltageHistoryManager() : base("ac_voltage_history.xml", Ids(500, 500)) { }
+    }
+
+    public class ACCurrentHistoryManager : ReadingHistoryManager<ACCurrentHistoryManager, ACCurrentHistoryList, ReadingHistory>
+    {
+        public ACCurrentHistoryManager() : base("ac_current_history.xml", Ids(501, 501)) { }
+    }
+
+    public class FanInfoHistoryManager : ReadingHistoryManager<FanInfoHistoryManager, FanInfoHistoryList, ReadingHistory>
+    {
+        public FanInfoHistoryManager() : base("fan_info_history.xml", Ids(400, 499)) { }
+    }
+
+    public class BrightnessHistoryManager : ReadingHistoryManager<BrightnessHistoryManager, BrightnessHistoryList, BrightnessHistory>
+    {
+        public BrightnessHistoryManager() : base("brightness_history.xml", Ids(1552, 1553)) { }
+
+        protected override void Fill(BrightnessHistory record, DeviceInfoBase device)
+        {
+            record.SensorLY = (int)(device.GetAvailablePartsData(InternalDataId._1553_SensorBrightness)?.ToDoubleValue() ?? 0);
+            record.SenserLY_MAX = (int)(device.GetAvailablePartsData(InternalDataId._1552_MaxBrightness)?.ToDoubleValue() ?? 0);
+        }
+    }
+
+    public class BrightnessSensorLightDriveHistoryManager : ReadingHistoryManager<BrightnessSensorLightDriveHistoryManager, BrightnessSensorLightDriveHistoryList, BrightnessSensorLightDriveHistory>
+    {
+        public BrightnessSensorLightDriveHistoryManager() : base("brightness_sensor_light_drive_history.xml", Ids(1553, 1554)) { }
+    }
+
+    public class MenuSettingsHistoryManager : ReadingHistoryManager<MenuSettingsHistoryManager, MenuSettingsHistoryList, ReadingHistory>
+    {
+        public MenuSettingsHistoryManager() : base("menu_settings_history.xml", Ids(600, 699)) { }
+    }
+
+    /// <summary>The reading histories that each update of a device appends to.</summary>
+    public static class ReadingHistories
+    {
+        public static void Append(DeviceInfoBase device)
+        {
+            TemperatureHistoryManager.Instance.Append(device);
+            ACVoltageHistoryManager.Instance.Append(device);
+            ACCurrentHistoryManager.Instance.Append(device);
+            FanInfoHistoryManager.Instance.Append(device);
+            BrightnessHistoryManager.Instance.Append(device);
+            BrightnessSensorLightDriveHistoryManager.Instance.Append(device);
+            MenuSettingsHistoryManager.Instance.Append(device);
+        }
+    }
     public class SystemLogManager : HistoryManagerBase<SystemLogManager, object> { }
     /// <summary>The notification mails sent about each device, kept in notification_mail_history.xml of the data folder.</summary>
     public class NotificationMailHistoryManager : HistoryManagerBase<NotificationMailHistoryManager, object>

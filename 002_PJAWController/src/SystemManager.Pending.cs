@@ -1,6 +1,7 @@
 /*
- * The members of SystemManager that the main server's interface forwards to and that belong to
- * the device communication, histories and settings issues.
+ * The members of SystemManager that the main server's interface forwards to: the reading
+ * histories (the monitor list is today's records), and those that belong to the device
+ * communication, histories and settings issues.
  */
 using System;
 using System.Collections.Generic;
@@ -26,32 +27,32 @@ namespace PJAW.Controller
         public ErrorId SaveMmcsScheduleInfo() => throw new NotImplementedException(Pending.Settings);
         public ErrorId CreateBackupServiceFile() => throw new NotImplementedException(Pending.Histories);
         public ErrorId ValidateAndRestoreAllFiles() => throw new NotImplementedException(Pending.Histories);
-        public TemperatureHistoryList GetTemperatureHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
-        public TemperatureHistoryList GetTemperatureTodayHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
-        public List<string> GetTemperaturePastHistoryLog(Guid deviceId, bool isAll) => throw new NotImplementedException(Pending.Histories);
-        public TemperatureHistoryList GetTemperatureMonitorList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
-        public ACVoltageHistoryList GetACVoltageHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
-        public ACVoltageHistoryList GetACVoltageTodayHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
-        public List<string> GetACVoltagePastHistoryLog(Guid deviceId, bool isAll) => throw new NotImplementedException(Pending.Histories);
-        public ACVoltageHistoryList GetACVoltageMonitorList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
-        public ACCurrentHistoryList GetACCurrentHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
-        public ACCurrentHistoryList GetACCurrentTodayHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
-        public List<string> GetACCurrentPastHistoryLog(Guid deviceId, bool isAll) => throw new NotImplementedException(Pending.Histories);
-        public BrightnessHistoryList GetBrightnessHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
-        public BrightnessHistoryList GetBrightnessTodayHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
-        public List<string> GetBrightnessPastHistoryLog(Guid deviceId, bool isAll) => throw new NotImplementedException(Pending.Histories);
-        public BrightnessSensorLightDriveHistoryList GetBrightnessSensorLightDriveHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
-        public BrightnessSensorLightDriveHistoryList GetBrightnessSensorLightDriveTodayHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
-        public List<string> GetBrightnessSensorLightDrivePastHistoryLog(Guid deviceId, bool isAll) => throw new NotImplementedException(Pending.Histories);
-        public string GetBrightnessSensorLightDriveHistoryHeader(BrightnessSensorLightDriveHistoryList deviceHistory) => throw new NotImplementedException(Pending.Histories);
-        public string GetBrightnessSensorLightDriveHistoryHeaderFromPastHistory(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
-        public string GetBrightnessSensorLightDriveHistoryData(BrightnessSensorLightDriveHistoryList deviceHistory, BrightnessSensorLightDriveHistory history) => throw new NotImplementedException(Pending.Histories);
-        public FanInfoHistoryList GetFanInfoHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
-        public FanInfoHistoryList GetFanInfoTodayHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
-        public List<string> GetFanInfoPastHistoryLog(Guid deviceId, bool isAll) => throw new NotImplementedException(Pending.Histories);
-        public MenuSettingsHistoryList GetMenuSettingsHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
-        public MenuSettingsHistoryList GetMenuSettingsTodayHistoryList(Guid deviceId) => throw new NotImplementedException(Pending.Histories);
-        public List<string> GetMenuSettingsPastHistoryLog(Guid deviceId, bool isAll) => throw new NotImplementedException(Pending.Histories);
+        public TemperatureHistoryList GetTemperatureHistoryList(Guid deviceId) => TemperatureHistoryManager.Instance.GetHistory(deviceId);
+        public TemperatureHistoryList GetTemperatureTodayHistoryList(Guid deviceId) => TemperatureHistoryManager.Instance.GetTodayHistory(deviceId);
+        public List<string> GetTemperaturePastHistoryLog(Guid deviceId, bool isAll) => TemperatureHistoryManager.Instance.GetPastHistoryLog(deviceId, isAll);
+        public TemperatureHistoryList GetTemperatureMonitorList(Guid deviceId) => TemperatureHistoryManager.Instance.GetTodayHistory(deviceId);
+        public ACVoltageHistoryList GetACVoltageHistoryList(Guid deviceId) => ACVoltageHistoryManager.Instance.GetHistory(deviceId);
+        public ACVoltageHistoryList GetACVoltageTodayHistoryList(Guid deviceId) => ACVoltageHistoryManager.Instance.GetTodayHistory(deviceId);
+        public List<string> GetACVoltagePastHistoryLog(Guid deviceId, bool isAll) => ACVoltageHistoryManager.Instance.GetPastHistoryLog(deviceId, isAll);
+        public ACVoltageHistoryList GetACVoltageMonitorList(Guid deviceId) => ACVoltageHistoryManager.Instance.GetTodayHistory(deviceId);
+        public ACCurrentHistoryList GetACCurrentHistoryList(Guid deviceId) => ACCurrentHistoryManager.Instance.GetHistory(deviceId);
+        public ACCurrentHistoryList GetACCurrentTodayHistoryList(Guid deviceId) => ACCurrentHistoryManager.Instance.GetTodayHistory(deviceId);
+        public List<string> GetACCurrentPastHistoryLog(Guid deviceId, bool isAll) => ACCurrentHistoryManager.Instance.GetPastHistoryLog(deviceId, isAll);
+        public BrightnessHistoryList GetBrightnessHistoryList(Guid deviceId) => BrightnessHistoryManager.Instance.GetHistory(deviceId);
+        public BrightnessHistoryList GetBrightnessTodayHistoryList(Guid deviceId) => BrightnessHistoryManager.Instance.GetTodayHistory(deviceId);
+        public List<string> GetBrightnessPastHistoryLog(Guid deviceId, bool isAll) => BrightnessHistoryManager.Instance.GetPastHistoryLog(deviceId, isAll);
+        public BrightnessSensorLightDriveHistoryList GetBrightnessSensorLightDriveHistoryList(Guid deviceId) => BrightnessSensorLightDriveHistoryManager.Instance.GetHistory(deviceId);
+        public BrightnessSensorLightDriveHistoryList GetBrightnessSensorLightDriveTodayHistoryList(Guid deviceId) => BrightnessSensorLightDriveHistoryManager.Instance.GetTodayHistory(deviceId);
+        public List<string> GetBrightnessSensorLightDrivePastHistoryLog(Guid deviceId, bool isAll) => BrightnessSensorLightDriveHistoryManager.Instance.GetPastHistoryLog(deviceId, isAll);
+        public string GetBrightnessSensorLightDriveHistoryHeader(BrightnessSensorLightDriveHistoryList deviceHistory) => deviceHistory.Header();
+        public string GetBrightnessSensorLightDriveHistoryHeaderFromPastHistory(Guid deviceId) => BrightnessSensorLightDriveHistoryManager.Instance.GetPastHistoryLog(deviceId, true)[0];
+        public string GetBrightnessSensorLightDriveHistoryData(BrightnessSensorLightDriveHistoryList deviceHistory, BrightnessSensorLightDriveHistory history) => deviceHistory.Line(history);
+        public FanInfoHistoryList GetFanInfoHistoryList(Guid deviceId) => FanInfoHistoryManager.Instance.GetHistory(deviceId);
+        public FanInfoHistoryList GetFanInfoTodayHistoryList(Guid deviceId) => FanInfoHistoryManager.Instance.GetTodayHistory(deviceId);
+        public List<string> GetFanInfoPastHistoryLog(Guid deviceId, bool isAll) => FanInfoHistoryManager.Instance.GetPastHistoryLog(deviceId, isAll);
+        public MenuSettingsHistoryList GetMenuSettingsHistoryList(Guid deviceId) => MenuSettingsHistoryManager.Instance.GetHistory(deviceId);
+        public MenuSettingsHistoryList GetMenuSettingsTodayHistoryList(Guid deviceId) => MenuSettingsHistoryManager.Instance.GetTodayHistory(deviceId);
+        public List<string> GetMenuSettingsPastHistoryLog(Guid deviceId, bool isAll) => MenuSettingsHistoryManager.Instance.GetPastHistoryLog(deviceId, isAll);
         public DioResult GetDioResult(Guid deviceId, Guid networkCameraId) => throw new NotImplementedException(Pending.Histories);
         public DioResult GetDioResultHistory(Guid resultId) => throw new NotImplementedException(Pending.Histories);
         public DioResult GetDioPopupResult(Guid deviceId, Guid networkCameraId) => throw new NotImplementedException(Pending.Histories);

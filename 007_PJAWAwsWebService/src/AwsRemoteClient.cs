@@ -17,26 +17,11 @@ namespace PJAW.RemoteClient
 {
     public partial class AwsRemoteClient
     {
-        public ErrorId GetTemperatureTypeList(Guid sessionId, Guid id, out List<RemoteTemperatureType> list) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetTemperatureHistory(Guid sessionId, Guid id, DateTime startDate, DateTime endDate, out List<RemoteTemperatureInfo> list, out TemperatureUnitType unitType) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetDeviceTemperatureHistory(Guid sessionId, Guid deviceId, DateTime startDate, DateTime endDate, out List<DeviceTemperature> list) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetTemperatureMonitor(Guid sessionId, Guid id, int range, out List<RemoteTemperatureInfo> list, out TemperatureUnitType unitType, out DateTime receivedTime) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetVoltageHistory(Guid sessionId, Guid id, DateTime startDate, DateTime endDate, out List<RemoteVoltageInfo> list) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetVoltageMonitor(Guid sessionId, Guid id, int range, out List<RemoteVoltageInfo> list, out DateTime receivedTime) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId CreateVoltageHistoryFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId CreateCurrentHistoryFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId CreateTemperatureHistoryFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId CreateBrightnessHistoryFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId CreateFanInfoHistoryFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId CreateMenuSettingsHistoryFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId CreateBrightnessSensorLightDriveHistoryFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) => throw new NotImplementedException(Pending.Histories);
         public ErrorId TransferLSDownloadFile(Guid sessionId, string fileName, int type, string dstPath, string srcPath) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId CreateAllInfoHistoryFile(Guid sessionId, out string path, bool beAllInfos) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetDioResult(Guid sessionId, Guid deviceId, Guid targetId, out RemoteDioResult web, out RemoteDioResult dio) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetDioResultHistory(Guid sessionId, Guid historyId, out RemoteDioResult web) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetDioPopupResult(Guid sessionId, Guid deviceId, Guid targetId, out RemoteDioResult web, out RemoteDioResult dio) => throw new NotImplementedException(Pending.Histories);
         public ErrorId GetDioPopupResultHistory(Guid sessionId, Guid historyId, out RemoteDioResult web) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId SetTemperatureInfoSetting(Guid sessionId, TemperatureInfoSetting srcData, TemperatureInfoSetting changedData) => throw new NotImplementedException(Pending.Histories);
         public ErrorId SetGeoCukAdjustResult(Guid sessionId, GeoCukAdjustResult response) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId GetGeoCukAdjustResult(Guid sessionId, out GeoCukAdjustResult info) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId GetGeoCukProjectList(Guid sessionId, out List<CukProjectList> info) => throw new NotImplementedException(Pending.DeviceCommunication);

@@ -350,6 +350,25 @@ namespace PJAW.Tests
             Assert.Equal(ErrorId.Success, awi.StopUpdateStatus());
         }
 
+        [Theory]
+        [InlineData(null, null, false, false, 0)]
+        [InlineData("120", null, true, false, 0)]
+        [InlineData("120", "400", true, true, 280)]
+        [InlineData("450", "400", true, true, 0)]
+        public void FiltersRemainingTimeIsItsWarningTimeLessItsUsedTime(string used, string warning, bool exists, bool effective, double remaining)
+        {
+            var device = new ProjectorInfo("127.0.0.30", "", "", "");
+            foreach (var data in new[] { Tuple.Create(InternalDataId._51_FilterUsedTime, used), Tuple.Create(InternalDataId._65_FilterWarningTime, warning) }.Where(d => d.Item2 != null))
+            {
+                var item = ProjectorInternalData.Create(data.Item1, "FILTER");
+                item.SetValue(data.Item2);
+                device.InternalDataList.Add(item);
+            }
+            var calculator = new Controller.AdvanceWarning.Calculator.AcfCalculator();
+            Assert.Equal(ErrorId.Success, calculator.Calculate(device, false));
+            Assert.Equal(new object[] { exists, effective, remaining }, new object[] { calculator.IsExist, calculator.IsUsageRateEffective, calculator.RemainTime });
+        }
+
         [Fact]
         public void TestConnectionToAClosedPortFails()
         {

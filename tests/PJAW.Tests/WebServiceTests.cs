@@ -54,9 +54,9 @@ namespace PJAW.Tests
         }
 
         /// <summary>Starts stubs/projector.py on PJAW.exe's PJLink port (4352).</summary>
-        internal static System.Diagnostics.Process StartProjector(string erst = "000000")
+        internal static System.Diagnostics.Process StartProjector(string erst = "000000", string modelAndPorts = "PJ-STANDIN")
         {
-            var info = new System.Diagnostics.ProcessStartInfo("python3", "\"" + System.IO.Path.GetFullPath(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/projector.py")) + "\" 4352 \"\" PJ-STANDIN")
+            var info = new System.Diagnostics.ProcessStartInfo("python3", "\"" + System.IO.Path.GetFullPath(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/projector.py")) + "\" 4352 \"\" " + modelAndPorts)
                 { UseShellExecute = false, RedirectStandardOutput = true };
             info.EnvironmentVariables["PJ_ERST"] = erst;
             var projector = System.Diagnostics.Process.Start(info);
@@ -224,6 +224,38 @@ namespace PJAW.Tests
                     service.Delete(new ProjectorRequest { SessionId = session, id = device.Id });
                     projector.Kill();
                     smtp.Kill();
+                }
+            }
+        }
+
+        [Fact]
+        public void SensorReadingsOfAnUpdateAreKeptAsHistoriesAndShownWithTheProjector()
+        {
+            Guid session = start("admin", "admin");
+            using (var projector = StartProjector("000000", "PJ-SENSOR 0 1024"))
+            {
+                var device = Register(service, session);
+                try
+                {
+                    Assert.Equal(ErrorId.ID_000_Success, service.UpdateProjectorInfo(new UpdateProjectorInfoRequest { SessionId = session, DeviceList = new System.Collections.Generic.List<Guid> { device.Id } }).Result);
+                    var history = new TemperatureHistoryRequest { SessionId = session, Id = device.Id, StartDate = DateTime.Today, EndDate = DateTime.Now.AddMinutes(1) };
+                    var temperatures = service.GetTemperatureHistory(history).Info;
+                    for (int i = 0; i < 100 && temperatures.Count == 0; i++, temperatures = service.GetTemperatureHistory(history).Info)
+                        System.Threading.Thread.Sleep(100);
+                    Assert.Contains(temperatures, t => t.PartsId == "INTAKE" && t.Temperature == 38);
+                    Assert.Contains("INTAKE,EXHAUST", System.IO.File.ReadAllText(service.CreateTemperatureHistoryFile(new CreateEnvironmentHistoryFileRequest { SessionId = session, ProjectorId = device.Id, StartDate = DateTime.Today, EndDate = DateTime.Now.AddMinutes(1) }).Info));
+                    Assert.Contains(service.GetVoltageMonitor(new VoltageMonitorRequest { SessionId = session, Id = device.Id, Range = 10 }).Info, v => v.Voltage == 100);
+                    Assert.Equal(ErrorId.ErrorNotFoundDevice, service.GetTemperatureHistory(new TemperatureHistoryRequest { SessionId = session, Id = Guid.NewGuid() }).Result);
+
+                    var shown = service.GetProjector(new GetNodeRequest { SessionId = session, id = device.Id }).Info;
+                    Assert.Equal(280, shown.Filter.RemainigTime.Time);
+                    Assert.Equal("38", shown.Temperature.Single(t => t.PartsId == "INTAKE").TemperatureC);
+                    Assert.Equal(new[] { "FILTER", "LAMP" }, service.GetMaintenanceInfo(new ProjectorRequest { SessionId = session, id = device.Id }).Info.Parts.Select(p => p.PartsDefId).Where(p => p != PreWarningPartsData.SetRunTimePartsDefId).OrderBy(p => p));
+                }
+                finally
+                {
+                    service.Delete(new ProjectorRequest { SessionId = session, id = device.Id });
+                    projector.Kill();
                 }
             }
         }

@@ -1,10 +1,11 @@
 /*
- * The histories kept per device: parts used time, and the sensor logs that the history issue
- * fills (temperature, AC voltage and current, fans, brightness, menu settings).
+ * The histories kept per device: parts used time, and the records of its readings after each
+ * update (temperature, AC voltage and current, fans, brightness, light drive, menu settings).
  */
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Serialization;
 
 namespace PJAW.ProjectorInformation
 {
@@ -49,52 +50,70 @@ namespace PJAW.ProjectorInformation
     {
         public UsedTimeHistoryCollection History { get; set; } = new UsedTimeHistoryCollection();
     }
+
+    /// <summary>A device's readings of one kind after an update: each part's value at that time.</summary>
+    [Serializable]
+    public class ReadingHistory
+    {
+        public DateTime Time { get; set; }
+        public List<KeyValueData<string, string>> Values { get; set; } = new List<KeyValueData<string, string>>();
+    }
+
+    /// <summary>A device's records of one kind of reading, oldest first, and their CSV form.</summary>
+    [Serializable]
+    public class ReadingHistoryList<T> where T : ReadingHistory
+    {
+        public List<T> Records { get; set; } = new List<T>();
+
+        /// <summary>The parts that any record holds, in the order they first came.</summary>
+        public List<string> Parts => Records.SelectMany(r => r.Values.Select(v => v.Key)).Distinct().ToList();
+        public string Header() => "Time," + string.Join(",", Parts);
+        public string Line(T record) => record.Time.ToString("yyyy/MM/dd HH:mm:ss") + "," + string.Join(",", Parts.Select(p => record.Values.Find(v => v.Key == p)?.Value));
+    }
 }
 
 namespace PJAW.TemperatureLog
 {
-    [Serializable] public class TemperatureHistoryList { }
+    [Serializable] public class TemperatureHistoryList : ProjectorInformation.ReadingHistoryList<ProjectorInformation.ReadingHistory> { }
 }
 
 namespace PJAW.ACVoltageLog
 {
-    [Serializable] public class ACVoltageHistoryList { }
+    [Serializable] public class ACVoltageHistoryList : ProjectorInformation.ReadingHistoryList<ProjectorInformation.ReadingHistory> { }
 }
 
 namespace PJAW.ACCurrentLog
 {
-    [Serializable] public class ACCurrentHistoryList { }
+    [Serializable] public class ACCurrentHistoryList : ProjectorInformation.ReadingHistoryList<ProjectorInformation.ReadingHistory> { }
 }
 
 namespace PJAW.FanInfoLog
 {
-    [Serializable] public class FanInfoHistoryList { }
+    [Serializable] public class FanInfoHistoryList : ProjectorInformation.ReadingHistoryList<ProjectorInformation.ReadingHistory> { }
 }
 
 namespace PJAW.MenuSettingsLog
 {
-    [Serializable] public class MenuSettingsHistoryList { }
+    [Serializable] public class MenuSettingsHistoryList : ProjectorInformation.ReadingHistoryList<ProjectorInformation.ReadingHistory> { }
 }
 
 namespace PJAW.BrightnessLog
 {
     [Serializable]
-    public class BrightnessHistory
+    public class BrightnessHistory : ProjectorInformation.ReadingHistory
     {
+        /// <summary>The brightness sensor's reading.</summary>
         public int SensorLY { get; set; }
+        /// <summary>The maximum brightness the device reported.</summary>
         public int SenserLY_MAX { get; set; }
     }
 
     [Serializable]
-    public class BrightnessHistoryList
+    public class BrightnessHistoryList : ProjectorInformation.ReadingHistoryList<BrightnessHistory>
     {
-        public List<BrightnessHistory> BrightnessList { get; set; } = new List<BrightnessHistory>();
+        [XmlIgnore] public List<BrightnessHistory> BrightnessList => Records;
     }
 
-    [Serializable] public class BrightnessSensorLightDriveHistoryList { }
-}
-
-namespace PJAW.BrightnessLog
-{
-    [Serializable] public class BrightnessSensorLightDriveHistory { }
+    [Serializable] public class BrightnessSensorLightDriveHistory : ProjectorInformation.ReadingHistory { }
+    [Serializable] public class BrightnessSensorLightDriveHistoryList : ProjectorInformation.ReadingHistoryList<BrightnessSensorLightDriveHistory> { }
 }

@@ -1,4 +1,4 @@
-/*
+﻿/*
  * A registered device and the internal data read from it.
  */
 using System;
@@ -30,6 +30,34 @@ namespace PJAW.ProjectorInformation
         public double DoubleValue => ToDoubleValue();
         public string DoubleValueStr => IsValueValid ? DoubleValue.ToString(System.Globalization.CultureInfo.InvariantCulture) : "---";
         public double ToDoubleValue() => Value == null ? 0 : Convert.ToDouble(Value, System.Globalization.CultureInfo.InvariantCulture);
+
+        /// <summary>The data of an id: a temperature part for 300 to 399, a fan for 400 to 499, else plain.</summary>
+        public static ProjectorInternalData Create(InternalDataId id, string partsId)
+        {
+            int n = (int)id;
+            var data = n >= 300 && n < 400 ? new TemperaturePartsData() : n >= 400 && n < 500 ? new FanPartsData() : new ProjectorInternalData();
+            data.Id = id;
+            data.PartsId = partsId;
+            return data;
+        }
+
+        /// <summary>Takes the value the device answered; null when it had none.</summary>
+        public virtual void SetValue(string value)
+        {
+            Value = value;
+            IsValueValid = value != null;
+        }
+
+        /// <summary>The numbers of an answer such as "45 70 80"; none when a field is no number.</summary>
+        protected static double[] Numbers(string value)
+        {
+            var fields = (value ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            var numbers = new double[fields.Length];
+            for (int i = 0; i < fields.Length; i++)
+                if (!double.TryParse(fields[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out numbers[i]))
+                    return new double[0];
+            return numbers;
+        }
     }
 
     [Serializable]
@@ -57,6 +85,8 @@ namespace PJAW.ProjectorInformation
         public DeviceSetting Setting { get; set; } = new DeviceSetting();
         public string SerialNumber { get; set; } = string.Empty;
         public int? MaximumBrightness { get; set; }
+        /// <summary>The tree file holds MaximumBrightness only when it is known, as updateMaximumBrightnessData reads it.</summary>
+        public bool ShouldSerializeMaximumBrightness() => MaximumBrightness.HasValue;
         public ProjectorConnectStatus ConnectStatus => Status.ConnectStatus;
         public ProjectorPowerStatus PowerStatus => Status.PowerStatus;
         public ProjectorAvMuteStatus AvMuteStatus { get; set; }

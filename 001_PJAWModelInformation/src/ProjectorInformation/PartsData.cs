@@ -1,4 +1,4 @@
-/*
+﻿/*
  * Internal data of a device that stands for a part: its used time, temperature or fan figures.
  */
 using System;
@@ -35,6 +35,19 @@ namespace PJAW.ProjectorInformation
         public Temperature CurrentTemperature { get; set; } = new Temperature();
         public Temperature WarningTemperature { get; set; } = new Temperature();
         public Temperature ShutdownTemperature { get; set; } = new Temperature();
+
+        /// <summary>"current warning shutdown" in degrees Celsius; the value is the current one.</summary>
+        public override void SetValue(string value)
+        {
+            var n = Numbers(value);
+            base.SetValue(n.Length == 3 ? n[0].ToString(System.Globalization.CultureInfo.InvariantCulture) : null);
+            if (n.Length == 3)
+            {
+                CurrentTemperature.DegC = n[0];
+                WarningTemperature.DegC = n[1];
+                ShutdownTemperature.DegC = n[2];
+            }
+        }
     }
 
     [Serializable]
@@ -44,6 +57,19 @@ namespace PJAW.ProjectorInformation
         public ErrorStatus Status { get; set; }
         public double Rpm { get; set; }
         public double TargetRpm { get; set; }
+
+        /// <summary>"voltage threshold rpm target-rpm"; the value is the voltage.</summary>
+        public override void SetValue(string value)
+        {
+            var n = Numbers(value);
+            base.SetValue(n.Length == 4 ? n[0].ToString(System.Globalization.CultureInfo.InvariantCulture) : null);
+            if (n.Length == 4)
+            {
+                Threshold = n[1];
+                Rpm = n[2];
+                TargetRpm = n[3];
+            }
+        }
     }
 
     [Serializable]

@@ -1,4 +1,4 @@
-/*
+﻿/*
  * Works out from a device's parts data when its parts need maintenance, and the remaining time
  * of its filter (ACF).
  */
@@ -26,13 +26,34 @@ namespace PJAW.Controller.AdvanceWarning.Calculator
 
     public class AcfCalculator
     {
+        /// <summary>The longest remaining time that is reported, in hours.</summary>
+        private const double MAX_REMAIN_TIME = 600000;
+
         public bool IsExist { get; private set; }
         public bool IsUsageRateEffective { get; private set; }
         public double UsageRate { get; private set; }
         public double RemainTime { get; private set; }
         public double RemainTimeThreshold { get; private set; }
 
-        public ErrorId Calculate(DeviceInfoBase device, bool isNotify) => throw new NotImplementedException(Pending.Histories);
+        /// <summary>
+        /// The filter exists when the device reports its used time; with its warning time the
+        /// usage rate is used / warning in percent, and the remaining time is warning - used,
+        /// within 0 to 600000 hours.
+        /// </summary>
+        public ErrorId Calculate(DeviceInfoBase device, bool isNotify)
+        {
+            var used = device.GetAvailablePartsData(ModelInformation.InternalDataId._51_FilterUsedTime);
+            var warning = device.GetAvailablePartsData(ModelInformation.InternalDataId._65_FilterWarningTime);
+            IsExist = used != null;
+            IsUsageRateEffective = IsExist && warning != null && warning.DoubleValue > 0;
+            if (IsUsageRateEffective)
+            {
+                RemainTimeThreshold = warning.DoubleValue;
+                UsageRate = used.DoubleValue / warning.DoubleValue * 100;
+                RemainTime = Math.Min(Math.Max(warning.DoubleValue - used.DoubleValue, 0), MAX_REMAIN_TIME);
+            }
+            return ErrorId.Success;
+        }
     }
 }
 

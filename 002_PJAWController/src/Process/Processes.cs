@@ -1,4 +1,4 @@
-/*
+﻿/*
  * The processes that talk to projectors, network cameras, DIGITAL LINK switchers and the
  * geometry calibration service, and the queues that run them.
  */
@@ -97,6 +97,8 @@ namespace PJAW.Controller.Process.PjCommunicate
                 result = readSerialNumber();
             if (result == CommResult.Success && Projector.ModelType == ModelDefinitionType.Ews)
                 result = readUsedTime();
+            if (result == CommResult.Success)
+                ReadingHistories.Append(Projector);
             return result;
         }
 
@@ -115,7 +117,10 @@ namespace PJAW.Controller.Process.PjCommunicate
         }
 
         // Each COMMAND of the model with a response property puts its answer, or the answer's
-        // ResponseIndex-th field, into the internal data it names.
+        // ResponseIndex-th field, into the internal data it names (the DATA record's name is its
+        // part). A PJLink command asks the command itself; MIS asks the NTControl query of the
+        // COMMAND's class, with its set property set, and reads its response property. The used
+        // time of a named lamp or filter goes into the used-time history of that part.
         private CommResult readDefinedData()
         {
             CommResult result = CommResult.Success;
@@ -123,23 +128,40 @@ namespace PJAW.Controller.Process.PjCommunicate
             {
                 if (!definition.UseResponseProperty)
                     continue;
-                string answer = Query(definition.Id.ToString(), ref result);
+                string answer = definition.Id == CommandId.MIS ? queryMis(definition, ref result) : Query(definition.Id.ToString(), ref result);
                 if (result != CommResult.Success)
                     return result;
                 if (answer == null)
                     continue;
                 string[] fields = answer.Split(' ');
                 string value = definition.ResponseIndex == null ? answer : definition.ResponseIndex <= fields.Length ? fields[definition.ResponseIndex.Value - 1] : null;
+                string name = Projector.ModelInformation.InternalData.List.Find(d => d.Id == definition.DataId)?.Name;
                 lock (Projector)
                 {
                     var data = Projector.GetData(definition.DataId);
                     if (data == null)
-                        Projector.InternalDataList.Add(data = new ProjectorInternalData { Id = definition.DataId });
-                    data.Value = value;
-                    data.IsValueValid = value != null;
+                        Projector.InternalDataList.Add(data = ProjectorInternalData.Create(definition.DataId, name));
+                    data.SetValue(value);
                 }
+                double hours;
+                bool usedTime = definition.DataId == InternalDataId._51_FilterUsedTime || (definition.DataId >= InternalDataId._200_LampTotalTime1 && definition.DataId <= InternalDataId._202_LampTotalTime4);
+                if (usedTime && !string.IsNullOrEmpty(name) && double.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out hours))
+                    UsedTimeHistoryManager.Instance.Record(Projector.Id, name, hours);
             }
             return result;
+        }
+
+        // The answer of a MIS query; null when the device has none for it.
+        private string queryMis(CommandDefinition definition, ref CommResult result)
+        {
+            var type = typeof(NtControlClient).Assembly.GetType(typeof(NtControlClient).Namespace + "." + definition.CommandClass, true);
+            var query = (NtControlMisCommandBase)Activator.CreateInstance(type);
+            if (definition.UseSetProperty)
+                type.GetProperty(definition.SetProperty).SetValue(query, definition.SetValueInt);
+            CommResult asked = NtControlClient.Query(Projector.IpAddress, AppConfigManager.Instance.Config.NtControlPort, Projector.UserName, Projector.Password, query);
+            if (asked != CommResult.Success && asked != CommResult.Error)
+                result = asked;
+            return asked == CommResult.Success ? type.GetProperty(definition.ResponseProperty).GetValue(query)?.ToString() : null;
         }
 
         // Models with their own definition also answer NTControl (port NtControlPort of the .config) with the serial number.

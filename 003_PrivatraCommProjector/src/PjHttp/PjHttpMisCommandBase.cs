@@ -40,4 +40,19 @@ namespace Privatra.Comm.Projector.PjHttp
     {
         public override string GetCommandBody() => "QTMX";
     }
+
+    /// <summary>
+    /// センサー値: "QSE:" and the reading's number, answered by its value, e.g. "45 70 80".
+    /// </summary>
+    public class SensorQuery : PjHttpMisCommandBase
+    {
+        public int Number { get; set; }
+        public string Value { get; private set; }
+        public override string GetCommandBody() => "QSE:" + Number.ToString("D3");
+        public override bool OnSetMisResponse(string misResponse)
+        {
+            Value = misResponse.Trim();
+            return Value.Length > 0;
+        }
+    }
 }

@@ -85,8 +85,9 @@ namespace PJAW.RemoteInterface.Data
         [DataMember] public ProjectorConnectStatus ConnectStatus { get; set; }
     }
 
+    /// <summary>A temperature of a device's history.</summary>
     [DataContract]
-    public class DeviceTemperature
+    public class DeviceTemperature : RemoteTemperatureInfo
     {
     }
 
@@ -353,19 +354,29 @@ namespace PJAW.RemoteInterface.Data
         [DataMember] public List<PartsMaintenanceSetting> Parts { get; set; }
     }
 
+    /// <summary>A part's temperature at a time, in the unit that the answer names.</summary>
     [DataContract]
+    [KnownType(typeof(DeviceTemperature))]
     public class RemoteTemperatureInfo
     {
+        [DataMember] public DateTime Date { get; set; }
+        [DataMember] public string PartsId { get; set; }
+        [DataMember] public double Temperature { get; set; }
     }
 
+    /// <summary>A temperature part of a device.</summary>
     [DataContract]
     public class RemoteTemperatureType
     {
+        [DataMember] public string PartsId { get; set; }
     }
 
+    /// <summary>The AC voltage at a time.</summary>
     [DataContract]
     public class RemoteVoltageInfo
     {
+        [DataMember] public DateTime Date { get; set; }
+        [DataMember] public double Voltage { get; set; }
     }
 
     [DataContract]
@@ -386,6 +397,7 @@ namespace PJAW.RemoteInterface.Data
     [DataContract]
     public class TemperatureInfoSetting
     {
+        [DataMember] public TemperatureUnitType UnitType { get; set; }
     }
 
     public enum TemperatureUnitType { CELSIUS, FAHRENHEIT }
