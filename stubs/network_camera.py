@@ -1,9 +1,12 @@
 #!/usr/bin/env python3
 # Stand-in for a network camera: it serves its current image (a small JPEG it makes up, numbered
 # by request) at any path over HTTP, and asks for the account given on its command line, if any.
+# At a path ending in /dio it answers its digital input instead: "1" while it detects, "0" else
+# (environment CAMERA_DIO, default 0).
 #   stubs/network_camera.py [port] [user] [password]
 import base64
 import http.server
+import os
 import sys
 
 PORT = int(sys.argv[1]) if len(sys.argv) > 1 else 80
@@ -18,6 +21,13 @@ class Handler(http.server.BaseHTTPRequestHandler):
             self.send_response(401)
             self.send_header("WWW-Authenticate", 'Basic realm="camera"')
             self.end_headers()
+            return
+        if self.path.endswith("/dio"):
+            body = os.environ.get("CAMERA_DIO", "0").encode()
+            self.send_response(200)
+            self.send_header("Content-Length", str(len(body)))
+            self.end_headers()
+            self.wfile.write(body)
             return
         count += 1
         # Start and end of image markers around a comment with the frame number.

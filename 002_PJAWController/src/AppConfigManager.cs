@@ -1,4 +1,4 @@
-/*
+﻿/*
  * The settings of the main server from the appSettings of its .config; a setting that is not
  * there keeps its default.
  */
@@ -18,6 +18,10 @@ namespace PJAW.Controller
         public int PollingIntervalMinutes { get; set; } = 5;
         public string NetworkCameraImageUrl { get; set; } = "http://{0}/cgi-bin/camera";
         public string RemotePreviewImageUrl { get; set; } = "http://{0}/cgi-bin/get_image.cgi";
+        /// <summary>Where a network camera with a DIO setting answers its digital input ("0" or "1").</summary>
+        public string NetworkCameraDioUrl { get; set; } = "http://{0}/cgi-bin/dio";
+        /// <summary>The folder of the load-install (LS): its backups in Backup, its accumulated CSV files.</summary>
+        public string LsFolder { get; set; } = System.IO.Path.Combine(PJAW.ApplicationInfo.DataFolderPath, "LS");
         public int NtControlPort { get; set; } = Privatra.Comm.Projector.NtControl.NtControlClient.DefaultPort;
         public int PjLinkPort { get; set; } = Privatra.Comm.Projector.PjLink.PjLinkClient.DefaultPort;
         public string LicenseServerUrl { get; set; } = "http://127.0.0.1:8790/license";

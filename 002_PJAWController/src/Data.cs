@@ -137,7 +137,17 @@ namespace PJAW.Controller
     {
         public List<PartsMaintenanceSetting> Parts { get; set; } = new List<PartsMaintenanceSetting>();
     }
-    [Serializable] public class DioResult { }
+    /// <summary>What a network camera's digital input detected when the update asked it.</summary>
+    [Serializable]
+    public class DioResult
+    {
+        public Guid Id { get; set; } = Guid.NewGuid();
+        public DateTime Time { get; set; }
+        public Guid DeviceId { get; set; }
+        public Guid NetworkCameraId { get; set; }
+        /// <summary>Whether the input was on ("1"), which is what a popup reports.</summary>
+        public bool IsDetected { get; set; }
+    }
 
     public class ErrorLogLoadCompletedEventArgs : EventArgs
     {

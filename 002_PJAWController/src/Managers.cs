@@ -458,9 +458,50 @@ namespace PJAW.Controller
     {
         public static DioManager Instance { get; } = new DioManager();
 
-        /// <summary>Nothing is stored for a camera until the DIO results are kept, so there is nothing to delete or reset.</summary>
-        public ErrorId Delete(Guid deviceId, Guid networkCameraId) => ErrorId.Success;
-        public ErrorId Reset(Guid deviceId, Guid networkCameraId) => ErrorId.Success;
+        private static XmlFileAccess<List<DioResult>> access => new XmlFileAccess<List<DioResult>>(Path.Combine(ApplicationInfo.DataFolderPath, "dio_result.xml"), true, false);
+
+        /// <summary>Every result kept, oldest first.</summary>
+        public List<DioResult> Results
+        {
+            get
+            {
+                List<DioResult> list;
+                lock (this)
+                    return access.GetData(out list) ? list : new List<DioResult>();
+            }
+        }
+
+        private ErrorId change(Action<List<DioResult>> change)
+        {
+            lock (this)
+            {
+                var list = Results;
+                change(list);
+                return access.SetData(list) ? ErrorId.Success : ErrorId.AW_WEB_ERROR_INTERNAL_SERVER_ERROR;
+            }
+        }
+
+        /// <summary>Forgets the results of a camera that is deleted, or whose setting changes.</summary>
+        public ErrorId Delete(Guid deviceId, Guid networkCameraId) => change(list => list.RemoveAll(r => r.DeviceId == deviceId && r.NetworkCameraId == networkCameraId));
+        public ErrorId Reset(Guid deviceId, Guid networkCameraId) => Delete(deviceId, networkCameraId);
+
+        /// <summary>Asks each camera of the device that has a DIO setting for its input (NetworkCameraDioUrl) and keeps what it answers.</summary>
+        public void Update(DeviceInfoBase device)
+        {
+            foreach (var camera in device.AroundDeviceInfos.GetDeviceList(AroundDeviceType.NetworkCamera).OfType<NetworkCameraInfo>().Where(c => c.DioSetting != null))
+            {
+                byte[] answer = Process.CommunicateProcessBase.DownloadImage(AppConfigManager.Instance.Config.NetworkCameraDioUrl, camera.IpAddress, camera.UserName, camera.Password);
+                if (answer != null)
+                    change(list => list.Add(new DioResult { Time = DateTime.Now, DeviceId = device.Id, NetworkCameraId = camera.Id, IsDetected = System.Text.Encoding.ASCII.GetString(answer).Trim() == "1" }));
+            }
+        }
+
+        /// <summary>The camera's last result, or its last one that detected (a popup's); null when none.</summary>
+        public DioResult GetLast(Guid deviceId, Guid networkCameraId, bool detectedOnly) =>
+            Results.LastOrDefault(r => r.DeviceId == deviceId && r.NetworkCameraId == networkCameraId && (r.IsDetected || !detectedOnly));
+
+        /// <summary>The result of the id, when it is kept (and detected, for a popup's); null otherwise.</summary>
+        public DioResult GetHistory(Guid resultId, bool detectedOnly) => Results.Find(r => r.Id == resultId && (r.IsDetected || !detectedOnly));
 
         /// <summary>Whether the other cameras with a DIO setting already take every DIO connector (MaxDeviceIOConnector).</summary>
         public bool IsMaxSupport(Guid networkCameraId) =>

@@ -25,8 +25,6 @@ namespace PJAW.Controller
         public ErrorId LoadCukAdjustHistory() => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId LoadMmcsScheduleInfo() => throw new NotImplementedException(Pending.Settings);
         public ErrorId SaveMmcsScheduleInfo() => throw new NotImplementedException(Pending.Settings);
-        public ErrorId CreateBackupServiceFile() => throw new NotImplementedException(Pending.Histories);
-        public ErrorId ValidateAndRestoreAllFiles() => throw new NotImplementedException(Pending.Histories);
         public TemperatureHistoryList GetTemperatureHistoryList(Guid deviceId) => TemperatureHistoryManager.Instance.GetHistory(deviceId);
         public TemperatureHistoryList GetTemperatureTodayHistoryList(Guid deviceId) => TemperatureHistoryManager.Instance.GetTodayHistory(deviceId);
         public List<string> GetTemperaturePastHistoryLog(Guid deviceId, bool isAll) => TemperatureHistoryManager.Instance.GetPastHistoryLog(deviceId, isAll);
@@ -53,10 +51,6 @@ namespace PJAW.Controller
         public MenuSettingsHistoryList GetMenuSettingsHistoryList(Guid deviceId) => MenuSettingsHistoryManager.Instance.GetHistory(deviceId);
         public MenuSettingsHistoryList GetMenuSettingsTodayHistoryList(Guid deviceId) => MenuSettingsHistoryManager.Instance.GetTodayHistory(deviceId);
         public List<string> GetMenuSettingsPastHistoryLog(Guid deviceId, bool isAll) => MenuSettingsHistoryManager.Instance.GetPastHistoryLog(deviceId, isAll);
-        public DioResult GetDioResult(Guid deviceId, Guid networkCameraId) => throw new NotImplementedException(Pending.Histories);
-        public DioResult GetDioResultHistory(Guid resultId) => throw new NotImplementedException(Pending.Histories);
-        public DioResult GetDioPopupResult(Guid deviceId, Guid networkCameraId) => throw new NotImplementedException(Pending.Histories);
-        public DioResult GetDioPopupResultHistory(Guid resultId) => throw new NotImplementedException(Pending.Histories);
         public ErrorId NotifyUpdateCommandScheduleToMmcsScheduler() => throw new NotImplementedException(Pending.Settings);
         public void NotifySetCommandScheduleToSwa700() => throw new NotImplementedException(Pending.Settings);
         public ErrorId NotifySetCommandScheduleToMmcsScheduler() => throw new NotImplementedException(Pending.Settings);
@@ -65,18 +59,6 @@ namespace PJAW.Controller
         public ErrorId SaveCukAdjustmentHistory() => throw new NotImplementedException(Pending.DeviceCommunication);
         public void SetCukAdjustmentResult(CukAdjustmentResultInfo info) => throw new NotImplementedException(Pending.DeviceCommunication);
         public List<ErrorStatus> GetCukErrorStatus(Guid Id) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public bool GetLsStateInfo() => throw new NotImplementedException(Pending.Histories);
-        public List<string> GetLsBackUpDirectoryFileList(out string backupDir) => throw new NotImplementedException(Pending.Histories);
-        public List<string> GetLsBackupFileList() => throw new NotImplementedException(Pending.Histories);
-        public ErrorId CreateBackupDataFile(List<string> downloadFile, out Guid id, out string fileName, out int interval) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetCreateBackupDataFileProgress(Guid id, out int progress) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId PostProcessBackupDataDownload(Guid id, bool isCompleted) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId CreateLsAccumulateData(out Guid id, out string fileName, out int interval) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetCreateLsAccumulateDataProgress(Guid id, out int progress) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId PostProcessLsAccumulateDataDownload(Guid id, bool isCompleted) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId CreateMaintenanceInfoFile(out Guid id, out string fileName) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetCreateMaintenanceInfoFileProgress(Guid id, out int progress, out string zipFileName) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId PostProcessMaintenanceInfoFileDownload(Guid id, bool isCompleted) => throw new NotImplementedException(Pending.Histories);
         public void NotifyGeoCukAdjustResultToSwa700() => throw new NotImplementedException(Pending.DeviceCommunication);
     }
 }

@@ -1,8 +1,8 @@
 /*
  * The files that AwsRemoteClient writes for download, in the Download folder beside the program:
  * the asset report of every device, the maintenance report of the parts, and the monthly report of
- * a device's daily run time, and the maintenance information zip that holds the asset report, the
- * maintenance report and the system history.
+ * a device's daily run time, and the maintenance information zip that holds PJAW.exe's own
+ * maintenance information file with the asset report, the maintenance report and the system history.
  */
 using System;
 using System.Collections.Generic;
@@ -82,15 +82,28 @@ namespace PJAW.RemoteClient
         /// <summary>The sessions whose maintenance information zip is made.</summary>
         private static readonly HashSet<Guid> _maintenanceInfoFiles = new HashSet<Guid>();
 
-        /// <summary>Writes maintenance_info.zip: the asset report, the maintenance report and the system history (with the recoveries when beAllInfos).</summary>
+        /// <summary>Writes maintenance_info.zip: PJAW.exe's maintenance information file with the asset report, the maintenance report and the system history (with the recoveries when beAllInfos).</summary>
         public ErrorId CreateMaintenanceInfoDownLoadFile(Guid sessionId, out string path, bool beAllInfos)
         {
             string history;
             var files = new[] { CreateAssetReportFile(sessionId, null).FileName, CreateMaintenanceReportFile(sessionId, null, null).FileName };
             CreateSystemHistoryFile(sessionId, beAllInfos, out history);
+            // PJAW.exe's own information file (its data files), made by its id-keyed job, with the reports added.
+            Guid id;
+            string made;
+            int progress = 0;
+            ErrorId ret = awi.CreateMaintenanceInfoFile(out id, out made);
+            while (ret == ErrorId.Success && progress < 100)
+            {
+                System.Threading.Thread.Sleep(Controller.FileJobs.INTERVAL);
+                ret = awi.GetCreateMaintenanceInfoFileProgress(id, out progress, out made);
+            }
             path = downloadPath("maintenance_info.zip");
-            File.Delete(path);
-            using (var zip = System.IO.Compression.ZipFile.Open(path, System.IO.Compression.ZipArchiveMode.Create))
+            if (ret != ErrorId.Success)
+                return ret;
+            File.Copy(made, path, true);
+            awi.PostProcessMaintenanceInfoFileDownload(id, true);
+            using (var zip = System.IO.Compression.ZipFile.Open(path, System.IO.Compression.ZipArchiveMode.Update))
                 foreach (var file in files.Concat(new[] { history }))
                     System.IO.Compression.ZipFileExtensions.CreateEntryFromFile(zip, file, Path.GetFileName(file));
             lock (_maintenanceInfoFiles)

@@ -17,11 +17,6 @@ namespace PJAW.RemoteClient
 {
     public partial class AwsRemoteClient
     {
-        public ErrorId TransferLSDownloadFile(Guid sessionId, string fileName, int type, string dstPath, string srcPath) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetDioResult(Guid sessionId, Guid deviceId, Guid targetId, out RemoteDioResult web, out RemoteDioResult dio) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetDioResultHistory(Guid sessionId, Guid historyId, out RemoteDioResult web) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetDioPopupResult(Guid sessionId, Guid deviceId, Guid targetId, out RemoteDioResult web, out RemoteDioResult dio) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetDioPopupResultHistory(Guid sessionId, Guid historyId, out RemoteDioResult web) => throw new NotImplementedException(Pending.Histories);
         public ErrorId SetGeoCukAdjustResult(Guid sessionId, GeoCukAdjustResult response) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId GetGeoCukAdjustResult(Guid sessionId, out GeoCukAdjustResult info) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId GetGeoCukProjectList(Guid sessionId, out List<CukProjectList> info) => throw new NotImplementedException(Pending.DeviceCommunication);
@@ -37,11 +32,5 @@ namespace PJAW.RemoteClient
         public ErrorId GetMmcsCommandScheduleInfo(Guid sessionId, out List<CommandListScheduleInfo> info) => throw new NotImplementedException(Pending.Settings);
         public ErrorId SetUpdateMmcsCommandScheduleInfo(Guid sessionId, int action, List<CommandListScheduleInfo> info) => throw new NotImplementedException(Pending.Settings);
         public ErrorId GetUpdateMmcsCommandScheduleInfo(Guid sessionId, out int action, out List<CommandListScheduleInfo> info) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId GetAccumulateFileList(Guid sessionId, int dataFileType, out List<string> fileList) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId CreateSelectAccumulateDataFile(Guid sessionId, int dataFileType, List<string> fileList, out string path, out Guid id, out int interval) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId CreateAccumulateDataFile(Guid sessionId, int dataFileType, out string path, out Guid id, out int interval) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetCreateAccumulateDataFileProgress(Guid sessionId, int dataFileType, Guid dataId, out int status, out string zippath) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId NotifyDownloadComplete(Guid sessionId, DownloadCompleteInfo info) => throw new NotImplementedException(Pending.Histories);
-        public ErrorId GetLsStateInfo(out LsStateInfo info) => throw new NotImplementedException(Pending.Histories);
     }
 }

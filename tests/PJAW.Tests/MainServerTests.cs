@@ -301,6 +301,52 @@ namespace PJAW.Tests
         }
 
         [Fact]
+        public void CameraDetectionOfTheUpdateIsReadBackAndFoundInItsHistory()
+        {
+            var info = new System.Diagnostics.ProcessStartInfo("python3", "\"" + Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/network_camera.py")) + "\" 18080") { UseShellExecute = false };
+            info.EnvironmentVariables["CAMERA_DIO"] = "1";
+            using (var camera = System.Diagnostics.Process.Start(info))
+            using (var projector = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("python3", "\"" + Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/projector.py")) + "\" 14352") { UseShellExecute = false, RedirectStandardOutput = true }))
+            {
+                try
+                {
+                    System.Threading.Thread.Sleep(1000);
+                    Assert.Equal(ErrorId.Success, awi.ImportDevice(awi.GetProjectorTree().Id, "127.0.0.1", "", "", "", PjLinkModel.ModelName, "PJ-DIO", ClientSoftwareType.None));
+                    var pj = awi.GetProjectorTree().SubNodes.OfType<DeviceInfoBase>().Single(d => d.IpAddress == "127.0.0.1");
+                    var cam = new NetworkCameraInfo("127.0.0.1", "", "", new DioSetting());
+                    Assert.Equal(ErrorId.Success, awi.AddNetworkCamera(pj.Id, cam));
+                    Controller.DioResult result = null;
+                    awi.UpdateStatus(pj.Id);
+                    for (int i = 0; i < 100 && awi.GetDioResult(pj.Id, cam.Id, out result) != ErrorId.AW_EWS4_ERROR_SUCCESS; i++)
+                        System.Threading.Thread.Sleep(100);
+                    Assert.True(result.IsDetected);
+                    Controller.DioResult popup, history;
+                    Assert.Equal(ErrorId.AW_EWS4_ERROR_SUCCESS, awi.GetDioPopupResultHistory(result.Id, out popup));
+                    Assert.Equal(ErrorId.AW_EWS4_ERROR_SUCCESS, awi.GetDioResultHistory(result.Id, out history));
+                    Assert.Equal(result.Time, history.Time);
+                    Assert.Equal(ErrorId.AW_WEB_ERROR_NOT_FOUND, awi.GetDioResult(pj.Id, Guid.NewGuid(), out history));
+                    Assert.Equal(ErrorId.Success, awi.DeleteInfo(pj.Id));
+                    Assert.Equal(ErrorId.AW_WEB_ERROR_HISTORY_NOT_FOUND, awi.GetDioResultHistory(result.Id, out history));
+                }
+                finally
+                {
+                    camera.Kill();
+                    projector.Kill();
+                }
+            }
+        }
+
+        [Fact]
+        public void ZeroFilledDataFileIsRestoredFromItsBackup()
+        {
+            string file = Path.Combine(ApplicationInfo.DataFolderPath, "restore_test.xml");
+            File.WriteAllText(file + ".bak", "<kept />");
+            File.WriteAllBytes(file, new byte[16]);
+            Assert.Equal(ErrorId.Success, awi.ValidateAndRestoreAllFiles());
+            Assert.Equal("<kept />", File.ReadAllText(file));
+        }
+
+        [Fact]
         public void SwitcherStatusIsReadAndAWrongPasswordFailsItsTest()
         {
             var info = new System.Diagnostics.ProcessStartInfo("python3", "\"" + Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/digital_link_switcher.py")) + "\" 11024 admin pw DL-TEST") { UseShellExecute = false };

@@ -210,7 +210,7 @@ namespace PJAW.Tests
                     string zip = service.CreateMaintenanceInfoDownLoadFile(new CreateEnvironmentHistoryFileRequest { SessionId = session, BeAllInfos = true }).Info;
                     Assert.Equal(100, service.GetCreateMaintenanceInfoDownLoadFileProgress(new SessionRequest { SessionId = session }).Progress);
                     using (var archive = System.IO.Compression.ZipFile.OpenRead(zip))
-                        Assert.Equal(new[] { "asset_report.csv", "maintenance_report.csv", "system_history.csv" }, archive.Entries.Select(e => e.Name));
+                        Assert.Equal(new[] { "asset_report.csv", "maintenance_report.csv", "projector_tree.xml", "system_history.csv" }, archive.Entries.Select(e => e.Name).Where(n => n.EndsWith(".csv") || n == "projector_tree.xml").OrderBy(n => n));
                     Assert.Contains(service.GetSystemHistory(new SessionRequest { SessionId = session }).Info, e => e.Id == error.Id);
                     Assert.Contains(",Warning,ERST_TEMPERATURE,False", System.IO.File.ReadAllText(service.CreateSystemHistoryFile(new CreateSysHistoryFileRequest { SessionId = session, NeedAllData = true }).Info));
                     string log = service.CreateLogDataFile(new CreateEnvironmentHistoryFileRequest { SessionId = session, ProjectorId = device.Id, StartDate = DateTime.Today, EndDate = DateTime.Now.AddMinutes(1) }).Info;
@@ -258,6 +258,31 @@ namespace PJAW.Tests
                     projector.Kill();
                 }
             }
+        }
+
+        [Fact]
+        public void LsBackupsOfADataFileTypeAreListedZippedAndRemovedAfterTheirDownload()
+        {
+            Guid session = start("admin", "admin");
+            string backups = System.IO.Path.GetFullPath(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../005_PJAW/bin/Debug/net48/Data/LS/Backup"));
+            System.IO.Directory.CreateDirectory(backups);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(backups, "Pattern_1.zip"), "pattern");
+            System.IO.File.WriteAllText(System.IO.Path.Combine(backups, "Calendar_1.zip"), "calendar");
+            Assert.True(service.GetLsStateInfo().Info.IsInstalled);
+            Assert.Equal(new[] { "Pattern_1.zip" }, service.GetAccumulateFileList(new CreateAccumulateDataFileRequest { SessionId = session, DataFileType = 0 }).FileList);
+
+            var created = service.CreateAccumulateDataFile(new CreateAccumulateDataFileRequest { SessionId = session, DataFileType = 0 });
+            var progress = new GetCreateAccumulateDataFileProgressRequest { SessionId = session, DataFileType = 0, DataId = created.DataId };
+            var state = service.GetCreateAccumulateDataFileProgress(progress);
+            for (int i = 0; i < 50 && state.Progress < 100; i++, state = service.GetCreateAccumulateDataFileProgress(progress))
+                System.Threading.Thread.Sleep(created.Interval);
+            using (var archive = System.IO.Compression.ZipFile.OpenRead(state.ZipFileName))
+                Assert.Equal(new[] { "Pattern_1.zip" }, archive.Entries.Select(e => e.Name));
+            string copy = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pjaw-ls-" + Guid.NewGuid());
+            Assert.Equal(ErrorId.ID_000_Success, service.TransferLSDownloadFile(new LSDownloadRequest { SessionId = session, FileName = System.IO.Path.GetFileName(state.ZipFileName), SrcPath = System.IO.Path.GetDirectoryName(state.ZipFileName), DstPath = copy }).Result);
+            Assert.Equal(ErrorId.ID_000_Success, service.NotifyDownloadComplete(new NotifyDownloadCompleteRequest { SessionId = session, Info = new RemoteInterface.Data.DownloadCompleteInfo { DataId = created.DataId } }).Result);
+            Assert.False(System.IO.File.Exists(state.ZipFileName));
+            Assert.Equal(ErrorId.AW_WEB_ERROR_NOT_FOUND, service.GetCreateAccumulateDataFileProgress(progress).Result);
         }
 
         [Fact]

@@ -1,4 +1,4 @@
-/*
+﻿/*
  * Base of the processes that talk to a device on a worker thread and report when they finish,
  * and the queues that run them, at most ThreadMax at a time.
  */
@@ -24,7 +24,7 @@ namespace PJAW.Controller.Process
         protected abstract ErrorId Execute();
 
         /// <summary>An image fetched over HTTP from the address put into urlFormat, with the account if any; null, logged, when it cannot be had.</summary>
-        protected static byte[] DownloadImage(string urlFormat, string address, string user, string password)
+        protected internal static byte[] DownloadImage(string urlFormat, string address, string user, string password)
         {
             try
             {

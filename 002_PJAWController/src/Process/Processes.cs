@@ -98,7 +98,10 @@ namespace PJAW.Controller.Process.PjCommunicate
             if (result == CommResult.Success && Projector.ModelType == ModelDefinitionType.Ews)
                 result = readUsedTime();
             if (result == CommResult.Success)
+            {
                 ReadingHistories.Append(Projector);
+                DioManager.Instance.Update(Projector);
+            }
             return result;
         }
 

@@ -179,9 +179,12 @@ namespace PJAW.RemoteInterface.Data
     }
 
 
+    /// <summary>Whether the load-install (LS) is there, and the backups it keeps.</summary>
     [DataContract]
     public class LsStateInfo
     {
+        [DataMember] public bool IsInstalled { get; set; }
+        [DataMember] public List<string> BackupFiles { get; set; }
     }
 
     [DataContract]
@@ -317,9 +320,15 @@ namespace PJAW.RemoteInterface.Data
         [DataMember] public DateTime LastUpdateDate { get; set; }
     }
 
+    /// <summary>What a network camera's digital input detected, and when.</summary>
     [DataContract]
     public class RemoteDioResult
     {
+        [DataMember] public Guid Id { get; set; }
+        [DataMember] public DateTime Time { get; set; }
+        [DataMember] public bool IsDetected { get; set; }
+
+        public static RemoteDioResult From(Controller.DioResult result) => result == null ? null : new RemoteDioResult { Id = result.Id, Time = result.Time, IsDetected = result.IsDetected };
     }
 
     [DataContract]
