@@ -20,6 +20,8 @@ namespace PJAW.Controller
         public string RemotePreviewImageUrl { get; set; } = "http://{0}/cgi-bin/get_image.cgi";
         /// <summary>Where a network camera with a DIO setting answers its digital input ("0" or "1").</summary>
         public string NetworkCameraDioUrl { get; set; } = "http://{0}/cgi-bin/dio";
+        /// <summary>The geometry calibration tool's web service; each request is posted to it followed by its type.</summary>
+        public string GeoCukServiceUrl { get; set; } = "http://127.0.0.1:8794/cuk/";
         /// <summary>The folder of the load-install (LS): its backups in Backup, its accumulated CSV files.</summary>
         public string LsFolder { get; set; } = System.IO.Path.Combine(PJAW.ApplicationInfo.DataFolderPath, "LS");
         public int NtControlPort { get; set; } = Privatra.Comm.Projector.NtControl.NtControlClient.DefaultPort;

@@ -21,7 +21,7 @@ namespace PJAW.Controller
 {
     public partial class SystemManager
     {
-        public ErrorId LoadRmiaAccountSettingFile() => throw new NotImplementedException(Pending.Settings);
+        public ErrorId LoadRmiaAccountSettingFile() => Process.CameraCalibrationCommunicate.CameraCalibrationInfo.Instance.LoadAccount();
         public ErrorId LoadCukAdjustHistory() => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId LoadMmcsScheduleInfo() => throw new NotImplementedException(Pending.Settings);
         public ErrorId SaveMmcsScheduleInfo() => throw new NotImplementedException(Pending.Settings);

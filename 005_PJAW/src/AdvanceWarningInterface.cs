@@ -2515,6 +2515,15 @@ namespace PJAW
             }
         }
 
+        /// <summary>
+        /// The calibration tool's account, the values of its next request and its answers, which
+        /// the requests above leave there; handed out by reference.
+        /// </summary>
+        public Controller.Process.CameraCalibrationCommunicate.CameraCalibrationInfo GetCameraCalibrationInfo()
+        {
+            return Controller.Process.CameraCalibrationCommunicate.CameraCalibrationInfo.Instance;
+        }
+
         public ErrorId GeoCukGetRMIAInformation()
         {
             try

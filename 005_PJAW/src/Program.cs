@@ -53,6 +53,7 @@ namespace PJAW
             var awi = AdvanceWarningInterface.Instance;
             ErrorId ret;
             if ((ret = awi.LoadConfiguration()) != ErrorId.Success
+                || (ret = awi.LoadRmiaAccountSettingFile()) != ErrorId.Success
                 || (ret = awi.LoadModelDefinition(ApplicationInfo.DefinitionsFileFolder)) != ErrorId.Success
                 || ((ret = awi.LoadProjectorTree()) != ErrorId.Success && ret != ErrorId.ErrorLoadProjectorTreeData)
                 || (ret = awi.LoadUserList()) != ErrorId.Success

@@ -19,14 +19,7 @@ namespace PJAW.RemoteClient
     {
         public ErrorId SetGeoCukAdjustResult(Guid sessionId, GeoCukAdjustResult response) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId GetGeoCukAdjustResult(Guid sessionId, out GeoCukAdjustResult info) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public ErrorId GetGeoCukProjectList(Guid sessionId, out List<CukProjectList> info) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public ErrorId GetGeoCukConfiguration(Guid sessionId, out GeoCukWebServiceAccountSetting info) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public ErrorId SetGeoCukConfiguration(Guid sessionId, string user, string password) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public ErrorId SetGeoCukRecalibrationDetail(Guid sessionId, string cukProjectName, string applicationID, out int applicationID2, List<string> adjustmentItems, string target) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public ErrorId CheckGeoCukWebService(Guid sessionId, out GeoCukWebServiceState info) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId GetGeoCukAdjustmentHistory(Guid sessionId, out List<GeoCukAdjustmentHistory> info) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public ErrorId SetGeoCukMisalignmentDetail(Guid sessionId, string cukProjectName, string applicationID, out int applicationID2, List<string> adjustmentItems) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public ErrorId GetGeoCukRMIAInformation(Guid sessionId, out CukRMIAInformation info) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId SetMmcsToRMIAScheduleListInfo(Guid sessionId, List<CommandListScheduleInfo> info) => throw new NotImplementedException(Pending.Settings);
         public ErrorId SetMmcsCommandScheduleInfo(Guid sessionId, List<CommandListScheduleInfo> info) => throw new NotImplementedException(Pending.Settings);
         public ErrorId GetMmcsCommandScheduleInfo(Guid sessionId, out List<CommandListScheduleInfo> info) => throw new NotImplementedException(Pending.Settings);

@@ -286,6 +286,34 @@ namespace PJAW.Tests
         }
 
         [Fact]
+        public void CalibrationToolAnswersItsProjectsAndRefusesAnUnknownOneWithTheSavedAccount()
+        {
+            Guid session = start("admin", "admin");
+            Assert.Equal(ErrorId.ErrorConnectDevice, service.GetGeoCukProjectList(new GetGeoCukProjectListRequest { SessionId = session }).Result);
+            using (var tool = Stub("cuk_service.py", "8794 cukuser cukpass -- Hall Foyer"))
+            {
+                try
+                {
+                    Assert.Equal("listening on 8794", tool.StandardOutput.ReadLine());
+                    Assert.Equal(ErrorId.ID_000_Success, service.SetGeoCukConfiguration(new SetGeoCukConfigurationRequest { SessionId = session, user = "cukuser", password = "cukpass" }).Result);
+                    Assert.Equal("cukuser", service.GetGeoCukConfiguration(new GetGeoCukConfigurationRequest { SessionId = session }).Info.User);
+                    var projects = service.GetGeoCukProjectList(new GetGeoCukProjectListRequest { SessionId = session });
+                    Assert.Equal(new[] { "Hall", "Foyer" }, projects.Project.Select(p => p.Name));
+                    Assert.True(service.CheckGeoCukWebService(new CheckGeoCukWebServieResquest { SessionId = session }).Info.IsRunning);
+                    Assert.Equal(ErrorId.ID_000_Success, service.SetGeoCukRecalibration(new SetGeoCukRecalibrationRequest { SessionId = session, CukProjectName = "Hall", AdjustmentItems = new System.Collections.Generic.List<string> { "2" } }).Result);
+                    Assert.Equal(ErrorId.AW_WEB_ERROR_NOT_FOUND, service.SetGeoCukRecalibration(new SetGeoCukRecalibrationRequest { SessionId = session, CukProjectName = "Stage" }).Result);
+
+                    service.SetGeoCukConfiguration(new SetGeoCukConfigurationRequest { SessionId = session, user = "cukuser", password = "wrong" });
+                    Assert.Equal(ErrorId.AW_WEB_ERROR_NOT_FOUND, service.GetGeoCukProjectList(new GetGeoCukProjectListRequest { SessionId = session }).Result);
+                }
+                finally
+                {
+                    tool.Kill();
+                }
+            }
+        }
+
+        [Fact]
         public void AddedGroupIsReadBackFromTheTree()
         {
             Guid session = start("admin", "admin");

@@ -347,18 +347,95 @@ namespace PJAW.Controller.Process.CameraCalibrationCommunicate
         GetProjectList, GetRMIAInformation, Start, End, SetGeoCukRecalibration, CheckGeoWebServiceStatus, SetGeoCukMisalignment, SetMMCSScheduleListInfo,
     }
 
-    /// <summary>Where the geometry calibration service is.</summary>
-    public class CameraCalibrationInfo
+    /// <summary>
+    /// The geometry calibration tool's web service (GeoCukServiceUrl of the .config): the account
+    /// for it (kept encrypted in Data/rmia_account_setting.xml), the values a request sends and
+    /// the last answer of each request. It stays in PJAW.exe, and the web service, which gets it
+    /// through AdvanceWarningInterface.GetCameraCalibrationInfo, works on it by reference.
+    /// </summary>
+    public class CameraCalibrationInfo : MarshalByRefObject
     {
         public static CameraCalibrationInfo Instance { get; } = new CameraCalibrationInfo();
+
+        public override object InitializeLifetimeService() => null;
+
+        private static DataAccesser.XmlFileAccess<string[]> accountFile => new DataAccesser.XmlFileAccess<string[]>(System.IO.Path.Combine(ApplicationInfo.DataFolderPath, "rmia_account_setting.xml"), false, true);
+
+        private readonly Dictionary<CameraCalibrationCommProcessType, List<string>> _answers = new Dictionary<CameraCalibrationCommProcessType, List<string>>();
+
+        public string UserName { get; set; } = string.Empty;
+        public string Password { get; set; } = string.Empty;
+        /// <summary>The project, its adjustment items and the target of a recalibration or misalignment request.</summary>
+        public string ProjectName { get; set; } = string.Empty;
+        public List<string> AdjustmentItems { get; set; } = new List<string>();
+        public string Target { get; set; } = string.Empty;
+
+        /// <summary>The lines that the last request of the type answered after its OK; none before one succeeded.</summary>
+        public List<string> GetAnswer(CameraCalibrationCommProcessType type)
+        {
+            lock (_answers)
+                return _answers.TryGetValue(type, out var lines) ? lines : new List<string>();
+        }
+
+        internal void SetAnswer(CameraCalibrationCommProcessType type, List<string> lines)
+        {
+            lock (_answers)
+                _answers[type] = lines;
+        }
+
+        public ErrorId LoadAccount()
+        {
+            string[] account;
+            if (accountFile.GetData(out account) && account.Length == 2)
+            {
+                UserName = account[0];
+                Password = account[1];
+            }
+            return ErrorId.Success;
+        }
+
+        public ErrorId SaveAccount() => accountFile.SetData(new[] { UserName, Password }) ? ErrorId.Success : ErrorId.AW_WEB_ERROR_INTERNAL_SERVER_ERROR;
     }
 
+    /// <summary>
+    /// Posts a request to the tool's web service at GeoCukServiceUrl followed by the request type,
+    /// with the account and the request's values as "key=value" lines. The tool answers "OK" and
+    /// the lines of its answer, which are kept in the info, or "NG" and a reason when it refuses.
+    /// </summary>
     public abstract class CameraCalibrationProcessBase : CommunicateProcessBase
     {
         protected CameraCalibrationProcessBase(CameraCalibrationInfo info, CameraCalibrationCommProcessType processType) { Info = info; ProcessType = processType; }
         public CameraCalibrationInfo Info { get; }
         public CameraCalibrationCommProcessType ProcessType { get; }
-        protected override ErrorId Execute() => throw new NotImplementedException(Pending.DeviceCommunication);
+
+        /// <summary>The values the request sends beside the account.</summary>
+        protected virtual IEnumerable<string> Values() => Enumerable.Empty<string>();
+
+        protected IEnumerable<string> ProjectValues() =>
+            new[] { "project=" + Info.ProjectName, "items=" + string.Join(",", Info.AdjustmentItems ?? new List<string>()), "target=" + Info.Target };
+
+        protected override ErrorId Execute()
+        {
+            try
+            {
+                string answer;
+                using (var client = new System.Net.WebClient())
+                    answer = client.UploadString(AppConfigManager.Instance.Config.GeoCukServiceUrl + ProcessType, string.Join("\n", new[] { "user=" + Info.UserName, "password=" + Info.Password }.Concat(Values())));
+                var lines = answer.Split('\n').Select(l => l.TrimEnd('\r')).ToList();
+                if (lines[0] != "OK")
+                {
+                    Logger.Instance.WriteWarningTrace("The calibration tool refused " + ProcessType, lines[0]);
+                    return ErrorId.AW_WEB_ERROR_NOT_FOUND;
+                }
+                Info.SetAnswer(ProcessType, lines.Skip(1).Where(l => l.Length > 0).ToList());
+                return ErrorId.Success;
+            }
+            catch (System.Net.WebException e)
+            {
+                Logger.Instance.WriteTrace("The calibration tool at " + AppConfigManager.Instance.Config.GeoCukServiceUrl, e);
+                return ErrorId.ErrorConnectDevice;
+            }
+        }
     }
 
     public class CameraCalibrationGetProjectListProcess : CameraCalibrationProcessBase
@@ -384,6 +461,7 @@ namespace PJAW.Controller.Process.CameraCalibrationCommunicate
     public class CameraCalibrationRecalibrationRequestProcess : CameraCalibrationProcessBase
     {
         public CameraCalibrationRecalibrationRequestProcess(CameraCalibrationInfo info, CameraCalibrationCommProcessType type) : base(info, type) { }
+        protected override IEnumerable<string> Values() => ProjectValues();
     }
 
     public class CameraCalibrationCheckCukServiceStateProcess : CameraCalibrationProcessBase
@@ -394,6 +472,7 @@ namespace PJAW.Controller.Process.CameraCalibrationCommunicate
     public class CameraCalibrationMisalignmentRequestProcess : CameraCalibrationProcessBase
     {
         public CameraCalibrationMisalignmentRequestProcess(CameraCalibrationInfo info, CameraCalibrationCommProcessType type) : base(info, type) { }
+        protected override IEnumerable<string> Values() => ProjectValues();
     }
 
     public class CameraCalibrationSetScheduleListProcess : CameraCalibrationProcessBase
@@ -401,6 +480,9 @@ namespace PJAW.Controller.Process.CameraCalibrationCommunicate
         public CameraCalibrationSetScheduleListProcess(CameraCalibrationInfo info, CameraCalibrationCommProcessType type) : base(info, type) { }
         public List<MmcsScheduleInfo> ScheduleList { get; private set; }
         public void SetSchListInfo(List<MmcsScheduleInfo> list) => ScheduleList = list;
+        /// <summary>One "schedule=id,command,time,device;device" line a schedule.</summary>
+        protected override IEnumerable<string> Values() => (ScheduleList ?? new List<MmcsScheduleInfo>()).Select(m =>
+            "schedule=" + m.Id + "," + m.Command + "," + m.Time.ToString("s") + "," + string.Join(";", m.Devices));
         public void StartProcessSync(List<MmcsScheduleInfo> list)
         {
             SetSchListInfo(list);

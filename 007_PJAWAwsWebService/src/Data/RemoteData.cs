@@ -60,11 +60,14 @@ namespace PJAW.RemoteInterface.Data
     [DataContract]
     public class CukProjectList
     {
+        [DataMember] public string Name { get; set; }
     }
 
     [DataContract]
     public class CukRMIAInformation
     {
+        /// <summary>The tool's "key=value" lines about itself.</summary>
+        [DataMember] public List<string> Items { get; set; }
     }
 
     [DataContract]
@@ -122,11 +125,14 @@ namespace PJAW.RemoteInterface.Data
     [DataContract]
     public class GeoCukWebServiceAccountSetting
     {
+        [DataMember] public string User { get; set; }
+        [DataMember] public string Password { get; set; }
     }
 
     [DataContract]
     public class GeoCukWebServiceState
     {
+        [DataMember] public bool IsRunning { get; set; }
     }
 
     [DataContract]

@@ -1,0 +1,74 @@
+/*
+ * The members of AwsRemoteClient for the geometry calibration tool: PJAW.exe sends each request
+ * and keeps the tool's answer in its CameraCalibrationInfo, which these members set the request's
+ * values on and read the answer from.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PJAW.Controller.Process.CameraCalibrationCommunicate;
+using PJAW.RemoteInterface.Data;
+
+namespace PJAW.RemoteClient
+{
+    public partial class AwsRemoteClient
+    {
+        private static CameraCalibrationInfo calibration => awi.GetCameraCalibrationInfo();
+
+        public ErrorId GetGeoCukProjectList(Guid sessionId, out List<CukProjectList> info)
+        {
+            ErrorId ret = awi.GetGeoCukProjectList();
+            info = calibration.GetAnswer(CameraCalibrationCommProcessType.GetProjectList).Select(name => new CukProjectList { Name = name }).ToList();
+            return ret;
+        }
+
+        public ErrorId GetGeoCukRMIAInformation(Guid sessionId, out CukRMIAInformation info)
+        {
+            ErrorId ret = awi.GeoCukGetRMIAInformation();
+            info = new CukRMIAInformation { Items = calibration.GetAnswer(CameraCalibrationCommProcessType.GetRMIAInformation) };
+            return ret;
+        }
+
+        public ErrorId GetGeoCukConfiguration(Guid sessionId, out GeoCukWebServiceAccountSetting info)
+        {
+            var current = calibration;
+            info = new GeoCukWebServiceAccountSetting { User = current.UserName, Password = current.Password };
+            return ErrorId.ID_000_Success;
+        }
+
+        /// <summary>Keeps the account that the requests to the tool carry.</summary>
+        public ErrorId SetGeoCukConfiguration(Guid sessionId, string user, string password)
+        {
+            var current = calibration;
+            current.UserName = user ?? string.Empty;
+            current.Password = password ?? string.Empty;
+            return current.SaveAccount();
+        }
+
+        /// <summary>Whether the tool answers that its web service runs ("running").</summary>
+        public ErrorId CheckGeoCukWebService(Guid sessionId, out GeoCukWebServiceState info)
+        {
+            ErrorId ret = awi.CheckCukWebServiceState();
+            info = new GeoCukWebServiceState { IsRunning = calibration.GetAnswer(CameraCalibrationCommProcessType.CheckGeoWebServiceStatus).FirstOrDefault() == "running" };
+            return ret;
+        }
+
+        /// <summary>Sets the request's project, items and target on the info and sends it; applicationID2 is the number the tool answers.</summary>
+        private static ErrorId projectRequest(string cukProjectName, List<string> adjustmentItems, string target, Func<ErrorId> send, CameraCalibrationCommProcessType type, out int applicationID2)
+        {
+            var current = calibration;
+            current.ProjectName = cukProjectName ?? string.Empty;
+            current.AdjustmentItems = adjustmentItems ?? new List<string>();
+            current.Target = target ?? string.Empty;
+            ErrorId ret = send();
+            int.TryParse(ret == ErrorId.Success ? current.GetAnswer(type).FirstOrDefault() : null, out applicationID2);
+            return ret;
+        }
+
+        public ErrorId SetGeoCukRecalibrationDetail(Guid sessionId, string cukProjectName, string applicationID, out int applicationID2, List<string> adjustmentItems, string target) =>
+            projectRequest(cukProjectName, adjustmentItems, target, awi.GeoCukRecalibrationRequest, CameraCalibrationCommProcessType.SetGeoCukRecalibration, out applicationID2);
+
+        public ErrorId SetGeoCukMisalignmentDetail(Guid sessionId, string cukProjectName, string applicationID, out int applicationID2, List<string> adjustmentItems) =>
+            projectRequest(cukProjectName, adjustmentItems, null, awi.SetGeoCukMisalignmentRequest, CameraCalibrationCommProcessType.SetGeoCukMisalignment, out applicationID2);
+    }
+}
