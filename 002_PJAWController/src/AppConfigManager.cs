@@ -22,6 +22,9 @@ namespace PJAW.Controller
         public string NetworkCameraDioUrl { get; set; } = "http://{0}/cgi-bin/dio";
         /// <summary>The geometry calibration tool's web service; each request is posted to it followed by its type.</summary>
         public string GeoCukServiceUrl { get; set; } = "http://127.0.0.1:8794/cuk/";
+        /// <summary>Where the MMCS scheduler and SWA700 take the notices of the command schedules.</summary>
+        public string MmcsSchedulerUrl { get; set; } = "http://127.0.0.1:8795/mmcs/";
+        public string Swa700Url { get; set; } = "http://127.0.0.1:8795/swa700/";
         /// <summary>The folder of the load-install (LS): its backups in Backup, its accumulated CSV files.</summary>
         public string LsFolder { get; set; } = System.IO.Path.Combine(PJAW.ApplicationInfo.DataFolderPath, "LS");
         public int NtControlPort { get; set; } = Privatra.Comm.Projector.NtControl.NtControlClient.DefaultPort;

@@ -23,8 +23,6 @@ namespace PJAW.Controller
     {
         public ErrorId LoadRmiaAccountSettingFile() => Process.CameraCalibrationCommunicate.CameraCalibrationInfo.Instance.LoadAccount();
         public ErrorId LoadCukAdjustHistory() => throw new NotImplementedException(Pending.DeviceCommunication);
-        public ErrorId LoadMmcsScheduleInfo() => throw new NotImplementedException(Pending.Settings);
-        public ErrorId SaveMmcsScheduleInfo() => throw new NotImplementedException(Pending.Settings);
         public TemperatureHistoryList GetTemperatureHistoryList(Guid deviceId) => TemperatureHistoryManager.Instance.GetHistory(deviceId);
         public TemperatureHistoryList GetTemperatureTodayHistoryList(Guid deviceId) => TemperatureHistoryManager.Instance.GetTodayHistory(deviceId);
         public List<string> GetTemperaturePastHistoryLog(Guid deviceId, bool isAll) => TemperatureHistoryManager.Instance.GetPastHistoryLog(deviceId, isAll);
@@ -51,9 +49,6 @@ namespace PJAW.Controller
         public MenuSettingsHistoryList GetMenuSettingsHistoryList(Guid deviceId) => MenuSettingsHistoryManager.Instance.GetHistory(deviceId);
         public MenuSettingsHistoryList GetMenuSettingsTodayHistoryList(Guid deviceId) => MenuSettingsHistoryManager.Instance.GetTodayHistory(deviceId);
         public List<string> GetMenuSettingsPastHistoryLog(Guid deviceId, bool isAll) => MenuSettingsHistoryManager.Instance.GetPastHistoryLog(deviceId, isAll);
-        public ErrorId NotifyUpdateCommandScheduleToMmcsScheduler() => throw new NotImplementedException(Pending.Settings);
-        public void NotifySetCommandScheduleToSwa700() => throw new NotImplementedException(Pending.Settings);
-        public ErrorId NotifySetCommandScheduleToMmcsScheduler() => throw new NotImplementedException(Pending.Settings);
         public ErrorId GetCukAdjustmentHistory(out List<CukAdjustmentResultHistory> historyList) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId SetCukAdjustmentHistory(CukAdjustmentResultHistory history) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId SaveCukAdjustmentHistory() => throw new NotImplementedException(Pending.DeviceCommunication);

@@ -72,3 +72,52 @@ namespace PJAW.RemoteClient
             projectRequest(cukProjectName, adjustmentItems, null, awi.SetGeoCukMisalignmentRequest, CameraCalibrationCommProcessType.SetGeoCukMisalignment, out applicationID2);
     }
 }
+
+namespace PJAW.RemoteClient
+{
+    /// <summary>The MMCS command schedules that PJAW.exe keeps in its calibration info, and their notices.</summary>
+    public partial class AwsRemoteClient
+    {
+        private static List<ProjectorInformation.MmcsScheduleInfo> schedules(List<CommandListScheduleInfo> info) =>
+            (info ?? new List<CommandListScheduleInfo>()).Select(s => s.ToSchedule()).ToList();
+
+        /// <summary>MMCS's schedules: the calibration tool takes them (for its interruptions), then PJAW.exe keeps them.</summary>
+        public ErrorId SetMmcsToRMIAScheduleListInfo(Guid sessionId, List<CommandListScheduleInfo> info)
+        {
+            ErrorId ret = awi.SetMMCSScheduleListInfo(schedules(info));
+            return ret == ErrorId.Success ? awi.SaveMmcsScheduleInfo() : ret;
+        }
+
+        /// <summary>Keeps the schedules and tells the MMCS scheduler and SWA700 of them.</summary>
+        public ErrorId SetMmcsCommandScheduleInfo(Guid sessionId, List<CommandListScheduleInfo> info)
+        {
+            calibration.ScheduleList = schedules(info);
+            ErrorId ret = awi.SaveMmcsScheduleInfo();
+            awi.NotifySetCommandScheduleToSwa700();
+            return ret == ErrorId.Success ? awi.NotifySetCommandScheduleToMmcsScheduler() : ret;
+        }
+
+        public ErrorId GetMmcsCommandScheduleInfo(Guid sessionId, out List<CommandListScheduleInfo> info)
+        {
+            info = calibration.ScheduleList.Select(CommandListScheduleInfo.From).ToList();
+            return ErrorId.ID_000_Success;
+        }
+
+        /// <summary>Keeps the update of the schedules with its action and tells the MMCS scheduler of it.</summary>
+        public ErrorId SetUpdateMmcsCommandScheduleInfo(Guid sessionId, int action, List<CommandListScheduleInfo> info)
+        {
+            var current = calibration;
+            current.UpdateAction = action;
+            current.UpdateScheduleList = schedules(info);
+            return awi.NotifyUpdateCommandScheduleToMmcsScheduler();
+        }
+
+        public ErrorId GetUpdateMmcsCommandScheduleInfo(Guid sessionId, out int action, out List<CommandListScheduleInfo> info)
+        {
+            var current = calibration;
+            action = current.UpdateAction;
+            info = current.UpdateScheduleList.Select(CommandListScheduleInfo.From).ToList();
+            return ErrorId.ID_000_Success;
+        }
+    }
+}

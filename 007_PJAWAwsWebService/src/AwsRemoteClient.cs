@@ -20,10 +20,5 @@ namespace PJAW.RemoteClient
         public ErrorId SetGeoCukAdjustResult(Guid sessionId, GeoCukAdjustResult response) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId GetGeoCukAdjustResult(Guid sessionId, out GeoCukAdjustResult info) => throw new NotImplementedException(Pending.DeviceCommunication);
         public ErrorId GetGeoCukAdjustmentHistory(Guid sessionId, out List<GeoCukAdjustmentHistory> info) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public ErrorId SetMmcsToRMIAScheduleListInfo(Guid sessionId, List<CommandListScheduleInfo> info) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId SetMmcsCommandScheduleInfo(Guid sessionId, List<CommandListScheduleInfo> info) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId GetMmcsCommandScheduleInfo(Guid sessionId, out List<CommandListScheduleInfo> info) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId SetUpdateMmcsCommandScheduleInfo(Guid sessionId, int action, List<CommandListScheduleInfo> info) => throw new NotImplementedException(Pending.Settings);
-        public ErrorId GetUpdateMmcsCommandScheduleInfo(Guid sessionId, out int action, out List<CommandListScheduleInfo> info) => throw new NotImplementedException(Pending.Settings);
     }
 }

@@ -314,6 +314,33 @@ namespace PJAW.Tests
         }
 
         [Fact]
+        public void CommandSchedulesAreNoticedKeptAndReadBackAfterPjawRestarts()
+        {
+            Guid session = start("admin", "admin");
+            using (var receiver = Stub("notice_receiver.py", "8795"))
+            {
+                try
+                {
+                    Assert.Equal("listening on 8795", receiver.StandardOutput.ReadLine());
+                    var schedule = new RemoteInterface.Data.CommandListScheduleInfo { Id = "S1", Command = "PWR1", Time = new DateTime(2027, 1, 4, 9, 0, 0), Devices = new System.Collections.Generic.List<string> { "PJ-A" } };
+                    Assert.Equal(ErrorId.ID_000_Success, service.SetMmcsCommandScheduleInfo(new SetMmcsCommandScheduleInfoRequest { SessionId = session, Info = new System.Collections.Generic.List<RemoteInterface.Data.CommandListScheduleInfo> { schedule } }).Result);
+                    var notices = new[] { receiver.StandardOutput.ReadLine(), receiver.StandardOutput.ReadLine() };
+                    Assert.Contains("/mmcs/SetCommandSchedule schedule=S1,PWR1,2027-01-04T09:00:00,PJ-A", notices);
+                    Assert.Contains(notices, n => n.StartsWith("/swa700/SetCommandSchedule"));
+
+                    _server.Restart();
+                    Assert.Equal("S1", service.GetMmcsCommandScheduleInfo(new GetMmcsCommandScheduleInfoRequest { SessionId = session }).Info.Single().Id);
+                    Assert.Equal(ErrorId.ID_000_Success, service.SetUpdateMmcsCommandScheduleInfo(new SetUpdateMmcsCommandScheduleInfoRequest { SessionId = session, Action = 2 }).Result);
+                    Assert.Equal("/mmcs/UpdateCommandSchedule action=2", receiver.StandardOutput.ReadLine());
+                }
+                finally
+                {
+                    receiver.Kill();
+                }
+            }
+        }
+
+        [Fact]
         public void AddedGroupIsReadBackFromTheTree()
         {
             Guid session = start("admin", "admin");

@@ -369,6 +369,10 @@ namespace PJAW.Controller.Process.CameraCalibrationCommunicate
         public string ProjectName { get; set; } = string.Empty;
         public List<string> AdjustmentItems { get; set; } = new List<string>();
         public string Target { get; set; } = string.Empty;
+        /// <summary>The command schedules that PJAW.exe keeps (mmcs_schedule.xml), and the last update of them with its action.</summary>
+        public List<MmcsScheduleInfo> ScheduleList { get; set; } = new List<MmcsScheduleInfo>();
+        public int UpdateAction { get; set; }
+        public List<MmcsScheduleInfo> UpdateScheduleList { get; set; } = new List<MmcsScheduleInfo>();
 
         /// <summary>The lines that the last request of the type answered after its OK; none before one succeeded.</summary>
         public List<string> GetAnswer(CameraCalibrationCommProcessType type)
@@ -480,13 +484,24 @@ namespace PJAW.Controller.Process.CameraCalibrationCommunicate
         public CameraCalibrationSetScheduleListProcess(CameraCalibrationInfo info, CameraCalibrationCommProcessType type) : base(info, type) { }
         public List<MmcsScheduleInfo> ScheduleList { get; private set; }
         public void SetSchListInfo(List<MmcsScheduleInfo> list) => ScheduleList = list;
+        protected override IEnumerable<string> Values() => ScheduleLines(ScheduleList);
+
         /// <summary>One "schedule=id,command,time,device;device" line a schedule.</summary>
-        protected override IEnumerable<string> Values() => (ScheduleList ?? new List<MmcsScheduleInfo>()).Select(m =>
+        public static IEnumerable<string> ScheduleLines(List<MmcsScheduleInfo> list) => (list ?? new List<MmcsScheduleInfo>()).Select(m =>
             "schedule=" + m.Id + "," + m.Command + "," + m.Time.ToString("s") + "," + string.Join(";", m.Devices));
         public void StartProcessSync(List<MmcsScheduleInfo> list)
         {
             SetSchListInfo(list);
             StartProcessSync();
+        }
+
+        /// <summary>The list that the tool took is the one PJAW.exe keeps.</summary>
+        protected override ErrorId Execute()
+        {
+            ErrorId ret = base.Execute();
+            if (ret == ErrorId.Success)
+                Info.ScheduleList = ScheduleList ?? new List<MmcsScheduleInfo>();
+            return ret;
         }
     }
 }

@@ -33,9 +33,17 @@ namespace PJAW.RemoteInterface.Data
         [DataMember] public string UnavailableUntil { get; set; }
     }
 
+    /// <summary>A command schedule of MMCS: the command, when it runs and on which devices.</summary>
     [DataContract]
     public class CommandListScheduleInfo
     {
+        [DataMember] public string Id { get; set; }
+        [DataMember] public string Command { get; set; }
+        [DataMember] public DateTime Time { get; set; }
+        [DataMember] public List<string> Devices { get; set; }
+
+        public MmcsScheduleInfo ToSchedule() => new MmcsScheduleInfo { Id = Id, Command = Command, Time = Time, Devices = Devices ?? new List<string>() };
+        public static CommandListScheduleInfo From(MmcsScheduleInfo schedule) => new CommandListScheduleInfo { Id = schedule.Id, Command = schedule.Command, Time = schedule.Time, Devices = schedule.Devices };
     }
 
     /// <summary>A control that the remote-maintenance service asks for.</summary>
