@@ -2,17 +2,6 @@ namespace PJAW.MonitorInformation { internal class _Placeholder { } }
 namespace PJAW.RemoteInterface { internal class _Placeholder { } }
 namespace PJAW.RemoteInterface.Data { internal class _Placeholder { } }
 
-namespace PJAW
-{
-    /// <summary>The titles of the issues that fill the members still throwing NotImplementedException.</summary>
-    public static class Pending
-    {
-        public const string DeviceCommunication = "Device communication: polling worker, status update, test connection, cameras, DIGITAL LINK switchers, device control, geometry calibration";
-        public const string Histories = "Histories, error logs, maintenance, DIO, reports and download files";
-        public const string Settings = "Settings, notifications by mail and SNMP, gateway, MMCS schedules, remote-maintenance state";
-    }
-}
-
 namespace PJAW.Activation
 {
     public enum LicenseType { NONE, NORMAL, PRIMITIVE }

@@ -168,8 +168,24 @@ namespace PJAW.Controller
 
 namespace PJAW.CukAdjustmentResultLog
 {
-    [Serializable] public class CukAdjustmentResultHistory { }
-    [Serializable] public class CukAdjustmentResultMailInfo { }
+    /// <summary>A calibration result that the tool reported: its project, its result and when.</summary>
+    [Serializable]
+    public class CukAdjustmentResultMailInfo
+    {
+        public string ProjectName { get; set; }
+        public string Result { get; set; }
+        public DateTime Date { get; set; }
+    }
+
+    /// <summary>A calibration result as the adjustment history keeps it, with the errors it found ("address message-id").</summary>
+    [Serializable]
+    public class CukAdjustmentResultHistory
+    {
+        public string ProjectName { get; set; }
+        public string Result { get; set; }
+        public DateTime Date { get; set; }
+        public List<string> Errors { get; set; } = new List<string>();
+    }
 
     /// <summary>A calibration result with the errors found for each device.</summary>
     public class CukAdjustmentResultInfo

@@ -636,7 +636,22 @@ namespace PJAW.Controller
     {
         public static CukAdjustmentResultManager Instance { get; } = new CukAdjustmentResultManager();
 
-        public ErrorId GetErrorWarningInfoFromCukErrorID(int errorId, ref ErrorType type, ref string messageId, ref List<string> procedureMessageIds) =>
-            throw new NotImplementedException(Pending.DeviceCommunication);
+        /// <summary>The first CUK error id that is an error rather than a warning.</summary>
+        public const int FIRST_ERROR_ID = 1000;
+
+        /// <summary>
+        /// A CUK error id's type and messages: ids 1 to 999 are warnings, from 1000 on errors; the
+        /// message is "CUK_" and the id, and its procedure the same id when the definitions hold
+        /// a procedure text for it. Other ids are not known.
+        /// </summary>
+        public ErrorId GetErrorWarningInfoFromCukErrorID(int errorId, ref ErrorType type, ref string messageId, ref List<string> procedureMessageIds)
+        {
+            if (errorId <= 0)
+                return ErrorId.AW_WEB_ERROR_NOT_FOUND;
+            type = errorId < FIRST_ERROR_ID ? ErrorType.Warning : ErrorType.Error;
+            messageId = "CUK_" + errorId;
+            procedureMessageIds = Definition.DefinitionManager.Instance.GetProcedureMessage(messageId) != string.Empty ? new List<string> { messageId } : new List<string>();
+            return ErrorId.Success;
+        }
     }
 }

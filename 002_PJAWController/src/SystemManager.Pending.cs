@@ -22,7 +22,6 @@ namespace PJAW.Controller
     public partial class SystemManager
     {
         public ErrorId LoadRmiaAccountSettingFile() => Process.CameraCalibrationCommunicate.CameraCalibrationInfo.Instance.LoadAccount();
-        public ErrorId LoadCukAdjustHistory() => throw new NotImplementedException(Pending.DeviceCommunication);
         public TemperatureHistoryList GetTemperatureHistoryList(Guid deviceId) => TemperatureHistoryManager.Instance.GetHistory(deviceId);
         public TemperatureHistoryList GetTemperatureTodayHistoryList(Guid deviceId) => TemperatureHistoryManager.Instance.GetTodayHistory(deviceId);
         public List<string> GetTemperaturePastHistoryLog(Guid deviceId, bool isAll) => TemperatureHistoryManager.Instance.GetPastHistoryLog(deviceId, isAll);
@@ -49,11 +48,5 @@ namespace PJAW.Controller
         public MenuSettingsHistoryList GetMenuSettingsHistoryList(Guid deviceId) => MenuSettingsHistoryManager.Instance.GetHistory(deviceId);
         public MenuSettingsHistoryList GetMenuSettingsTodayHistoryList(Guid deviceId) => MenuSettingsHistoryManager.Instance.GetTodayHistory(deviceId);
         public List<string> GetMenuSettingsPastHistoryLog(Guid deviceId, bool isAll) => MenuSettingsHistoryManager.Instance.GetPastHistoryLog(deviceId, isAll);
-        public ErrorId GetCukAdjustmentHistory(out List<CukAdjustmentResultHistory> historyList) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public ErrorId SetCukAdjustmentHistory(CukAdjustmentResultHistory history) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public ErrorId SaveCukAdjustmentHistory() => throw new NotImplementedException(Pending.DeviceCommunication);
-        public void SetCukAdjustmentResult(CukAdjustmentResultInfo info) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public List<ErrorStatus> GetCukErrorStatus(Guid Id) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public void NotifyGeoCukAdjustResultToSwa700() => throw new NotImplementedException(Pending.DeviceCommunication);
     }
 }

@@ -59,6 +59,7 @@ namespace PJAW
                 || (ret = awi.LoadUserList()) != ErrorId.Success
                 || (ret = awi.LoadActivationInfo()) != ErrorId.Success
                 || (ret = awi.LoadErrorLog()) != ErrorId.Success
+                || (ret = awi.LoadCukAdjustHistory()) != ErrorId.Success
                 || (ret = awi.LoadMmcsSheduleInfo()) != ErrorId.Success
                 || (ret = awi.UpdateSelfNotificationSetting()) != ErrorId.Success
                 || (ret = awi.CreateBackupServiceFile()) != ErrorId.Success

@@ -1,4 +1,4 @@
-/*
+﻿/*
  * How the remote-maintenance service reaches PJAW.exe: the adapter runs the web service's
  * AwsRemoteClient (Remoting to MainServerUrl) under one session of its own, the database sender
  * asks the RMDB pipe, and the service sender runs the firmware updates, one request at a time.
@@ -154,7 +154,13 @@ namespace PJAWRmService.AwsClientForRm
             return _client.SetGeneralSetting(Session, null, setting) == ErrorId.Success;
         }
 
-        public bool UpdateMmcsSchedule(int action) => _client.SetUpdateMmcsCommandScheduleInfo(Session, action, new List<CommandListScheduleInfo>()) == ErrorId.Success;
+        /// <summary>Tells the MMCS scheduler of the update with the schedules that PJAW.exe keeps.</summary>
+        public bool UpdateMmcsSchedule(int action)
+        {
+            List<CommandListScheduleInfo> kept;
+            _client.GetMmcsCommandScheduleInfo(Session, out kept);
+            return _client.SetUpdateMmcsCommandScheduleInfo(Session, action, kept) == ErrorId.Success;
+        }
 
         public ErrorId RequestDeviceControl(List<ControlRequest> requestList) =>
             _client.RequestDeviceControl(Session, requestList.ConvertAll(r => new ControlRequestData { TargetId = r.TargetId, DeviceName = r.DeviceName, Control = r.Control }));

@@ -1,8 +1,8 @@
-/*
+﻿/*
  * Sending data to the remote-maintenance server outside a command's response. GatewayDataSend
  * runs the procedures it is given one at a time on a worker; the on-demand procedure (RDAT) sends
  * the registered devices' summary as an RDAT data message whose data part is the summary list in
- * DataContract XML.
+ * DataContract XML; CukStatusResultSend sends a calibration's result in the same way.
  */
 using System;
 using System.Collections.Generic;
@@ -82,6 +82,48 @@ namespace PJAWRmService
     {
         public static CukStatusResultSend Instance { get; } = new CukStatusResultSend();
 
-        public void StartMonitoring() => throw new NotImplementedException(Pending.DeviceCommunication);
+        /// <summary>How long a calibration is followed.</summary>
+        public TimeSpan Timeout { get; set; } = TimeSpan.FromMinutes(30);
+
+        /// <summary>
+        /// Looks every second, until Timeout, for a result that the calibration tool posts to
+        /// PJAW.exe after this call, and sends the first one as an SGCK data message.
+        /// </summary>
+        public void StartMonitoring()
+        {
+            var client = new AwsRemoteClient();
+            List<GeoCukAdjustmentHistory> history;
+            client.GetGeoCukAdjustmentHistory(Guid.Empty, out history);
+            int known = history.Count;
+            var until = DateTime.Now + Timeout;
+            Task.Run(async () =>
+            {
+                while (DateTime.Now < until)
+                {
+                    await Task.Delay(1000);
+                    client.GetGeoCukAdjustmentHistory(Guid.Empty, out history);
+                    if (history.Count > known)
+                    {
+                        GatewayDataSend.Instance.RequestSend(new CukResultSendProcedure(GatewayDataSendProcFactory.LocationId, history[history.Count - 1]));
+                        return;
+                    }
+                }
+            });
+        }
+    }
+
+    /// <summary>Sends a calibration result as an SGCK data message whose data part is the result in DataContract XML.</summary>
+    public class CukResultSendProcedure : GatewayDataSendProcedure
+    {
+        private readonly GeoCukAdjustmentHistory _result;
+
+        public CukResultSendProcedure(string locationId, GeoCukAdjustmentHistory result) : base(locationId) { _result = result; }
+
+        public override Task Execute(byte[] cmd)
+        {
+            var stream = new MemoryStream();
+            new DataContractSerializer(typeof(GeoCukAdjustmentHistory)).WriteObject(stream, _result);
+            return this.SendResponce(new ArraySegment<byte>(this.CreateMessage(RES_CMD_HEAD, CukControlCommand.COMMAND_STRING, stream.ToArray())), CukControlCommand.COMMAND_STRING);
+        }
     }
 }

@@ -121,3 +121,44 @@ namespace PJAW.RemoteClient
         }
     }
 }
+
+namespace PJAW.RemoteClient
+{
+    /// <summary>The calibration results that the tool posts, kept by PJAW.exe in its adjustment history.</summary>
+    public partial class AwsRemoteClient
+    {
+        /// <summary>Logs the errors of the result's incidents at the devices it covered, keeps the result and tells SWA700 of it.</summary>
+        public ErrorId SetGeoCukAdjustResult(Guid sessionId, GeoCukAdjustResult response)
+        {
+            awi.SetCukAdjustmentResult(new CukAdjustmentResultLog.CukAdjustmentResultMailInfo { ProjectName = response.ProjectName, Result = response.Result, Date = response.Date == default(DateTime) ? DateTime.Now : response.Date },
+                response.Devices ?? new List<string>(),
+                (response.Incidents ?? new List<GeoCukIncident>()).Select(i => new ProjectorInformation.IncidentInfo { EquipmentType = (int)ProjectorInformation.EquipmentTypes.FORMAT_ASSET, Equipment = i.Equipment ?? string.Empty, ErrorCode = i.ErrorCode ?? new List<string>() }).ToList());
+            awi.NotifyGeoCukAdjustResultToSwa700();
+            return ErrorId.ID_000_Success;
+        }
+
+        private static List<CukAdjustmentResultLog.CukAdjustmentResultHistory> cukHistory
+        {
+            get
+            {
+                List<CukAdjustmentResultLog.CukAdjustmentResultHistory> list;
+                awi.GetGeoCukAdjustmentHistory(out list);
+                return list;
+            }
+        }
+
+        /// <summary>The last result; none before the tool posted one.</summary>
+        public ErrorId GetGeoCukAdjustResult(Guid sessionId, out GeoCukAdjustResult info)
+        {
+            var last = cukHistory.LastOrDefault();
+            info = last == null ? null : new GeoCukAdjustResult { ProjectName = last.ProjectName, Result = last.Result, Date = last.Date };
+            return last == null ? ErrorId.AW_WEB_ERROR_NOT_FOUND : ErrorId.ID_000_Success;
+        }
+
+        public ErrorId GetGeoCukAdjustmentHistory(Guid sessionId, out List<GeoCukAdjustmentHistory> info)
+        {
+            info = cukHistory.Select(h => new GeoCukAdjustmentHistory { ProjectName = h.ProjectName, Result = h.Result, Date = h.Date, Errors = h.Errors }).ToList();
+            return ErrorId.ID_000_Success;
+        }
+    }
+}

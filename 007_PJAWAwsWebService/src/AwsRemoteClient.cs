@@ -17,8 +17,5 @@ namespace PJAW.RemoteClient
 {
     public partial class AwsRemoteClient
     {
-        public ErrorId SetGeoCukAdjustResult(Guid sessionId, GeoCukAdjustResult response) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public ErrorId GetGeoCukAdjustResult(Guid sessionId, out GeoCukAdjustResult info) => throw new NotImplementedException(Pending.DeviceCommunication);
-        public ErrorId GetGeoCukAdjustmentHistory(Guid sessionId, out List<GeoCukAdjustmentHistory> info) => throw new NotImplementedException(Pending.DeviceCommunication);
     }
 }

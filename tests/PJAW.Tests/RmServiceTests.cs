@@ -129,6 +129,58 @@ namespace PJAW.Tests
         }
 
         [Fact]
+        public void CalibrationCommandSucceedsAndItsResultIsSentOnceTheToolPostsIt()
+        {
+            using (var tool = WebServiceTests.Stub("cuk_service.py", "8794 -- Hall"))
+            {
+                try
+                {
+                    var sent = new List<byte[]>();
+                    CommandBase.Sender = data => { lock (sent) sent.Add(data.Array); return Task.FromResult(0); };
+                    GatewayDataSendProcFactory.LocationId = LOCATION;
+                    var message = plain("SGCK", 1, System.Text.Encoding.UTF8.GetBytes("Hall:2"));
+                    CommandSimpleFactory.Create(message, LOCATION, new AwsRemoteClientAdapter(), DateTime.Now, out _).Execute(message).Wait();
+                    Assert.Equal(new[] { 1, 0 }, new[] { number(sent.Single(), 52), number(sent.Single(), 56) });
+
+                    var service = new AwsWebService.AwsWebService();
+                    var session = service.Start(new AwsWebService.Data.StartRequest { user = "admin", password = "admin" }).Info.SessionId;
+                    service.SetGeoCukAdjustResult(new AwsWebService.Data.SetGeoCukAdjustmentResultRequest { SessionId = session, Response = new RemoteInterface.Data.GeoCukAdjustResult { ProjectName = "Hall", Result = "OK" } });
+                    for (int i = 0; i < 50 && sent.Count < 2; i++)
+                        System.Threading.Thread.Sleep(200);
+                    Assert.Contains("<ProjectName>Hall</ProjectName>", System.Text.Encoding.UTF8.GetString(sent[1]));
+                }
+                finally
+                {
+                    tool.Kill();
+                }
+            }
+        }
+
+        [Fact]
+        public void ScheduleUpdateIsNoticedWithTheKeptSchedules()
+        {
+            Assert.Equal(1, number(run(plain("UPSC", 3, new byte[0])), 52));
+            using (var receiver = WebServiceTests.Stub("notice_receiver.py", "8795"))
+            {
+                try
+                {
+                    receiver.StandardOutput.ReadLine();
+                    var service = new AwsWebService.AwsWebService();
+                    var session = service.Start(new AwsWebService.Data.StartRequest { user = "admin", password = "admin" }).Info.SessionId;
+                    service.SetMmcsCommandScheduleInfo(new AwsWebService.Data.SetMmcsCommandScheduleInfoRequest { SessionId = session, Info = new List<RemoteInterface.Data.CommandListScheduleInfo> { new RemoteInterface.Data.CommandListScheduleInfo { Id = "S2", Command = "PWR0", Time = new DateTime(2027, 1, 4, 22, 0, 0) } } });
+                    receiver.StandardOutput.ReadLine();
+                    receiver.StandardOutput.ReadLine();
+                    Assert.Equal(0, number(run(plain("UPSC", 3, new byte[0])), 52));
+                    Assert.Equal("/mmcs/UpdateCommandSchedule action=3 | schedule=S2,PWR0,2027-01-04T22:00:00,", receiver.StandardOutput.ReadLine());
+                }
+                finally
+                {
+                    receiver.Kill();
+                }
+            }
+        }
+
+        [Fact]
         public void UnknownCalibrationTypeAndRefusedLicenceAnswerFailure()
         {
             var cuk = run(plain("SGCK", 3, System.Text.Encoding.UTF8.GetBytes("project:2")));

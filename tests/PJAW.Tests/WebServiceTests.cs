@@ -314,6 +314,33 @@ namespace PJAW.Tests
         }
 
         [Fact]
+        public void PostedCalibrationResultLogsItsErrorAndIsInTheHistoryAfterPjawRestarts()
+        {
+            Guid session = start("admin", "admin");
+            DeviceInfoBase device;
+            using (var projector = StartProjector())
+            {
+                device = Register(service, session);
+                projector.Kill();
+            }
+            try
+            {
+                var incident = new RemoteInterface.Data.GeoCukIncident { Equipment = "127.0.0.1", ErrorCode = new System.Collections.Generic.List<string> { "1001" } };
+                Assert.Equal(ErrorId.ID_000_Success, service.SetGeoCukAdjustResult(new SetGeoCukAdjustmentResultRequest { SessionId = session, Response = new RemoteInterface.Data.GeoCukAdjustResult
+                    { ProjectName = "Foyer", Result = "NG", Devices = new System.Collections.Generic.List<string> { "127.0.0.1" }, Incidents = new System.Collections.Generic.List<RemoteInterface.Data.GeoCukIncident> { incident } } }).Result);
+                Assert.Equal("Foyer", service.GetGeoCukAdjustResult(new GetGeoCukAdjustResultRequest { SessionId = session }).Info.ProjectName);
+
+                _server.Restart();
+                Assert.Contains(service.GetGeoCukAdjustmentHistory(new GetGeoCukAdjustmentHistoryRequest { SessionId = session }).Info, h => h.ProjectName == "Foyer" && h.Errors.Single() == "127.0.0.1 CUK_1001");
+                Assert.Contains(service.GetSystemHistory(new SessionRequest { SessionId = session }).Info, e => e.DetailMessageId == "CUK_1001");
+            }
+            finally
+            {
+                service.Delete(new ProjectorRequest { SessionId = session, id = device.Id });
+            }
+        }
+
+        [Fact]
         public void CommandSchedulesAreNoticedKeptAndReadBackAfterPjawRestarts()
         {
             Guid session = start("admin", "admin");

@@ -123,11 +123,30 @@ namespace PJAW.RemoteInterface.Data
     [DataContract]
     public class GeoCukAdjustResult
     {
+        [DataMember] public string ProjectName { get; set; }
+        [DataMember] public string Result { get; set; }
+        [DataMember] public DateTime Date { get; set; }
+        /// <summary>The addresses of the devices that the calibration covered.</summary>
+        [DataMember] public List<string> Devices { get; set; }
+        [DataMember] public List<GeoCukIncident> Incidents { get; set; }
+    }
+
+    /// <summary>The CUK error codes that a calibration found at a device's address (empty for the first device).</summary>
+    [DataContract]
+    public class GeoCukIncident
+    {
+        [DataMember] public string Equipment { get; set; }
+        [DataMember] public List<string> ErrorCode { get; set; }
     }
 
     [DataContract]
     public class GeoCukAdjustmentHistory
     {
+        [DataMember] public string ProjectName { get; set; }
+        [DataMember] public string Result { get; set; }
+        [DataMember] public DateTime Date { get; set; }
+        /// <summary>"address message-id" of each error found.</summary>
+        [DataMember] public List<string> Errors { get; set; }
     }
 
     [DataContract]
