@@ -1,4 +1,4 @@
-﻿/*
+/*
  * Identifiers used by the model definitions: command ids, internal data ids (ids from 10000 on
  * are the application's own items), condition operators and the kind of a model definition.
  */

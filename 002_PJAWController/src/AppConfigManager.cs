@@ -1,4 +1,4 @@
-﻿/*
+/*
  * The settings of the main server from the appSettings of its .config; a setting that is not
  * there keeps its default.
  */

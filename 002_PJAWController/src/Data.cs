@@ -1,4 +1,4 @@
-﻿/*
+/*
  * Data that the main server hands to its clients: licence, settings, users, device control,
  * error-log state, maintenance, DIO and calibration results.
  */

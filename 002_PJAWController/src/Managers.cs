@@ -1,4 +1,4 @@
-﻿/*
+/*
  * The stores the controller keeps beside the projector tree: error log, maintenance settings,
  * recorded internal data, histories, DIO, calibration results, gateway settings, camera images
  * and the tree log.

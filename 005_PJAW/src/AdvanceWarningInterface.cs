@@ -1,4 +1,4 @@
-﻿/*
+/*
  * Gives callers one process-wide object for reaching the projector-monitoring back end:
  * SystemManager, ConfigManager, ProjectorManager, ErrorLogManager, DeviceControlManager,
  * UserListManager and GwSettingManager, each taken from its own Instance property when that object

@@ -1,4 +1,4 @@
-﻿/*
+/*
  * PJAW.exe, the main server: loads its settings, model definitions, projector tree, users,
  * activation and error log, starts the update worker, publishes AdvanceWarningInterface over
  * .NET Remoting on 127.0.0.1, serves the RMDB pipe, and runs until it is stopped.

@@ -1,4 +1,4 @@
-﻿/*
+/*
  * How the remote-maintenance service reaches PJAW.exe: the adapter runs the web service's
  * AwsRemoteClient (Remoting to MainServerUrl) under one session of its own, the database sender
  * asks the RMDB pipe, and the service sender runs the firmware updates, one request at a time.

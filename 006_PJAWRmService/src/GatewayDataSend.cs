@@ -1,4 +1,4 @@
-﻿/*
+/*
  * Sending data to the remote-maintenance server outside a command's response. GatewayDataSend
  * runs the procedures it is given one at a time on a worker; the on-demand procedure (RDAT) sends
  * the registered devices' summary as an RDAT data message whose data part is the summary list in

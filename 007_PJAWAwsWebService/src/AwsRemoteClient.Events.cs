@@ -1,4 +1,4 @@
-﻿/*
+/*
  * The members of AwsRemoteClient that wait for PJAW.exe's events: a registration finishes when
  * the test connection of its device does, and device controls report their results later.
  */

@@ -27,15 +27,19 @@ namespace PJAW.RemoteClient
             return webResult(ret);
         }
 
-        /// <summary>The camera's last result (web) and its last detection (dio, null when none).</summary>
-        public ErrorId GetDioResult(Guid sessionId, Guid deviceId, Guid targetId, out RemoteDioResult web, out RemoteDioResult dio)
+        /// <summary>The camera's last result and its last detection (null when none): the one asked for as web, the other as dio.</summary>
+        private static ErrorId dioPair(Guid deviceId, Guid targetId, bool popup, out RemoteDioResult web, out RemoteDioResult dio)
         {
-            Controller.DioResult result;
-            ErrorId ret = dioResult(awi.GetDioResult(deviceId, targetId, out result), result, out web);
-            awi.GetDioPopupResult(deviceId, targetId, out result);
-            dio = RemoteDioResult.From(result);
-            return ret;
+            Controller.DioResult last, detected;
+            ErrorId lastRet = webResult(awi.GetDioResult(deviceId, targetId, out last));
+            ErrorId detectedRet = webResult(awi.GetDioPopupResult(deviceId, targetId, out detected));
+            web = RemoteDioResult.From(popup ? detected : last);
+            dio = RemoteDioResult.From(popup ? last : detected);
+            return popup ? detectedRet : lastRet;
         }
+
+        public ErrorId GetDioResult(Guid sessionId, Guid deviceId, Guid targetId, out RemoteDioResult web, out RemoteDioResult dio) =>
+            dioPair(deviceId, targetId, false, out web, out dio);
 
         public ErrorId GetDioResultHistory(Guid sessionId, Guid historyId, out RemoteDioResult web)
         {
@@ -43,15 +47,8 @@ namespace PJAW.RemoteClient
             return dioResult(awi.GetDioResultHistory(historyId, out result), result, out web);
         }
 
-        /// <summary>The camera's last detection (web), and its last result (dio).</summary>
-        public ErrorId GetDioPopupResult(Guid sessionId, Guid deviceId, Guid targetId, out RemoteDioResult web, out RemoteDioResult dio)
-        {
-            Controller.DioResult result;
-            ErrorId ret = dioResult(awi.GetDioPopupResult(deviceId, targetId, out result), result, out web);
-            awi.GetDioResult(deviceId, targetId, out result);
-            dio = RemoteDioResult.From(result);
-            return ret;
-        }
+        public ErrorId GetDioPopupResult(Guid sessionId, Guid deviceId, Guid targetId, out RemoteDioResult web, out RemoteDioResult dio) =>
+            dioPair(deviceId, targetId, true, out web, out dio);
 
         public ErrorId GetDioPopupResultHistory(Guid sessionId, Guid historyId, out RemoteDioResult web)
         {

@@ -1,4 +1,4 @@
-﻿/*
+/*
  * A registered device and the internal data read from it.
  */
 using System;

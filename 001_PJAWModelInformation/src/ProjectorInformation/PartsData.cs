@@ -1,4 +1,4 @@
-﻿/*
+/*
  * Internal data of a device that stands for a part: its used time, temperature or fan figures.
  */
 using System;

@@ -1,4 +1,4 @@
-﻿/*
+/*
  * Works out from a device's parts data when its parts need maintenance, and the remaining time
  * of its filter (ACF).
  */

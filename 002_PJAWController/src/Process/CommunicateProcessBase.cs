@@ -1,4 +1,4 @@
-﻿/*
+/*
  * Base of the processes that talk to a device on a worker thread and report when they finish,
  * and the queues that run them, at most ThreadMax at a time.
  */

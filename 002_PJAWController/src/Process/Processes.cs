@@ -1,4 +1,4 @@
-﻿/*
+/*
  * The processes that talk to projectors, network cameras, DIGITAL LINK switchers and the
  * geometry calibration service, and the queues that run them.
  */
