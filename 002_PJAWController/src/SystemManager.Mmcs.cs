@@ -21,7 +21,7 @@ namespace PJAW.Controller
         public ErrorId LoadMmcsScheduleInfo()
         {
             List<MmcsScheduleInfo> list;
-            if (File.Exists(Path.Combine(ApplicationInfo.DataFolderPath, "mmcs_schedule.xml")) && mmcsScheduleFile.GetData(out list))
+            if (mmcsScheduleFile.GetData(out list))
                 CameraCalibrationInfo.Instance.ScheduleList = list;
             return ErrorId.Success;
         }
@@ -75,7 +75,7 @@ namespace PJAW.Controller
         public ErrorId LoadCukAdjustHistory()
         {
             List<CukAdjustmentResultLog.CukAdjustmentResultHistory> list;
-            if (File.Exists(Path.Combine(ApplicationInfo.DataFolderPath, "cuk_adjustment_history.xml")) && cukHistoryFile.GetData(out list))
+            if (cukHistoryFile.GetData(out list))
                 lock (_cukHistory)
                     _cukHistory = list;
             return ErrorId.Success;

@@ -114,18 +114,15 @@ namespace PJAW.RemoteClient
         public ErrorId CreateBrightnessSensorLightDriveHistoryFile(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos) =>
             historyFile(projectorId, awi.GetBrightnessSensorLightDriveHistoryList(projectorId), "brightness_sensor_light_drive_history.csv", startDate, endDate, beAllInfos, out path);
 
+        private delegate ErrorId HistoryFileWriter(Guid sessionId, Guid projectorId, DateTime startDate, DateTime endDate, out string path, bool beAllInfos);
+
         /// <summary>Writes all_info_history.zip: each history file of every device, as "device id/file".</summary>
         public ErrorId CreateAllInfoHistoryFile(Guid sessionId, out string path, bool beAllInfos)
         {
-            var writers = new Func<Guid, string>[]
+            var writers = new HistoryFileWriter[]
             {
-                id => { string file; CreateTemperatureHistoryFile(sessionId, id, DateTime.MinValue, DateTime.MaxValue, out file, true); return file; },
-                id => { string file; CreateVoltageHistoryFile(sessionId, id, DateTime.MinValue, DateTime.MaxValue, out file, true); return file; },
-                id => { string file; CreateCurrentHistoryFile(sessionId, id, DateTime.MinValue, DateTime.MaxValue, out file, true); return file; },
-                id => { string file; CreateFanInfoHistoryFile(sessionId, id, DateTime.MinValue, DateTime.MaxValue, out file, true); return file; },
-                id => { string file; CreateBrightnessHistoryFile(sessionId, id, DateTime.MinValue, DateTime.MaxValue, out file, true); return file; },
-                id => { string file; CreateBrightnessSensorLightDriveHistoryFile(sessionId, id, DateTime.MinValue, DateTime.MaxValue, out file, true); return file; },
-                id => { string file; CreateMenuSettingsHistoryFile(sessionId, id, DateTime.MinValue, DateTime.MaxValue, out file, true); return file; },
+                CreateTemperatureHistoryFile, CreateVoltageHistoryFile, CreateCurrentHistoryFile, CreateFanInfoHistoryFile,
+                CreateBrightnessHistoryFile, CreateBrightnessSensorLightDriveHistoryFile, CreateMenuSettingsHistoryFile,
             };
             path = downloadPath("all_info_history.zip");
             File.Delete(path);
@@ -133,7 +130,8 @@ namespace PJAW.RemoteClient
                 foreach (var device in devices)
                     foreach (var write in writers)
                     {
-                        string file = write(device.Id);
+                        string file;
+                        write(sessionId, device.Id, DateTime.MinValue, DateTime.MaxValue, out file, true);
                         System.IO.Compression.ZipFileExtensions.CreateEntryFromFile(zip, file, device.Id + "/" + Path.GetFileName(file));
                     }
             return ErrorId.ID_000_Success;
