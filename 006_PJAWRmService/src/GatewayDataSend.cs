@@ -85,28 +85,51 @@ namespace PJAWRmService
         /// <summary>How long a calibration is followed.</summary>
         public TimeSpan Timeout { get; set; } = TimeSpan.FromMinutes(30);
 
+        private readonly Queue<DateTime> _waits = new Queue<DateTime>();
+        private int _known;
+
         /// <summary>
-        /// Looks every second, until Timeout, for a result that the calibration tool posts to
-        /// PJAW.exe after this call, and sends the first one as an SGCK data message.
+        /// Adds a wait, until Timeout, for a result that the calibration tool posts to PJAW.exe
+        /// after this call. One watch looks every second while waits remain and sends each new
+        /// result, oldest first, as an SGCK data message for the oldest wait.
         /// </summary>
         public void StartMonitoring()
         {
             var client = new AwsRemoteClient();
             List<GeoCukAdjustmentHistory> history;
             client.GetGeoCukAdjustmentHistory(Guid.Empty, out history);
-            int known = history.Count;
-            var until = DateTime.Now + Timeout;
+            lock (_waits)
+            {
+                _waits.Enqueue(DateTime.Now + Timeout);
+                if (_waits.Count > 1)
+                    return;
+                _known = history.Count;
+            }
             Task.Run(async () =>
             {
-                while (DateTime.Now < until)
+                try
                 {
-                    await Task.Delay(1000);
-                    client.GetGeoCukAdjustmentHistory(Guid.Empty, out history);
-                    if (history.Count > known)
+                    while (true)
                     {
-                        GatewayDataSend.Instance.RequestSend(new CukResultSendProcedure(GatewayDataSendProcFactory.LocationId, history[history.Count - 1]));
-                        return;
+                        await Task.Delay(1000);
+                        client.GetGeoCukAdjustmentHistory(Guid.Empty, out history);
+                        lock (_waits)
+                        {
+                            while (_waits.Count > 0 && _waits.Peek() <= DateTime.Now)
+                                _waits.Dequeue();
+                            for (; _known < history.Count && _waits.Count > 0; _known++, _waits.Dequeue())
+                                GatewayDataSend.Instance.RequestSend(new CukResultSendProcedure(GatewayDataSendProcFactory.LocationId, history[_known]));
+                            _known = history.Count;
+                            if (_waits.Count == 0)
+                                return;
+                        }
                     }
+                }
+                catch (Exception)
+                {
+                    // The watch ends with its waits, so that the next SGCK starts another.
+                    lock (_waits)
+                        _waits.Clear();
                 }
             });
         }

@@ -129,7 +129,7 @@ namespace PJAW.Tests
         }
 
         [Fact]
-        public void CalibrationCommandSucceedsAndItsResultIsSentOnceTheToolPostsIt()
+        public void CalibrationCommandsSucceedAndEachPostedResultIsSentOnce()
         {
             using (var tool = WebServiceTests.Stub("cuk_service.py", "8794 -- Hall"))
             {
@@ -138,16 +138,23 @@ namespace PJAW.Tests
                     var sent = new List<byte[]>();
                     CommandBase.Sender = data => { lock (sent) sent.Add(data.Array); return Task.FromResult(0); };
                     GatewayDataSendProcFactory.LocationId = LOCATION;
-                    var message = plain("SGCK", 1, System.Text.Encoding.UTF8.GetBytes("Hall:2"));
-                    CommandSimpleFactory.Create(message, LOCATION, new AwsRemoteClientAdapter(), DateTime.Now, out _).Execute(message).Wait();
-                    Assert.Equal(new[] { 1, 0 }, new[] { number(sent.Single(), 52), number(sent.Single(), 56) });
+                    for (int n = 1; n <= 2; n++)
+                    {
+                        var message = plain("SGCK", n, System.Text.Encoding.UTF8.GetBytes("Hall:2"));
+                        CommandSimpleFactory.Create(message, LOCATION, new AwsRemoteClientAdapter(), DateTime.Now, out _).Execute(message).Wait();
+                        Assert.Equal(new[] { 1, 0 }, new[] { number(sent.Last(), 52), number(sent.Last(), 56) });
+                    }
 
                     var service = new AwsWebService.AwsWebService();
                     var session = service.Start(new AwsWebService.Data.StartRequest { user = "admin", password = "admin" }).Info.SessionId;
-                    service.SetGeoCukAdjustResult(new AwsWebService.Data.SetGeoCukAdjustmentResultRequest { SessionId = session, Response = new RemoteInterface.Data.GeoCukAdjustResult { ProjectName = "Hall", Result = "OK" } });
-                    for (int i = 0; i < 50 && sent.Count < 2; i++)
-                        System.Threading.Thread.Sleep(200);
-                    Assert.Contains("<ProjectName>Hall</ProjectName>", System.Text.Encoding.UTF8.GetString(sent[1]));
+                    foreach (string project in new[] { "Hall", "Lobby" })
+                    {
+                        int count = sent.Count;
+                        service.SetGeoCukAdjustResult(new AwsWebService.Data.SetGeoCukAdjustmentResultRequest { SessionId = session, Response = new RemoteInterface.Data.GeoCukAdjustResult { ProjectName = project, Result = "OK" } });
+                        System.Threading.Thread.Sleep(2500);
+                        Assert.Equal(count + 1, sent.Count);
+                        Assert.Contains("<ProjectName>" + project + "</ProjectName>", System.Text.Encoding.UTF8.GetString(sent.Last()));
+                    }
                 }
                 finally
                 {
