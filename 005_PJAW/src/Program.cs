@@ -62,8 +62,8 @@ namespace PJAW
                 || (ret = awi.LoadCukAdjustHistory()) != ErrorId.Success
                 || (ret = awi.LoadMmcsSheduleInfo()) != ErrorId.Success
                 || (ret = awi.UpdateSelfNotificationSetting()) != ErrorId.Success
-                || (ret = awi.CreateBackupServiceFile()) != ErrorId.Success
                 || (ret = awi.ValidateAndRestoreAllFiles()) != ErrorId.Success
+                || (ret = awi.CreateBackupServiceFile()) != ErrorId.Success
                 || (ret = awi.StartWorker()) != ErrorId.Success)
             {
                 Logger.Instance.WriteErrorTrace("PJAW could not start.", ret);

@@ -24,6 +24,8 @@ namespace PJAW.Tests
             ApplicationInfo.InitSettingFileFolder = Path.Combine(dir, "InitSetting");
             Directory.CreateDirectory(ApplicationInfo.DataFolderPath);
             Directory.CreateDirectory(ApplicationInfo.DefinitionsFileFolder);
+            File.WriteAllText(Path.Combine(ApplicationInfo.DataFolderPath, "start_test.xml.bak"), "<kept />");
+            File.WriteAllBytes(Path.Combine(ApplicationInfo.DataFolderPath, "start_test.xml"), new byte[16]);
             File.WriteAllText(Path.Combine(ApplicationInfo.DefinitionsFileFolder, "models.def"), "MODEL\t[" + PjLinkModel.ModelName + "]\tPjLink\t1.0\t1\t\nMODEL\t[PJ-EWS]\tEws\t1.0\t1\t\nCOMMAND\tLAMP\t_1552_MaxBrightness\tQuery\t\t\tLampHours\t1\n");
             return Program.Start();
         }
@@ -344,6 +346,9 @@ namespace PJAW.Tests
             File.WriteAllBytes(file, new byte[16]);
             Assert.Equal(ErrorId.Success, awi.ValidateAndRestoreAllFiles());
             Assert.Equal("<kept />", File.ReadAllText(file));
+            using (var zip = System.IO.Compression.ZipFile.OpenRead(Path.Combine(ApplicationInfo.DataFolderPath, "Backup", "service_backup.zip")))
+            using (var start = new StreamReader(zip.GetEntry("start_test.xml").Open()))
+                Assert.Equal("<kept />", start.ReadToEnd());
         }
 
         [Fact]
