@@ -305,6 +305,7 @@ namespace PJAW.Tests
 
                     service.SetGeoCukConfiguration(new SetGeoCukConfigurationRequest { SessionId = session, user = "cukuser", password = "wrong" });
                     Assert.Equal(ErrorId.AW_WEB_ERROR_NOT_FOUND, service.GetGeoCukProjectList(new GetGeoCukProjectListRequest { SessionId = session }).Result);
+                    Assert.False(service.CheckGeoCukWebService(new CheckGeoCukWebServieResquest { SessionId = session }).Info.IsRunning);
                 }
                 finally
                 {

@@ -374,7 +374,7 @@ namespace PJAW.Controller.Process.CameraCalibrationCommunicate
         public int UpdateAction { get; set; }
         public List<MmcsScheduleInfo> UpdateScheduleList { get; set; } = new List<MmcsScheduleInfo>();
 
-        /// <summary>The lines that the last request of the type answered after its OK; none before one succeeded.</summary>
+        /// <summary>The lines that the last request of the type answered after its OK; none when it was refused or failed.</summary>
         public List<string> GetAnswer(CameraCalibrationCommProcessType type)
         {
             lock (_answers)
@@ -420,6 +420,7 @@ namespace PJAW.Controller.Process.CameraCalibrationCommunicate
 
         protected override ErrorId Execute()
         {
+            Info.SetAnswer(ProcessType, new List<string>());
             try
             {
                 string answer;
