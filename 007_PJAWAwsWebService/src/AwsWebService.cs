@@ -1557,7 +1557,11 @@ namespace PJAW.AwsWebService
         {
             CreateFileResponse res = new CreateFileResponse();
             AwsRemoteClient remoteClient = new AwsRemoteClient();
-            res.Result = remoteClient.TransferLSDownloadFile(req.SessionId, req.FileName, req.Type, req.DstPath, req.SrcPath);
+            res.Result = SessionManager.Instance.IsExistSession(req.SessionId);
+            if (ErrorId.ID_000_Success == res.Result)
+            {
+                res.Result = remoteClient.TransferLSDownloadFile(req.SessionId, req.FileName, req.Type, req.DstPath, req.SrcPath);
+            }
             res.Info = System.IO.Path.Combine(req.DstPath, req.FileName);
             return res;
         }

@@ -279,6 +279,8 @@ namespace PJAW.Tests
             using (var archive = System.IO.Compression.ZipFile.OpenRead(state.ZipFileName))
                 Assert.Equal(new[] { "Pattern_1.zip" }, archive.Entries.Select(e => e.Name));
             string copy = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pjaw-ls-" + Guid.NewGuid());
+            Assert.Equal(ErrorId.ID_6001_SessionNotFound, service.TransferLSDownloadFile(new LSDownloadRequest { SessionId = Guid.NewGuid(), FileName = System.IO.Path.GetFileName(state.ZipFileName), SrcPath = System.IO.Path.GetDirectoryName(state.ZipFileName), DstPath = copy }).Result);
+            Assert.False(System.IO.Directory.Exists(copy));
             Assert.Equal(ErrorId.ID_000_Success, service.TransferLSDownloadFile(new LSDownloadRequest { SessionId = session, FileName = System.IO.Path.GetFileName(state.ZipFileName), SrcPath = System.IO.Path.GetDirectoryName(state.ZipFileName), DstPath = copy }).Result);
             Assert.Equal(ErrorId.ID_000_Success, service.NotifyDownloadComplete(new NotifyDownloadCompleteRequest { SessionId = session, Info = new RemoteInterface.Data.DownloadCompleteInfo { DataId = created.DataId } }).Result);
             Assert.False(System.IO.File.Exists(state.ZipFileName));
