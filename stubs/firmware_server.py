@@ -1,8 +1,8 @@
 #!/usr/bin/env python3
 # Stand-in for the server that the firmware update tools are downloaded from (the URL an UPFM
 # command carries). Any path ending in <name>.zip is answered with a zip holding <name>.exe, whose
-# content is the tool given on the command line (or a few bytes). A tool that is not signed fails
-# the service's signature check.
+# content is the tool given on the command line (or a few bytes). A tool that is not signed with a
+# certificate that chains to a trusted root fails the service's signature check.
 #
 #   firmware_server.py [port] [tool file]
 import http.server

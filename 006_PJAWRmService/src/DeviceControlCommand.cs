@@ -441,8 +441,8 @@ namespace PJAWRmService
                 if (okList.Contains(deviceId) && requestResult != ErrorId.Completed)
                 {
                     okList.Remove(deviceId);
-                    // Writes the GUID's default ToString form as the NG entry.
-                    ngList.Add(deviceId.ToString());
+                    // Writes the GUID in the request/response form as the NG entry.
+                    ngList.Add(GuidHelper.ToRequestResponseString(deviceId));
                     ngReasonList.Add(string.Format("{0}", requestResult));
                 }
             }

@@ -150,7 +150,7 @@ namespace PJAWRmService
                         foreach (Guid targetId in deviceList.Keys.ToList())
                         {
                             okDeviceList.Remove(targetId);
-                            ngDeviceList.Add(targetId.ToString());
+                            ngDeviceList.Add(GuidHelper.ToRequestResponseString(targetId));
                             ngReasonList.Add(status.ToString());
                         }
 
@@ -181,7 +181,7 @@ namespace PJAWRmService
                     foreach (Guid targetId in deviceList.Keys.ToList())
                     {
                         okDeviceList.Remove(targetId);
-                        ngDeviceList.Add(targetId.ToString());
+                        ngDeviceList.Add(GuidHelper.ToRequestResponseString(targetId));
                         ngReasonList.Add(result.RequestResult.ToString());
                     }
 
@@ -491,9 +491,9 @@ namespace PJAWRmService
 
             try
             {
-                X509Certificate X509cert = new X509Certificate2(filepath);
+                X509Certificate2 X509cert = new X509Certificate2(filepath);
 
-                if (X509cert.Issuer == string.Empty)
+                if (X509cert.Issuer == string.Empty || !new X509Chain().Build(X509cert))
                 {
                     ret = false;
                 }
@@ -521,7 +521,7 @@ namespace PJAWRmService
                 // Reflect all fails
                 foreach (var deviceId in okDeviceList)
                 {
-                    ngDeviceList.Add(deviceId.ToString());
+                    ngDeviceList.Add(GuidHelper.ToRequestResponseString(deviceId));
                     ngReasonList.Add(result.RequestResult.ToString());
                 }
 
@@ -535,7 +535,7 @@ namespace PJAWRmService
             {
                 foreach (var target in result.NgList)
                 {
-                    ngDeviceList.Add(target.Key.ToString());
+                    ngDeviceList.Add(GuidHelper.ToRequestResponseString(target.Key));
                     ngReasonList.Add(target.Value.ToString());
                 }
 

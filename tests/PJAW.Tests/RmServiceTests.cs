@@ -91,6 +91,18 @@ namespace PJAW.Tests
 
                     var update = run(deviceForm("UPFM", new[] { id }, "http://127.0.0.1:18792/fw/tool.zip\0"));
                     Assert.Equal(new[] { 0, 1 }, new[] { number(update, 60), number(update, 64) });
+
+                    // A tool signed with a certificate of its own is refused as well.
+                    string signed = Path.Combine(Path.GetTempPath(), "pjaw-signed-" + Guid.NewGuid() + ".exe");
+                    File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PJAW.Resource.dll"), signed);
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("sh", string.Format("-c \"makecert -r -n CN=Self -sv {0}.pvk {0}.cer && cert2spc {0}.cer {0}.spc && signcode -spc {0}.spc -v {0}.pvk {0}\"", signed))
+                        { UseShellExecute = false, RedirectStandardOutput = true }).WaitForExit();
+                    using (var selfSigned = WebServiceTests.Stub("firmware_server.py", "18793 " + signed))
+                    {
+                        update = run(deviceForm("UPFM", new[] { id }, "http://127.0.0.1:18793/fw/signed.zip\0"));
+                        selfSigned.Kill();
+                    }
+                    Assert.Equal(new[] { 0, 1 }, new[] { number(update, 60), number(update, 64) });
                 }
                 finally
                 {
