@@ -1766,7 +1766,7 @@ namespace PJAW.Controller
             try
             {
                 // The disk check runs last. Upload (unless cancelled), error-log reconciliation
-                // and notification have already run above, and any exception here is swallowed.
+                // and notification have already run above, and any exception here is logged.
                 GwSettingManager manager = new GwSettingManager();
                 // Only a server DestinationType of "1" triggers the disk check; the server info is
                 // read again on each update finish.
@@ -1781,8 +1781,9 @@ namespace PJAW.Controller
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Logger.Instance.WriteTrace(ex);
             }
         }
 
@@ -2729,18 +2730,18 @@ namespace PJAW.Controller
                     return ret;
                 }
 
-                // Values are copied into the registered camera object, saved, and then the DIO
-                // entry is reset. A DIO failure is returned after the save has already happened.
-                networkCamera.ChangeInfo(newNetworkCamera);
-                Save();
-
-                // checkMax is computed after ChangeInfo, so it reflects the camera's DioSetting as
-                // it stands after the change.
+                // The DIO entry is reset first; on a DIO failure nothing is changed. Then the values
+                // are copied into the registered camera object and saved.
+                // checkMax is computed before ChangeInfo, so it reflects the camera's DioSetting as
+                // it stands before the change.
                 ret = resetDioSetting(deviceId, newNetworkCamera.Id, newNetworkCamera.DioSetting, (networkCamera.DioSetting == null));
                 if (ret != ErrorId.Success)
                 {
                     return ret;
                 }
+
+                networkCamera.ChangeInfo(newNetworkCamera);
+                Save();
             }
             SystemManager.Instance.UploadDatabaseSyncRegistrationData(new Guid(), false, false);
             return ErrorId.Success;
@@ -2843,16 +2844,16 @@ namespace PJAW.Controller
                 return ret;
             }
 
-            // Applied to the camera object and saved before the DIO manager is updated; the save
-            // result is not checked.
-            networkCamera.ChangeDioSetting(dioSetting);
-            Save();
-
+            // The DIO manager is updated before the setting is applied to the camera object and
+            // saved, so a refused setting is not kept; the save result is not checked.
             ret = resetDioSetting(deviceId, networkCameraId, dioSetting, (networkCamera.DioSetting == null));
             if (ret != ErrorId.Success)
             {
                 return ret;
             }
+
+            networkCamera.ChangeDioSetting(dioSetting);
+            Save();
             return ErrorId.Success;
         }
 
@@ -2915,7 +2916,7 @@ namespace PJAW.Controller
             else                                       // 処理対象は、登録されているデジタルリンクスイッチャー
             {
                 DigitalLinkSwitcherInfo orgDigitalLinkSwitcher
-                    = device.AroundDeviceInfos.FindDevice(testDigitalLink) as DigitalLinkSwitcherInfo;
+                    = device?.AroundDeviceInfos.FindDevice(testDigitalLink) as DigitalLinkSwitcherInfo;
                 if (orgDigitalLinkSwitcher == null)
                 {
                     return ErrorId.ErrorNotFoundDigitalLinkSwitcher;
@@ -5046,9 +5047,9 @@ namespace PJAW.Controller
 
                 //アラートが存在しない場合でも通知を行った際に、AlertRemind.csvの最終送信日を更新していないと
                 //残量メールが通知されないので、通知は行う必要はある
-                var data = _rootGroup.AllProjectorList[0];
+                var data = _rootGroup.AllProjectorList.FirstOrDefault();
                 // An item is queued on every check while the file exists, low or not, with the
-                // first device from AllProjectorList as its subject.
+                // first device from AllProjectorList (none when no device is registered) as its subject.
                 NotificationItem item = new NotificationItem(checkDate, data, null, null, info);
                 _notifyManager.Add(item);
             }

@@ -276,6 +276,10 @@ namespace PJAW.Tests
                     // One camera may have a DIO setting (MaxDeviceIOConnector of the tests' .config).
                     Assert.Equal(ErrorId.Success, awi.AddNetworkCamera(pj.Id, new NetworkCameraInfo("127.0.0.2", "cam", "secret", new DioSetting())));
                     Assert.Equal(ErrorId.ErrorMaxDeviceIOConnector, awi.AddNetworkCamera(pj.Id, new NetworkCameraInfo("127.0.0.3", "cam", "secret", new DioSetting())));
+                    // Nor may a camera without one be given one, and the refused setting is not kept.
+                    Assert.Equal(ErrorId.ErrorMaxDeviceIOConnector, awi.ChangeDioSetting(pj.Id, cam.Id, new DioSetting()));
+                    Assert.Equal(ErrorId.ErrorMaxDeviceIOConnector, awi.ChangeNetworkCameraInfo(pj.Id, new NetworkCameraInfo("127.0.0.1", "cam", "secret", new DioSetting(), cam.Id)));
+                    Assert.Null(((NetworkCameraInfo)awi.GetProjectorTree().SubNodes.OfType<DeviceInfoBase>().Single(d => d.Id == pj.Id).AroundDeviceInfos.FindDevice(cam.Id)).DioSetting);
 
                     Assert.Equal(ErrorId.Success, awi.NetworkCameraGetImage(pj.Id, cam.Id));
                     string image = Controller.NetworkCameraImageDefinition.GetNowImageFilePath(cam.Id);
