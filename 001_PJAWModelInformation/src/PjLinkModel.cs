@@ -288,7 +288,7 @@ namespace PJAW.ModelInformation
 		/// <summary>
 		/// True only when the text parses to 1; see DefinitionParser.ParseFlag.
 		/// </summary>
-		public static bool ParseAvailabe(string data)
+		public static bool ParseAvailable(string data)
 		{
 			return DefinitionParser.ParseFlag(data);
 		}

@@ -117,7 +117,7 @@ namespace PJAW.ProjectorInformation
         public ErrorId CheckInput() => AroundDeviceInfos.Select(d => d.CheckInput()).FirstOrDefault(r => r != ErrorId.Success);
     }
 
-    /// <summary>The digital I/O setting of a network camera; the DIO issue gives it its members.</summary>
+    /// <summary>The digital I/O setting of a network camera; a camera that has one counts against MaxDeviceIOConnector.</summary>
     [Serializable]
     public class DioSetting
     {

@@ -1,6 +1,9 @@
+/*
+ * Namespaces that the main server's files name without using a type of them, the licence types
+ * and the gateway server setting.
+ */
 namespace PJAW.MonitorInformation { internal class _Placeholder { } }
 namespace PJAW.RemoteInterface { internal class _Placeholder { } }
-namespace PJAW.RemoteInterface.Data { internal class _Placeholder { } }
 
 namespace PJAW.Activation
 {
