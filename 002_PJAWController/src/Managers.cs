@@ -239,7 +239,7 @@ namespace PJAW.Controller
         }
     }
 
-    /// <summary>A history store of each device. Nothing is kept until the history issue fills it, so Clear has nothing to remove and there is no first history (null).</summary>
+    /// <summary>A history store of each device. The base keeps nothing, so Clear has nothing to remove and there is no first history (null); a store that keeps one hides these.</summary>
     public abstract class HistoryManagerBase<TManager, TList> where TManager : HistoryManagerBase<TManager, TList>, new()
     {
         public static TManager Instance { get; } = new TManager();

@@ -516,7 +516,7 @@ namespace PJAW.Controller
                     // 排他制御
                     lock (_lockTree)
                     {
-                        list = ((GroupInfo)_rootGroup).GetAllProjectorList();
+                        list = _rootGroup.GetAllProjectorList();
                     }
                 }
                 return list;
@@ -550,7 +550,7 @@ namespace PJAW.Controller
                     // checkMaxDepth's walk all go through this list, so the root can serve as a
                     // parent.
                     list.Add(_rootGroup);
-                    list.AddRange(((GroupInfo)_rootGroup).GetAllGroupList());
+                    list.AddRange(_rootGroup.GetAllGroupList());
                 }
                 return list;
             }
@@ -3924,7 +3924,7 @@ namespace PJAW.Controller
             {
                 return ErrorId.ErrorProjectorMaxRegistered;
             }
-            if (((GroupInfo)_rootGroup).Contains(info, true))
+            if (_rootGroup.Contains(info, true))
             {
                 return ErrorId.ErrorAlreadyExistsSameRegistrationName;
             }
@@ -3982,7 +3982,7 @@ namespace PJAW.Controller
             {
                 return ErrorId.ErrorGroupMaxRegistered;
             }
-            if (((GroupInfo)_rootGroup).Contains(info, true))
+            if (_rootGroup.Contains(info, true))
             {
                 return ErrorId.ErrorAlreadyExistsGroup;
             }
@@ -4698,29 +4698,29 @@ namespace PJAW.Controller
             lock (e.Projector)
             {
                 // エラー情報が残っている場合は、下記の処理は不要
-                if (!e.Projector.Status.List.Exists(item => (((int)ErrorType.ModelNotMatched | (int)ErrorType.UnknownFirmware) == ((int)item.Type & ((int)ErrorType.ModelNotMatched | (int)ErrorType.UnknownFirmware))) ||
-                                                           (((int)ErrorType.ModelNotMatched | (int)ErrorType.KnownFirmware) == ((int)item.Type & ((int)ErrorType.ModelNotMatched | (int)ErrorType.KnownFirmware)))))
+                if (!e.Projector.Status.List.Exists(item => ((ErrorType.ModelNotMatched | ErrorType.UnknownFirmware) == (item.Type & (ErrorType.ModelNotMatched | ErrorType.UnknownFirmware))) ||
+                                                           ((ErrorType.ModelNotMatched | ErrorType.KnownFirmware) == (item.Type & (ErrorType.ModelNotMatched | ErrorType.KnownFirmware)))))
                 {
                     // When no model-mismatch entry is present, leftover PartialDifferentProjector
                     // entries are removed and logged as recovered. A mismatch entry is one whose
                     // Type has both the ModelNotMatched bits and the UnknownFirmware or
                     // KnownFirmware bits; ModelNotMatched alone does not count.
-                    if (e.Projector.Status.List.Exists(item => (int)ErrorType.PartialDifferentProjector == ((int)item.Type & (int)ErrorType.PartialDifferentProjector)))
+                    if (e.Projector.Status.List.Exists(item => ErrorType.PartialDifferentProjector == (item.Type & ErrorType.PartialDifferentProjector)))
                     {
                         // プロジェクター情報の機種不整合アラートが存在した場合は残っている場合は解除して、再表示する
-                        List<ErrorStatus> recoveredList = e.Projector.Status.List.FindAll(item => (int)ErrorType.PartialDifferentProjector == ((int)ErrorType.PartialDifferentProjector & (int)item.Type));
-                        e.Projector.Status.List.RemoveAll(item => (int)ErrorType.PartialDifferentProjector == ((int)item.Type & (int)ErrorType.PartialDifferentProjector));
+                        List<ErrorStatus> recoveredList = e.Projector.Status.List.FindAll(item => ErrorType.PartialDifferentProjector == (ErrorType.PartialDifferentProjector & item.Type));
+                        e.Projector.Status.List.RemoveAll(item => ErrorType.PartialDifferentProjector == (item.Type & ErrorType.PartialDifferentProjector));
                         ErrorLogManager.Instance.Add(new NotificationItem(finishedAt, e.Projector, null, recoveredList, new RemainingCapacityInfo.RemainingCapacityInfo()));
                         _notifyManager.Add(new NotificationItem(finishedAt, e.Projector, null, recoveredList, new RemainingCapacityInfo.RemainingCapacityInfo()));
                     }
                 }
 
                 // エラー情報が残っている場合は、下記の処理の判定は不要
-                if (e.Projector.Status.List.Exists(item => (((int)ErrorType.ModelNotMatched | (int)ErrorType.UnknownFirmware) == ((int)item.Type & ((int)ErrorType.ModelNotMatched | (int)ErrorType.UnknownFirmware))) ||
-                                                           (((int)ErrorType.ModelNotMatched | (int)ErrorType.KnownFirmware) == ((int)item.Type & ((int)ErrorType.ModelNotMatched | (int)ErrorType.KnownFirmware)))))
+                if (e.Projector.Status.List.Exists(item => ((ErrorType.ModelNotMatched | ErrorType.UnknownFirmware) == (item.Type & (ErrorType.ModelNotMatched | ErrorType.UnknownFirmware))) ||
+                                                           ((ErrorType.ModelNotMatched | ErrorType.KnownFirmware) == (item.Type & (ErrorType.ModelNotMatched | ErrorType.KnownFirmware)))))
                 {
                     //機種不整合の状態が存在した場合             //かつ、プロジェクター情報の無信号制御アラートが存在するか
-                    if (!e.Projector.Status.List.Exists(item => ((int)ErrorType.PartialDifferentProjector == ((int)item.Type & (int)ErrorType.PartialDifferentProjector) && (item.DetailMessageId.EndsWith("NSC0001")))))
+                    if (!e.Projector.Status.List.Exists(item => (ErrorType.PartialDifferentProjector == (item.Type & ErrorType.PartialDifferentProjector) && (item.DetailMessageId.EndsWith("NSC0001")))))
                     {
                         //無信号制御を行う場合
                         if (e.Projector.Setting.NoSignalControl != SignalControlMode.Disable)
@@ -4844,7 +4844,7 @@ namespace PJAW.Controller
                 DateTime occurredAt = DateTime.Now;
 
                 // エラーリストから、無信号エラーを探す
-                List<ErrorStatus> recoverList = projector.Status.List.FindAll(item => ((int)ErrorType.PartialDifferentProjector == ((int)ErrorType.PartialDifferentProjector & (int)item.Type)));
+                List<ErrorStatus> recoverList = projector.Status.List.FindAll(item => (ErrorType.PartialDifferentProjector == (ErrorType.PartialDifferentProjector & item.Type)));
                 // Nothing is logged when no PartialDifferentProjector entry exists.
                 if (recoverList.Count == 0)
                 {
@@ -4852,7 +4852,7 @@ namespace PJAW.Controller
                 }
                 // Every PartialDifferentProjector entry is removed, not only the no-signal ones,
                 // and all of them are logged as recovered.
-                projector.Status.List.RemoveAll(item => ((int)ErrorType.PartialDifferentProjector == ((int)ErrorType.PartialDifferentProjector & (int)item.Type)));
+                projector.Status.List.RemoveAll(item => (ErrorType.PartialDifferentProjector == (ErrorType.PartialDifferentProjector & item.Type)));
 
                 // ErrorログDBに無信号制御の解除を登録する
                 ErrorLogManager.Instance.Add(new NotificationItem(occurredAt, projector, null, recoverList, new RemainingCapacityInfo.RemainingCapacityInfo()));
@@ -4907,7 +4907,7 @@ namespace PJAW.Controller
                 // エラーリストの取得
                 List<ErrorStatus> alarmsDelRemoedList = new List<ErrorStatus>(projector.Status.List);
                 // Sos未達エラー削除
-                alarmsDelRemoedList.RemoveAll(item => ((int)ErrorType.SosError == ((int)ErrorType.SosError & (int)item.Type)) && item.DetailMessageId.EndsWith("SOS0001"));
+                alarmsDelRemoedList.RemoveAll(item => (ErrorType.SosError == (ErrorType.SosError & item.Type)) && item.DetailMessageId.EndsWith("SOS0001"));
                 // The filtered copy replaces the list object. The removal is neither logged nor
                 // notified, unlike the other recoveries.
                 projector.Status.List = alarmsDelRemoedList;

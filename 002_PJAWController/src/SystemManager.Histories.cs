@@ -1,7 +1,6 @@
 /*
- * The members of SystemManager that the main server's interface forwards to: the reading
- * histories (the monitor list is today's records), and those that belong to the device
- * communication, histories and settings issues.
+ * The members of SystemManager that the main server's interface forwards to for the reading
+ * histories (the monitor list is today's records) and the calibration tool's account.
  */
 using System;
 using System.Collections.Generic;
