@@ -349,10 +349,10 @@ namespace PJAW
         {
             get
             {
-                // A fixed 2048 in this class. The EWS limit below comes from ProjectorManager
-                // instead, and IsProjectorMaxOver asks ProjectorManager rather than comparing
-                // against this value.
-                return 2048;
+                // ProjectorManager's default limit, not the configured one. The EWS limit below
+                // comes from ProjectorManager instead, and IsProjectorMaxOver asks ProjectorManager
+                // rather than comparing against this value.
+                return ProjectorManager.DEFAULT_MAX_REGISTERABLE_PROJECTORS;
             }
         }
 
@@ -371,9 +371,9 @@ namespace PJAW
         {
             get
             {
-                // A fixed 1024 here. The over-limit test in IsGroupMaxOver is worked out by
-                // ProjectorManager, not from this property.
-                return 1024;
+                // ProjectorManager's default limit. The over-limit test in IsGroupMaxOver is
+                // worked out by ProjectorManager, not from this property.
+                return ProjectorManager.DEFAULT_MAX_REGISTERABLE_GROUP;
             }
         }
 
