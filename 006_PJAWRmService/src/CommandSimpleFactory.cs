@@ -41,20 +41,20 @@ namespace PJAWRmService
                     return new CukControlCommand(locationId, clientForRm, receiveDate);
                 case SettingChangeCommand.COMMAND_STRING:
                     return new SettingChangeCommand(locationId, clientForRm, receiveDate);
-                case "UPSC":
+                case UpdateMmcsScheduleCommand.COMMAND_STRING:
                     return new UpdateMmcsScheduleCommand(locationId, clientForRm, receiveDate);
-                case "RDAT":
+                case RequestDataCommand.COMMAND_STRING:
                     return new RequestDataCommand(locationId, receiveDate);
-                case "RLOG":
+                case RequestLogCommand.COMMAND_STRING:
                     return new RequestLogCommand(locationId, receiveDate);
-                case "PRV1":
+                case RequestRemotePreviewCommand.COMMAND_STRING:
                     return new RequestRemotePreviewCommand(locationId, receiveDate);
-                case "UPLM":
+                case UpdateLicenseCommand.COMMAND_STRING:
                     return new UpdateLicenseCommand(locationId, receiveDate);
                 // Any first string not matched above ends up here, so an unknown code never
                 // returns null from Create.
                 default:
-                    if (recCommandStr2 == "UPFM")
+                    if (recCommandStr2 == FirmwareUpdateCommand.COMMAND_STRING)
                     {
                         commandString = recCommandStr2;
                         return new FirmwareUpdateCommand(locationId, receiveDate);

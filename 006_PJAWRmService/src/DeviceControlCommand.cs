@@ -85,7 +85,7 @@ namespace PJAWRmService
             int posNum = 64;
             for (var num = 0; num < targetNumber; num++)
             {
-                targetDeviceIdPjStringList.Add(Utility.ByteToString(40, posNum, "utf-8", cmd));
+                targetDeviceIdPjStringList.Add(Utility.ByteToString(40, posNum, this.ENCODE_NAME, cmd));
                 posNum += 40;
             }
 
@@ -98,7 +98,7 @@ namespace PJAWRmService
                 throw new FailedToGetDeviceInformationsException();
             }
 
-            var footerStr = Utility.ByteToString(4, cmd.Length - 4, "utf-8", cmd);
+            var footerStr = Utility.ByteToString(4, cmd.Length - 4, this.ENCODE_NAME, cmd);
 
             // Each ID ends up in exactly one list. A known GUID goes to OK together with its
             // device name. Anything else goes to NG with a reason, added at the same index.
