@@ -1,6 +1,8 @@
 /*
- * The members of AwsRemoteClient for sign-in, users, licence, the tree and its registration, and
- * the application's own information.
+ * The web service's way to PJAW.exe: each member of AwsRemoteClient asks AdvanceWarningInterface
+ * over .NET Remoting (MainServerUrl of the .config, on 127.0.0.1) and hands the answer back in the
+ * web service's types. This file holds the members for sign-in, users, licence, the tree and its
+ * registration, and the application's own information.
  */
 using System;
 using System.Collections.Generic;

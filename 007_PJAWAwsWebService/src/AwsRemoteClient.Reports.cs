@@ -119,10 +119,10 @@ namespace PJAW.RemoteClient
             return status == 100 ? ErrorId.ID_000_Success : ErrorId.AW_WEB_ERROR_NOT_FOUND;
         }
 
-        public FileResponse CreateMaintenanceInfoFile(Guid sessionId, bool flag1)
+        public FileResponse CreateMaintenanceInfoFile(Guid sessionId, bool beAllInfos)
         {
             string path;
-            return new FileResponse(CreateMaintenanceInfoDownLoadFile(sessionId, out path, flag1), path);
+            return new FileResponse(CreateMaintenanceInfoDownLoadFile(sessionId, out path, beAllInfos), path);
         }
     }
 }

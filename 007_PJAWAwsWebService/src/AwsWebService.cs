@@ -1770,8 +1770,7 @@ namespace PJAW.AwsWebService
                 errId = remoteClient.DelayUpdateProjectorInfo(req.SessionId, req.DelayMinute ,out nextTiming);
             }
 
-            DelayUpdateProjectorInfoResponse response = new DelayUpdateProjectorInfoResponse { Result = errId, NextTiming = nextTiming };
-            return response;
+            return new DelayUpdateProjectorInfoResponse { Result = errId, NextTiming = nextTiming };
         }
 
         /// <summary>
@@ -1818,8 +1817,7 @@ namespace PJAW.AwsWebService
                 errId = remoteClient.StopAndDelayUpdateProjectorInfo(req.SessionId, req.DelayMinute, out nextTiming);
             }
 
-            DelayUpdateProjectorInfoResponse response = new DelayUpdateProjectorInfoResponse { Result = errId, NextTiming = nextTiming };
-            return response;
+            return new DelayUpdateProjectorInfoResponse { Result = errId, NextTiming = nextTiming };
         }
 
         /// <summary>
