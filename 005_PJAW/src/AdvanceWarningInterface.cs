@@ -71,6 +71,9 @@ namespace PJAW
             Logger.Instance.WriteInfoTrace("AwInterface has been constructed.");
         }
 
+        /// <summary>The published interface lives as long as PJAW.exe: no lease ends it.</summary>
+        public override object InitializeLifetimeService() => null;
+
         #region event handlers
         //----------------------------------------------------------------------
         // Event Handler

@@ -10,7 +10,6 @@ using System.IO;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
-using System.Runtime.Remoting.Lifetime;
 using System.Runtime.Serialization.Formatters;
 using System.Threading;
 
@@ -30,7 +29,6 @@ namespace PJAW
 
             var props = new Hashtable { ["port"] = int.Parse(ConfigurationManager.AppSettings["RemotingPort"]), ["bindTo"] = "127.0.0.1" };
             var provider = new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full };
-            LifetimeServices.LeaseTime = TimeSpan.Zero;
             ChannelServices.RegisterChannel(new TcpChannel(props, null, provider), false);
             RemotingServices.Marshal(awi, ObjectUri);
             RmdbPipeServer.Start(int.Parse(ConfigurationManager.AppSettings["RmdbPipePort"]));

@@ -521,6 +521,9 @@ namespace PJAW.Tests
         public void StartedServerAnswersRemotingCallsFromAnotherProcess()
         {
             Assert.StartsWith("PJAW started", _server.FirstLine);
+            // The interface stays published while no client calls it (Mono drops an expired lease every 10 s).
+            _server.Restart();
+            System.Threading.Thread.Sleep(12000);
             var remote = (AdvanceWarningInterface)Activator.GetObject(typeof(AdvanceWarningInterface), "tcp://127.0.0.1:8787/" + Program.ObjectUri);
             Assert.IsType<RootGroup>(remote.GetProjectorTree());
             Assert.Equal(LicenseType.NONE, remote.GetLicenseStatus());
